@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AudioCopy : MonoBehaviour {
+	//An array to store the audio buffer
+	public float[] audioBufferCopy;
+	
+	//////////////////////////////////////////////////////////////////////////////////////////////////////////
+	//OnAudioFilterRead() is called everytime a new buffer of audio data needs to be processed by the script//
+	//////////////////////////////////////////////////////////////////////////////////////////////////////////
+	public void OnAudioFilterRead(float[] data, int channels) { 
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Frame {
+	public Vector2 cell;
+	public float time;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace HotAirBalloonGame {
+	public class Sky : MonoBehaviour {
+	
+	}
+}

@@ -1,0 +1,7 @@
+/*
+ * Declares an empty class with no members, fields or behavior.
+ */
+namespace IxdaRen.DynamicWaterSystem {
+    public class RecompiledMarker {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ManjuBarkSoundWithAnimation : MonoBehaviour {
+	public ManagedSound barkSound;
+	
+	public void BarkSound () {
+		if(barkSound != null) {
+			barkSound.Play ();
+		}
+	}
+}

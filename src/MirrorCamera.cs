@@ -1,0 +1,17 @@
+using UnityEngine;
+using AC;
+
+public class MirrorCamera : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Rotate Mirror to follow the player's position
+		Vector3 playerPos = AC.KickStarter.sysazaFPS.transform.position;
+		float angleTerm = Vector2.Angle(new Vector2(playerPos.z, playerPos.x), new Vector2(transform.position.z, transform.position.x));
+		transform.localRotation = Quaternion.Euler(10.0f, angleTerm + 180.0f, 0.0f);
+	}
+}

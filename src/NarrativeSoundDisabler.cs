@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NarrativeSoundDisabler 
+{
+	public NarrativeEvents narrativeEvent;
+	public ManagedSound[] sounds;
+}

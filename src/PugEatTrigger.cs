@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PugEatTrigger : MonoBehaviour {
+	public PicnicAnimationControl picnic;
+	public void EatTrigger() {
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		transform.Rotate(Vector3.up,Time.deltaTime*2f,Space.Self);
+	}
+}

@@ -1,0 +1,9 @@
+namespace SYSAZA.Menu
+{
+	public class BeforeLoadLevelEvent : GameEvent
+	{
+		public BeforeLoadLevelEvent ()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SYSAZA.Menu
+{
+	public class GamePauseEvent : GameEvent
+	{
+		public GamePauseEvent ()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SYSAZA.Menu
+{
+	public class GameResumeEvent : GameEvent
+	{
+		public GameResumeEvent ()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SYSAZA.Menu
+{
+	public class IntroCompleteEvent : GameEvent
+	{
+		public IntroCompleteEvent ()
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SYSAZA.Menu
+{
+	public class MenuBackEvent : GameEvent
+	{
+		public MenuBackEvent ()
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SYSAZA.Menu
+{
+	public class NewGameEvent : GameEvent
+	{
+		public NewGameEvent ()
+		{
+		}
+	}
+}

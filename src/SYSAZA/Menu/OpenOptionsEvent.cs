@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace SYSAZA.Menu
+{
+	public class OpenOptionsEvent : GameEvent
+	{
+		public OpenOptionsEvent ()
+		{
+		}
+	}
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace SYSAZA.Menu
+{
+	public class OpenSceneSelectionEvent : GameEvent
+	{
+		public OpenSceneSelectionEvent ()
+		{
+		}
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace SYSAZA.Menu
+{
+	public class ResumeEvent : GameEvent
+	{
+		public ResumeEvent ()
+		{
+		}
+	}
+}
