@@ -4,12 +4,6 @@
  */
 using UnityEngine;
 
-public class EdgeSettings
-{
-	public float bottomOffset;
-	public float rightOffset;
-}
-
 public class ScreenEdgeAlign : MonoBehaviour {
 
 	public Transform[] children;

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	// Base of the tests: a fresh world and a fresh PlayerPrefs folder for each test.
+	public abstract class Scene : IDisposable
+	{
+		protected Scene()
+		{
+			Loop.Reset();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		}
+
+		public virtual void Dispose() { Loop.Reset(); }
+
+		protected static T Make<T>(string name = null, Transform parent = null) where T : Component
+		{
+			GameObject go = new GameObject(name ?? typeof(T).Name);
+			if (parent != null) go.transform.SetParent(parent, false);
+			return go.AddComponent<T>();
+		}
+	}
+}
