@@ -1248,6 +1248,11 @@ public class ManagedSound : MonoBehaviour
 		PlayAndFade (factor);
 	}
 
+	public void PlayAndFade ()
+	{
+		PlayAndFade (0);
+	}
+
 	public void PlayAndFade (int time, bool fadePitch)
 	{
 		PlayAndFade ((float)time, fadePitch);
@@ -1364,6 +1369,11 @@ public class ManagedSound : MonoBehaviour
 		{factor = time;}
 		
 		FadeAndStop (factor);
+	}
+
+	public void FadeAndStop ()
+	{
+		FadeAndStop (0);
 	}
 	
 	/// <summary>Fades out the clip to silence including the pitch.</summary>

@@ -36,7 +36,7 @@ public class SoundResourceManager : MonoBehaviour
 
         // Requires a scene object named SoundUnloadManager with that component; Pause hands its
         // stopped sources to that object's queue.
-        unloadManager = GameObject.Find("SoundUnloadManager").GetComponent<SoundUnloadManager>();
+        unloadManager = GameObject.Find("UnloadManager").GetComponent<SoundUnloadManager>();
         soundPropagation = gameObject.GetComponent<SoundPropagation>();
 
         // Only an enabled component without SoundPropagation reads its own AudioSource here; with

@@ -192,6 +192,7 @@ namespace UnityEngine
 			Application.loadedLevel = 0;
 			Application.loadedLevelName = "";
 			Input.ResetAll();
+			Random.InitState(0);
 			PlayerPrefs.Unload();
 		}
 	}

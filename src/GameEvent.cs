@@ -1,0 +1,4 @@
+// The base of every event raised on the Events bus.
+public class GameEvent
+{
+}

@@ -1,0 +1,10 @@
+public enum HardwareDevice
+{
+	Computer,
+	Android,
+	IOS,
+	Ouya,
+	MOJO,
+	ForgeTV,
+	Xiaomi
+}
