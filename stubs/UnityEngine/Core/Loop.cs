@@ -124,9 +124,24 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list) if (!b.destroyed && b.invokes.Count > 0 && b.gameObject.activeInHierarchy) b.RunInvokes();
 			Coroutines(list, Coroutine.Wait.Frame);
 			Call(list, "LateUpdate");
+			Render(list);
 			Call(list, "OnGUI");
 			Coroutines(list, Coroutine.Wait.EndOfFrame);
 			EndOfFrame();
+		}
+
+		// Cameras "render": the behaviours on an enabled camera's object get OnPreRender and OnPostRender.
+		static void Render(List<MonoBehaviour> list)
+		{
+			Type cam = typeof(Loop).Assembly.GetType("UnityEngine.Camera");
+			if (cam == null) return;
+			foreach (Component c in Component.all.ToArray())
+			{
+				if (!cam.IsInstanceOfType(c) || !c.IsRunning) continue;
+				foreach (string m in new[] { "OnPreRender", "OnPostRender" })
+					foreach (MonoBehaviour b in c.gameObject.GetComponents<MonoBehaviour>())
+						if (b.IsRunning && MonoBehaviour.HasMessage(b, m)) MonoBehaviour.CallMessage(b, m, null, false);
+			}
 		}
 
 		static void Guard(Action a)
