@@ -232,6 +232,14 @@ namespace UnityEngine
 		{
 			if (updateMode == AnimatorUpdateMode.AnimatePhysics) return;
 			Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+			IKPass();
+		}
+
+		// The IK pass of the base layer: OnAnimatorIK(0) on the running behaviours of the animator's object.
+		void IKPass()
+		{
+			foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
+				if (b.IsRunning && b.started && MonoBehaviour.HasMessage(b, "OnAnimatorIK")) MonoBehaviour.CallMessage(b, "OnAnimatorIK", 0, true);
 		}
 
 		internal override void OnEngineFixedStep()

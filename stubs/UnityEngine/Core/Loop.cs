@@ -208,6 +208,8 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Input.ResetAll();
 			Random.InitState(0);
+			AudioSettings.Reset();
+			Physics.Reset();
 			PlayerPrefs.Unload();
 		}
 	}
