@@ -80,7 +80,7 @@ public class ACHotspotManager : MonoBehaviour {
 					}
 				}
 			}
-			closestHotspotID = -1;
+			closestHotspotID = (distanceFromMouse <= minViewportDistance) ? closestToMouseHotspotID : (distanceFromCenter <= minViewportDistance) ? closestToCenterHotspotID : -1;
 		}
 	}
 

@@ -159,9 +159,9 @@ public class AMSAudioSource : MonoBehaviour {
 									if(currentCue.cueName==mc.cueName){
 										Debug.Log("mc.playlistPosition = " + mc.playlistPosition);
 										cc = musicManager.musicScene.SelectCueClip(mc.cueName);
+										break;
 									}
 									Debug.Log("mc.playlistPosition = " + mc.playlistPosition);
-									break;
 								}
 								if(cc!=null){
 									nextAudioSource = musicManager.SelectAudioSource(musicManager.menuAudioSources);

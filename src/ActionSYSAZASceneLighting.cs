@@ -22,6 +22,7 @@ public class ActionSYSAZASceneLighting : Action
     public override float Run()
     {
         string setMessageToSend = string.Empty;
+        object value = (messageToSend == MessageToSend.SetSceneLightingStart) ? (object)customIntValue : customValue;
 
         if (!isRunning)
         {
@@ -80,7 +81,7 @@ public class ActionSYSAZASceneLighting : Action
                     {
                         if (sendValue)
                         {
-                            sceneLightings[i].SendMessage(setMessageToSend, customValue);
+                            sceneLightings[i].SendMessage(setMessageToSend, value);
                         }
                         else
                         {
@@ -94,7 +95,7 @@ public class ActionSYSAZASceneLighting : Action
                     {
                         if (sendValue)
                         {
-                            sceneLightings[i].SendMessage(setMessageToSend, customValue);
+                            sceneLightings[i].SendMessage(setMessageToSend, value);
                         }
                         else
                         {
@@ -107,7 +108,7 @@ public class ActionSYSAZASceneLighting : Action
             {
                 if (sendValue)
                 {
-                    sceneLighting.SendMessage(setMessageToSend, customValue);
+                    sceneLighting.SendMessage(setMessageToSend, value);
                 }
                 else
                 {

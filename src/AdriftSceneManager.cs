@@ -324,14 +324,14 @@ public class AdriftSceneManager : Singleton<AdriftSceneManager> {
                     return newPoem;
                 }
             }
-        }
-        if ( !jesusPart2Complete )
-        {
-            if (cutsceneJesusPart2Complete)
+            if ( !jesusPart2Complete )
             {
-                cutsceneJesusPart2Complete.Interact();
+                if (cutsceneJesusPart2Complete)
+                {
+                    cutsceneJesusPart2Complete.Interact();
+                }
+                JesusPart2Complete();
             }
-            JesusPart2Complete();
         }
         return AdriftPoems.None;
     }

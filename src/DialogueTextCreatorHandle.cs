@@ -89,6 +89,8 @@ public class DialogueTextCreatorHandle : MonoBehaviour
 		if(_isPlayingNoSource)
 		{
 			UpdateDialogueTimeUsingDelta();
+			_wasPlaying = true;
+			UpdateLineVisibility();
 		}
 		else
 		{

@@ -313,6 +313,7 @@ public class DuckBehaviour : MonoBehaviour {
 	}
 	
 	private void ResetIdleAction() {
+		idleActionInProgress = false;
 		animator.SetInteger("duckTail", 0);
 		
 		if(!isSwimming) {
@@ -493,7 +494,7 @@ public class DuckBehaviour : MonoBehaviour {
 			
 			Vector3 returnPos = breadDrop.droppedPieces[breadDrop.droppedPieces.Count-1].transform.position;
 			returnPos.y = duckTransform.position.y;
-			duckTarget.position = (returnPos - duckTransform.position).normalized * -3f;
+			duckTarget.position = duckTransform.position + (returnPos - duckTransform.position).normalized * -3f;
 			Debug.Log("DuckScared() so duck target makes us run away");
 			StartCoroutine(WaitUntilNotScared(returnPos));
 		}

@@ -60,7 +60,7 @@ public class GoKartSounds : MonoBehaviour {
 		if(goKartActive)
 		{
             engineRun.externalVolumeFactor = Mathf.Clamp01(Mathf.Pow(currentSpeed,0.7f)/maxSpeed);
-            engineRun.source.pitch = Mathf.InverseLerp(0.8f, 1.1f, Mathf.Clamp01(Mathf.Pow(currentSpeed, 2)/maxSpeed));
+            engineRun.source.pitch = Mathf.Lerp(0.8f, 1.1f, Mathf.Clamp01(Mathf.Pow(currentSpeed, 2)/maxSpeed));
 		    engineIdle.source.pitch = Mathf.Lerp(1f, 1.2f, Mathf.Clamp(currentSpeed, 0, maxSpeed) / maxSpeed);
 			
 			raceCheer.externalVolumeFactor = engineRun.externalVolumeFactor;

@@ -266,7 +266,7 @@ public class GuideDuck : MonoBehaviour {
 			bool canAutoRotate = !OuyaIntegration.GetInstance().isTouchUI || (OuyaIntegration.GetInstance().isTouchUI && TouchManager.TouchCount > 0);
 			
 			//ROTATE RIGHT
-			if (canAutoRotate && camX < targetCamRangeMinX && !duckBehave.isSwimming && duckBehave.duckMode == DuckBehaviour.DuckBehaveMode.Idle) {
+			if (canAutoRotate && camX < targetCamRangeMinX && !duckBehave.isSwimming && duckBehave.duckMode == DuckBehaviour.DuckMode.IDLE) {
 				currentRotatePower += -playerInput.freeAim.x * rotatePowerInputBoostFactor;
 				currentRotatePower = Mathf.Lerp(currentRotatePower, rotatePowerMin, rotatePowerDecay);
 				float inverseLerp = (1 - Mathf.InverseLerp(targetCamMinX, targetCamRangeMinX, targetCamX));
@@ -284,7 +284,7 @@ public class GuideDuck : MonoBehaviour {
 				
 				isRotating = true;
 			//ROTATE LEFT
-			} else if (canAutoRotate && camX > targetCamRangeMaxX && !duckBehave.isSwimming && duckBehave.duckMode == DuckBehaviour.DuckBehaveMode.Idle) {
+			} else if (canAutoRotate && camX > targetCamRangeMaxX && !duckBehave.isSwimming && duckBehave.duckMode == DuckBehaviour.DuckMode.IDLE) {
 				currentRotatePower += playerInput.freeAim.x * rotatePowerInputBoostFactor;
 				currentRotatePower = Mathf.Lerp(currentRotatePower, rotatePowerMin, rotatePowerDecay);
 				float inverseLerp = Mathf.InverseLerp(targetCamRangeMaxX, targetCamMaxX, targetCamX);

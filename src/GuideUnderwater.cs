@@ -94,7 +94,7 @@ public class GuideUnderwater : MonoBehaviour
 		AC.KickStarter.player.transform.localPosition = camStart;
 		AC.KickStarter.player.transform.parent = null;
 
-		Quaternion newRot = Quaternion.LookRotation(AC.KickStarter.player.transform.position + transform.forward);
+		Quaternion newRot = Quaternion.LookRotation(transform.forward);
 		AC.KickStarter.sysazaFPS.SetCameraRotationX(newRot);
 		AC.KickStarter.sysazaFPS.SetCameraRotationY(newRot);
 	}

@@ -4,9 +4,10 @@ using System.Net;
 using UnityEngine;
 
 public class InternetConnectionTester {
+	public string address = "http://google.com";
 		
 	public bool HasConnection() {
-		string res = GetHtmlFromUrl("http://google.com");
+		string res = GetHtmlFromUrl(address);
 		return res != string.Empty;
 	}
 	

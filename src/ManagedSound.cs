@@ -802,17 +802,17 @@ public class ManagedSound : MonoBehaviour
 					}
 					else
 					{
-						for (int i = 0; i < possibleMoveToLocations.Count + 1; i++)
+						for (int i = 0; i < possibleMoveToLocations.Count - 1; i++)
 						{
 							if (transform.position == possibleMoveToLocations[i])
 							{
 								selLoc = possibleMoveToLocations [i + 1];
 								break;
 							}
-							// if the sound object's position is not in the new list, just move to the next vector3
-							else
+							// if the sound object's position is not in the new list, just move to the first vector3
+							else if (i == possibleMoveToLocations.Count - 2)
 							{
-								selLoc = possibleMoveToLocations[i];
+								selLoc = possibleMoveToLocations[0];
 								break;
 							}
 						}

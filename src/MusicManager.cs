@@ -442,12 +442,12 @@ public class MusicManager : MonoBehaviour
 							double timeToSync = 0.0;
 							if (syncpoint == 0)
 							{
-								timeToSync = (ams.audioSource.clip.samples - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency;
+								timeToSync = (ams.audioSource.clip.samples - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency;
 								scheduleTime = AudioSettings.dspTime + timeToSync;
 							}
 							else
 							{
-								timeToSync = (syncpoint - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency;
+								timeToSync = (syncpoint - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency;
 								scheduleTime = AudioSettings.dspTime + timeToSync;
 							}
 							if (scheduledCueClip.delayTime != 0 && scheduledCueClip.syncType == CueClip.SyncType.GRID)
@@ -468,12 +468,12 @@ public class MusicManager : MonoBehaviour
 							if (syncpoint == 0)
 							{
 								scheduleTime = AudioSettings.dspTime +
-									((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+									((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 							}
 							else
 							{
 								scheduleTime = AudioSettings.dspTime +
-									((syncpoint - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+									((syncpoint - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 							}
 						} break;
 					}
@@ -496,12 +496,12 @@ public class MusicManager : MonoBehaviour
 								if (syncpoint == 0)
 								{
 									scheduleTime = AudioSettings.dspTime +
-										((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+										((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 								}
 								else
 								{
 									scheduleTime = AudioSettings.dspTime +
-										((syncpoint - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+										((syncpoint - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 								}
 							}
 						}
@@ -559,12 +559,12 @@ public class MusicManager : MonoBehaviour
 								if (syncpoint == 0)
 								{
 									scheduleTime = AudioSettings.dspTime +
-										((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+										((ams.audioSource.clip.samples - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 								}
 								else
 								{
 									scheduleTime = AudioSettings.dspTime +
-										((syncpoint - ams.audioSource.timeSamples) / ams.audioSource.clip.frequency);
+										((syncpoint - ams.audioSource.timeSamples) / (double)ams.audioSource.clip.frequency);
 								}
 							}
 						}

@@ -172,7 +172,7 @@ public class MusicScene : MonoBehaviour {
 			{
 				if(rpcFlagValues != null)
 				{
-					rpcFlagValues.Add(rpcRatio * i);
+					rpcFlagValues.Add(rpcMin + rpcRatio * i);
 				}
 			}
 		}

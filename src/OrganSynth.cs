@@ -401,7 +401,7 @@ public class OrganSynth : MonoBehaviour
             data[i] = (float)sound * lookVolumeFactorL;
 
             if (channels == 2)
-                data[i + 1] = data[i] * lookVolumeFactorR;
+                data[i + 1] = (float)sound * lookVolumeFactorR;
         }
     }
 }

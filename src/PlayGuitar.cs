@@ -188,7 +188,7 @@ public class PlayGuitar : MonoBehaviour
     {
         int eventNoteValue = Mathf.RoundToInt((float)barTime / avg_timeSinceLastStrum);
 
-        if (eventNoteValue > 4)
+        if (eventNoteValue >= 4)
             eventNoteValue = 4;
         else if (eventNoteValue > 2)
             eventNoteValue = 2;

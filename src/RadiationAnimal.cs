@@ -3,6 +3,9 @@ using System.Collections;
 
 public class RadiationAnimal : MonoBehaviour {
 	
+	// Animator int "Action" codes of a star animal.
+	public enum Primary { NONE = 0, LEAP }
+	
 	public int id = -1;
 	
 	private Transform myTransform;

@@ -63,10 +63,10 @@ public class RadiationChandelierControl : MonoBehaviour {
             previousPosition = myTransform.position;
             velocityFactor = Mathf.Lerp(velocityFactor, Mathf.RoundToInt(Mathf.Clamp(currentVelocity / maxVelocity, 0, 1) * 100) / 100f, 2 * time / 2);
 
-            if (leftRightTime >= leftRightMovementTime) {
+            if (leftRightTime >= 1) {
                 SetLeftRightTarget();
             }
-            if(upDownTime >= upDownMovementTime) {
+            if(upDownTime >= 1) {
                 SetUpDownTarget();
             }
             upDownTime += time / upDownMovementTime;

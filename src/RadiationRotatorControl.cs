@@ -82,8 +82,8 @@ public class RadiationRotatorControl : MonoBehaviour {
             }
         }
 
+        if (chandeliersParent != null) chandeliersParentOriginalPosition = chandeliersParent.localPosition;
         if (comeOutOfCeiling && chandeliersParent != null) {
-            chandeliersParentOriginalPosition = chandeliersParent.localPosition;
             chandeliersParent.localPosition = new Vector3(chandeliersParent.localPosition.x,
                 this.chandeliersParentOriginalPosition.y + 5.5f,
                 chandeliersParent.localPosition.z);

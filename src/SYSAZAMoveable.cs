@@ -54,6 +54,7 @@ public class SYSAZAMoveable : MonoBehaviour {
 	bool shouldFaceTarget = false;
 	
 	public Transform lookAtTarget;
+	public float turnSpeed = 7f;
 	/// <summary>
 	/// Helper object created on first use, placed at the camera or this object each frame and
 	/// pointed at lookAtTarget to obtain the wanted rotation.
@@ -237,7 +238,7 @@ public class SYSAZAMoveable : MonoBehaviour {
 							finalQ = Quaternion.Lerp(firstPersonCamera.transform.rotation, lookAtTargetLooker.rotation, player.turnSpeed * Time.deltaTime);
 						}
 						else {
-							finalQ = Quaternion.Lerp(myTransform.rotation, lookAtTargetLooker.rotation, player.turnSpeed * Time.deltaTime);
+							finalQ = Quaternion.Lerp(myTransform.rotation, lookAtTargetLooker.rotation, turnSpeed * Time.deltaTime);
 						}
 							
 						

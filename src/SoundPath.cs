@@ -108,15 +108,8 @@ public class SoundPath : MonoBehaviour
 
     void Awake()
     {
-        // lpFilters and vgs are filled only inside CheckSourceSetup.
-        if (sources.Count < 1)
-        {
-            CheckSourceSetup();
-        }
-        else
-        {
-            maxDistance = sources[0].maxDistance;
-        }
+        // CheckSourceSetup keeps a serialized sources list and builds the filter and gain lists for it.
+        CheckSourceSetup();
     }
 
     /// <summary>

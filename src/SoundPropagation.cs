@@ -82,14 +82,8 @@ public class SoundPropagation : MonoBehaviour
 
     void Awake()
     {
-        if (sources.Count < 1)
-        {
-            CheckSourceSetup();
-        }
-        else
-        {
-            maxDistance = sources[0].maxDistance;
-        }
+        // CheckSourceSetup keeps a serialized sources list and builds the filter and gain lists for it.
+        CheckSourceSetup();
     }
 
     /// <summary>

@@ -34,7 +34,7 @@ public class SoundResourceManager : MonoBehaviour
     void Awake()
     {
 
-        // Requires a scene object named SoundUnloadManager with that component; Pause hands its
+        // Requires a scene object named UnloadManager with a SoundUnloadManager; Pause hands its
         // stopped sources to that object's queue.
         unloadManager = GameObject.Find("UnloadManager").GetComponent<SoundUnloadManager>();
         soundPropagation = gameObject.GetComponent<SoundPropagation>();

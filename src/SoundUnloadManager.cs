@@ -92,7 +92,7 @@ public class SoundUnloadManager : MonoBehaviour
 
         // Stops at the first queued source that is neither listed in sourcesPlayingNow nor
         // playing, so at most one clip is handled per pass.
-        for (int i = 0; i < sourcesToUnloadClips.Count - 1; i++)
+        for (int i = 0; i < sourcesToUnloadClips.Count; i++)
         {
             if (sourcesPlayingNow.Contains(sourcesToUnloadClips[i]) == false && !sourcesToUnloadClips[i].isPlaying)  // checks to see if any of the sources set to have their clips unloaded are currently active, but only in the next line in case the object isn't playing...
             {

@@ -299,7 +299,7 @@ public class StarFormation : MonoBehaviour
 
                     for (int j = 0; j < childVertCount; j++)
                     {
-                        var vertID = (i + 1) * childVertCount + j;
+                        var vertID = i * childVertCount + j;
                         var starID = i / 2 * childVertCount + j;
 
                         float distance = Vector3.Distance(transform.position, galaxy.TransformPoint(verts[vertID]));
@@ -421,7 +421,7 @@ public class StarFormation : MonoBehaviour
                     var starID = i / 2 * currVerts.Length + j;
                     verts[currVertID] = currVerts[j];
 
-                    var vert = galaxy.TransformPoint(verts[currVertID]);
+                    var vertW = galaxy.TransformPoint(verts[currVertID]);
 
                     //One individual star at a time
                     if (isLerpingStars)
@@ -430,7 +430,7 @@ public class StarFormation : MonoBehaviour
                         {
                             // While the ease-in runs, markers close the given fraction of the
                             // remaining gap each frame.
-                            starsSelected[starID].position = Vector3.Lerp(starsSelected[starID].position, vert, starPosLerp);
+                            starsSelected[starID].position = Vector3.Lerp(starsSelected[starID].position, vertW, starPosLerp);
                         }
                     }
                     //Following all the time
@@ -438,11 +438,11 @@ public class StarFormation : MonoBehaviour
                     {
                         if (isStarSelecteds[starID])
                         {
-                            starsSelected[starID].position = vert;
+                            starsSelected[starID].position = vertW;
                         }
                     }
 
-                    verts[currVertID] = galaxy.InverseTransformPoint(vert);
+                    verts[currVertID] = galaxy.InverseTransformPoint(vertW);
                 }
             }
 

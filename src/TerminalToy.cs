@@ -10,12 +10,14 @@
 using System.Collections;
 using UnityEngine;
 using Holoville.HOTween;
+using Holoville.HOTween.Plugins;
 
 using AC;
 
 using ThatDragonCancer;
 
 using IxdaRen.DynamicWaterSystem;
+using Hotspot = AC.Hotspot;
 
 public class TerminalToy : MonoBehaviour {
 

@@ -154,7 +154,6 @@ public class TextureLoader : MonoBehaviour {
 
 					if ( textures.ContainsKey(slot.texturePath) ) {
 						Texture t = textures[slot.texturePath].texture;
-						textures[slot.texturePath].used++;
 						FillItem(slot, material, t);
 					} else {
 						// The load is synchronous. Its result is cached under the slot's path even

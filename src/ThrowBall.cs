@@ -1,8 +1,8 @@
 /*
  * Drives a ball throw tied to Jalmera's animator. FixedUpdate waits for the aim blend tree state and
  * for the transition into the throw blend tree to pass releaseTime. It then detaches the ball,
- * makes it a gravity rigidbody and pushes it along the far, near or exit vector. Update acts only
- * after ThrowExit has set exit. It sweeps Jalmera's aim, or nudges it from player input within
+ * makes it a gravity rigidbody and pushes it along the far, near or exit vector. Update acts while
+ * active. It sweeps Jalmera's aim, or nudges it from player input within
  * limits, and fires a throw trigger on a click or at the sweep's end. Far and near throws start
  * their cutscene and send Jalmera a Ready trigger a second later.
  */
@@ -195,9 +195,8 @@ public class ThrowBall : MonoBehaviour {
 	}
 
 	void Update() {
-		// Both flags are needed. Exit is set only by ThrowExit and is never cleared in this code,
-		// so aiming and clicking are handled only after an exit has begun.
-		if (isActive && exit) {
+		// While active, aiming and clicking are handled; after ThrowExit the sweep runs instead.
+		if (isActive) {
 
 			if (exit && exiting) {
 				// Lerp clamps its factor, so the parameter moves from 0 to -1 over one second and

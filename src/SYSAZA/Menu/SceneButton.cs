@@ -35,7 +35,7 @@ namespace SYSAZA.Menu
 
 		protected override void OnNavButton (MenuNavButtonEvent e)
 		{
-			if(!interactable || !IsSelected()){ return; }
+			if(!interactable || !IsSelected() || e.button != NavButton.Confirm){ return; }
 			Press();
 		}
 

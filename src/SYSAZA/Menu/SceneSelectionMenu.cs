@@ -92,7 +92,7 @@ namespace SYSAZA.Menu
 		
 		private void OnBackButtonEvent(MenuNavButtonEvent e)
 		{
-			if(e.button == NavButton.Cancel)
+			if(_isListeningForEvents && e.button == NavButton.Cancel)
 			{
 				OnBackButton(_backButton);
 			}

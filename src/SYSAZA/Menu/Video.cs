@@ -94,8 +94,8 @@ public class Video : OptionCategory {
 	
 	protected virtual void ApplyBloomAndSunshineSettings() {
 		SetBloom(true);						
-		SetSunshine(true);					
-		SetSunshineCamera(true);		
+		SetSunshine(_showShadows);
+		SetSunshineCamera(_showShadows);
 	}	
 	
 	public void SetResolution(int value) {
@@ -212,7 +212,7 @@ public class Video : OptionCategory {
 	public void SetVSyncCount(bool value) {
 		Debug.Log("SetVSyncCount: "+ConvertBoolToInt(value));
 		_vSyncCount = value;	
-		QualitySettings.vSyncCount = 0;
+		QualitySettings.vSyncCount = ConvertBoolToInt(value);
 	}
 	
 	public bool GetVSyncCount() {

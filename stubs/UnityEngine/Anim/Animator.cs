@@ -78,6 +78,9 @@ namespace UnityEngine
 			public string name, state;
 			public int full, shortHash;
 			public float time, weight;
+			public string nextState;
+			public int nextFull, nextShort;
+			public float nextTime, fade, faded;
 		}
 
 		static readonly uint[] crcTable = MakeTable();
@@ -194,8 +197,22 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { SetState(null, stateNameHash, layer, normalizedTime); }
 		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) { SetState(stateName, 0, layer, fixedTime); }
 		public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity) { SetState(null, stateNameHash, layer, fixedTime); }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { SetState(stateName, 0, layer, normalizedTime); }
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { SetState(null, stateNameHash, layer, normalizedTime); }
+		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Fade(stateName, 0, layer, transitionDuration, normalizedTime); }
+		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Fade(null, stateNameHash, layer, transitionDuration, normalizedTime); }
+
+		// A cross-fade with a duration is a transition: the current state stays until it ends; the target is the next state.
+		void Fade(string name, int hash, int layerIndex, float duration, float normalizedTime)
+		{
+			Layer l = GetLayer(layerIndex);
+			string s = l.state;
+			int f = l.full, sh = l.shortHash;
+			float t = l.time;
+			SetState(name, hash, layerIndex, normalizedTime);
+			if (duration <= 0f || s == null) return;
+			l.nextState = l.state; l.nextFull = l.full; l.nextShort = l.shortHash; l.nextTime = l.time;
+			l.fade = duration; l.faded = 0f;
+			l.state = s; l.full = f; l.shortHash = sh; l.time = t;
+		}
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1, float fixedTime = 0f) { SetState(stateName, 0, layer, fixedTime); }
 		public void CrossFadeInFixedTime(int stateNameHash, float transitionDuration, int layer = -1, float fixedTime = 0f) { SetState(null, stateNameHash, layer, fixedTime); }
 
@@ -214,6 +231,7 @@ namespace UnityEngine
 			}
 			else { full = hash; shortHash = hash; }
 			bool same = l.state != null && (l.full == full || l.shortHash == shortHash);
+			l.nextState = null;
 			l.state = name ?? hash.ToString();
 			l.full = full;
 			l.shortHash = shortHash;
@@ -226,7 +244,19 @@ namespace UnityEngine
 		public void StartRecording(int frameCount) { }
 		public void StopRecording() { }
 		public void Rebind() { layers.Clear(); }
-		public void Update(float deltaTime) { foreach (Layer l in layers) if (l.state != null) l.time += deltaTime * speed; }
+		public void Update(float deltaTime)
+		{
+			foreach (Layer l in layers)
+			{
+				if (l.state != null) l.time += deltaTime * speed;
+				if (l.nextState == null) continue;
+				l.nextTime += deltaTime * speed;
+				l.faded += deltaTime * speed;
+				if (l.faded < l.fade) continue;
+				l.state = l.nextState; l.full = l.nextFull; l.shortHash = l.nextShort; l.time = l.nextTime;
+				l.nextState = null;
+			}
+		}
 
 		internal override void OnEngineFrame()
 		{
@@ -256,9 +286,24 @@ namespace UnityEngine
 			return s;
 		}
 
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
-		public bool IsInTransition(int layerIndex) { return false; }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
+		{
+			Layer l = GetLayer(layerIndex);
+			AnimatorStateInfo s = new AnimatorStateInfo();
+			if (l.nextState == null) return s;
+			s.m_FullPath = l.nextFull; s.m_Short = l.nextShort; s.m_Time = l.nextTime; s.m_Speed = speed; s.m_Length = 1f;
+			return s;
+		}
+
+		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
+		{
+			Layer l = GetLayer(layerIndex);
+			AnimatorTransitionInfo t = new AnimatorTransitionInfo();
+			if (l.nextState != null) t.m_Time = l.faded / l.fade;
+			return t;
+		}
+
+		public bool IsInTransition(int layerIndex) { return GetLayer(layerIndex).nextState != null; }
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{

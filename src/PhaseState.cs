@@ -1,0 +1,7 @@
+// Progress of one Astrolabe phase.
+public enum PhaseState
+{
+	None,
+	Began,
+	Complete
+}

@@ -1,0 +1,7 @@
+// Progress of one Dehydration poem.
+public enum PoemState
+{
+	None,
+	Began,
+	Complete
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Area03
+{
+	public class AmbienceTests : AudioScene
+	{
+		[Fact]
+		public void J18_DayNightBalance_MovementGate()
+		{
+			Camera cam = Cam(Vector3.zero);
+			DayNightSoundscapeSounds dn = Off("DayNight").AddComponent<DayNightSoundscapeSounds>();
+			dn.daySounds = new[] { Sound("birds") };
+			dn.nightSounds = new[] { Sound("crickets") };
+			dn.dayNightValue = 0.5f;
+			dn.gameObject.SetActive(true);
+			Loop.RunSeconds(1.2f);
+			Assert.True(dn.daySounds[0].source.isPlaying && dn.nightSounds[0].source.isPlaying);
+			Assert.Equal(Mathf.Pow(0.5f, 0.75f), dn.daySounds[0].externalVolumeFactor, 3);
+			Assert.Equal(1f - Mathf.Pow(0.5f, 0.75f), dn.nightSounds[0].externalVolumeFactor, 3);
+
+			PlayerMovementSoundPlayControl gate = Off("Gate").AddComponent<PlayerMovementSoundPlayControl>();
+			ManagedSound steps = Sound("steps");
+			steps.Play();
+			gate.soundsToControl = new[] { steps };
+			gate.controlOn = true;
+			gate.gameObject.SetActive(true);
+			Loop.Run(3);
+			Assert.True(steps.isPaused);
+			for (int i = 0; i < 5; i++) { cam.transform.position += Vector3.forward * 0.1f; Loop.Run(1); }
+			Assert.False(steps.isPaused);
+			Assert.True(gate.playerMoving);
+		}
+
+		[Fact]
+		public void J19_TwoDSoundPansTowardTheHero()
+		{
+			Cam(Vector3.zero);
+			Transform hero = new GameObject("Hero").transform;
+			ManagedSound ms = Sound("engine");
+			ms.gameObject.SetActive(false);
+			ms.source.minDistance = 0f;
+			ms.source.maxDistance = 10f;
+			ms.gameObject.AddComponent<Tone>().level = 1f;
+			TwoDSoundControlRelativeToCharacter two = ms.gameObject.AddComponent<TwoDSoundControlRelativeToCharacter>();
+			ms.gameObject.SetActive(true);
+			Assert.Equal(50000f, ms.source.maxDistance);
+			Assert.Equal(0f, ms.source.spatialBlend);
+			hero.position = new Vector3(5, 0, 0);
+			Loop.Run(2);
+			Assert.Equal(0.5f, ms.externalVolumeFactor, 3);
+			Assert.Equal(0.5f + 0.5f * Mathf.Sqrt(0.5f), two.panValue, 3);
+			two.SetProcess(0);
+			hero.position = new Vector3(-10, 0, 0);
+			Loop.Run(2);
+			Assert.Equal(0.5f, ms.externalVolumeFactor, 3);
+		}
+	}
+}
