@@ -102,6 +102,7 @@ public class Hints : MonoBehaviour {
 		StopCoroutine("doReleaseButton");
 		StopCoroutine("doLook");
 		StopCoroutine("doSteer");
+		StopCoroutine("doMessage");
 		shouldShowHint = false;
 		shouldShowCommand = false;
 		shouldShowButton = false;

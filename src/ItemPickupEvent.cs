@@ -63,6 +63,7 @@ public class VfxEvent : GameEvent {
 	}
 }
 public class CameraEvent : GameEvent {
+	public static class EventType { public const CameraEventType CAMERA_EVENT_ZOOM = CameraEventType.SwitchToPlatformer; }
 	public CameraEvent(CameraEventType eType)
 	{
 		eventType = eType;

@@ -144,6 +144,8 @@ public class Knight : LivingObject, IPoison
         platformShooterController.OnAttackThrow += OnAttackThrow;
         platformShooterController.OnPickupEvent += OnPickup;
         platformShooterController.OnLadderEvent += OnClimbedOnLadder;
+        ladderController.OnClimbedOffLadder += OnClimbedOffLadder;
+        ladderController.OnJumpedOffLadder += OnJumpedOffLadder;
     }
 
     void Start()
@@ -680,5 +682,7 @@ public class Knight : LivingObject, IPoison
         platformShooterController.OnAttackThrow -= OnAttackThrow;
         platformShooterController.OnPickupEvent -= OnPickup;
         platformShooterController.OnLadderEvent -= OnClimbedOnLadder;
+        ladderController.OnClimbedOffLadder -= OnClimbedOffLadder;
+        ladderController.OnJumpedOffLadder -= OnJumpedOffLadder;
     }
 }

@@ -1,17 +1,16 @@
-// Story events raised as NarrativeEvent (names are parsed from inspector strings, so keep them exact).
+// The story beats raised as NarrativeEvent (names are parsed from inspector strings, so they stay exact).
 public enum NarrativeEvents
 {
-	None,
 	TimTakeUp,
-	TimReadyToFight,
-	SwitchToTim,
 	EndLevel,
-	BossBattle,
-	EaglePickedup,
-	EagleDropOff,
+	SwitchToTim,
+	TimReadyToFight,
 	Fireball1,
 	Fireball2,
 	Fireball3,
 	Fireball4,
-	Fireball5
+	Fireball5,
+	EaglePickedup,
+	EagleDropOff,
+	BossBattle
 }

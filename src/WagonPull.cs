@@ -144,7 +144,7 @@ public class WagonPull : MonoBehaviour
 					myWagon.maxVelocity = playerVelocity.magnitude;
 					myWagon.Gas(playerVelocity, dir);
 					
-					lastHandPosition = GetComponent<Rigidbody>().transform.position;
+					lastHandPosition = myHand.GetComponent<Rigidbody>().position;
 
 
 				}

@@ -126,6 +126,6 @@ public class WalkingEnemy : Enemy {
 
     [Conditional("DEBUG_CC2D_RAYS")]
     private void DrawRay(Vector3 start, Vector3 dir, Color color) {
-        Debug.DrawRay(start, dir, color);
+        UnityEngine.Debug.DrawRay(start, dir, color);
     }
 }

@@ -50,6 +50,8 @@ namespace ThatDragonCancer {
             if(anim != null) {
 
                 if(isOn) {
+                    anim[anim.clip.name].normalizedTime = 0;
+                    anim[anim.clip.name].normalizedSpeed = 1;
                     anim.Play();
                 }
                 else {

@@ -123,6 +123,7 @@ namespace UnityEngine
 					foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 						if (req != null && GetComponent(req) == null) AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if (type.Assembly != typeof(GameObject).Assembly) Object.FillSerialized(c, 0);
 			c.m_GameObject = this;
 			components.Add(c);
 			if (activeInHierarchy) { Wake(c); Enable(c); }

@@ -210,6 +210,11 @@ namespace UnityEngine
 			Random.InitState(0);
 			AudioSettings.Reset();
 			Physics.Reset();
+			Screen.SetResolution(1280, 720, false);
+			Screen.lockCursor = false;
+			QualitySettings.SetQualityLevel(5);
+			QualitySettings.antiAliasing = 0;
+			QualitySettings.vSyncCount = 1;
 			PlayerPrefs.Unload();
 		}
 	}

@@ -171,6 +171,27 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer does for a new component: serialized lists, arrays, strings and classes are never null.
+		internal static void FillSerialized(object o, int depth)
+		{
+			if (depth > 5) return;
+			for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.GetValue(o) != null || f.IsInitOnly || f.IsNotSerialized || !Serializable(ft) || typeof(Object).IsAssignableFrom(ft) || ft.IsValueType) continue;
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (!ft.IsAbstract && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					{
+						object v = Activator.CreateInstance(ft, true);
+						f.SetValue(o, v);
+						if (!ft.IsGenericType) FillSerialized(v, depth + 1);
+					}
+				}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;

@@ -164,8 +164,12 @@ namespace Game.Tests.Area01
 			align.children = new[] { child };
 			align.edgeSettings = new[] { new EdgeSettings { rightOffset = 50f, bottomOffset = 30f } };
 			Screen.SetResolution(800, 600, false);
-			Loop.Run(1);
-			Assert.Equal(new Vector3(350f, -270f, 0f), child.position);
+			try
+			{
+				Loop.Run(1);
+				Assert.Equal(new Vector3(350f, -270f, 0f), child.position);
+			}
+			finally { Screen.SetResolution(1280, 720, false); }
 		}
 
 		[Fact]

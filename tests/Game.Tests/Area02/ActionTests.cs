@@ -308,5 +308,22 @@ namespace Game.Tests.Area02
 			Loop.RunSeconds (0.6f);
 			Near (0f, gold.GetFloat ("_Glow"));
 		}
+
+		[Fact]
+		public void J13_ManagedSoundActionActivatesAndPlays ()
+		{
+			Engine ();
+			GameObject g = new GameObject ("Birds");
+			ManagedSound ms = g.AddComponent<ManagedSound> ();
+			g.SetActive (false);
+			ActionSYSAZAManagedSound a = Act<ActionSYSAZAManagedSound> ();
+			a.managedSound = ms;
+			a.messageToSend = ActionSYSAZAManagedSound.MessageToSend.Play;
+			Cutscene c = RunList (a);
+			Assert.True (g.activeSelf);
+			Assert.False (Logged ("has no receiver"));
+			Loop.RunSeconds (0.5f);
+			Assert.False (c.AreActionsRunning ());
+		}
 	}
 }

@@ -240,6 +240,18 @@ namespace Game.Tests.Area02
 			Assert.True (Vector3.Angle (sf.transform.forward, target.position - sf.transform.position) < 3f);
 			Near (new Vector3 (1f, 7f, 3f), fc.transform.position);
 			Near (new Vector3 (0f, 1f, 20f), pat.transform.position);
+			GameObject kart = new GameObject ("Kart");
+			kart.SetActive (false);
+			Player driver = kart.AddComponent<Player> ();
+			GameObject c = new GameObject ("Camera");
+			c.transform.SetParent (kart.transform, false);
+			FirstPersonCamera kartCam = c.AddComponent<FirstPersonCamera> ();
+			kart.AddComponent<ACPlayerSmoothFollow> ().target = target;
+			kart.SetActive (true);
+			Loop.RunSeconds (5f);
+			Near (new Vector3 (0f, 5f, 10f), kart.transform.position, 0.1f);
+			Near (Mathf.Atan2 (5f, 10f) * Mathf.Rad2Deg, kartCam.rotationY, 1f);
+			Near (0f, Mathf.DeltaAngle (0f, kart.transform.eulerAngles.y), 1f);
 		}
 
 		[Fact]

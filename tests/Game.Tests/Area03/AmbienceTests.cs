@@ -55,5 +55,25 @@ namespace Game.Tests.Area03
 			Loop.Run(2);
 			Assert.Equal(0.5f, ms.externalVolumeFactor, 3);
 		}
+
+		[Fact]
+		public void J21_StoryEventStopsAndHidesListedSounds()
+		{
+			Cam(Vector3.zero);
+			ManagedSound boss = Sound("bossTheme"), other = Sound("wind");
+			boss.Play();
+			ManagedSoundDisabler d = Off("Disabler").AddComponent<ManagedSoundDisabler>();
+			d.disablers = new[] { new NarrativeSoundDisabler { narrativeEvent = NarrativeEvents.BossBattle, sounds = new[] { boss } } };
+			d.gameObject.SetActive(true);
+			Loop.Run(2);
+			Events.instance.Raise(new NarrativeEvent(NarrativeEvents.EndLevel, Vector3.zero));
+			Assert.True(boss.gameObject.activeSelf);
+			Events.instance.Raise(new NarrativeEvent(NarrativeEvents.BossBattle, Vector3.zero));
+			Assert.False(boss.gameObject.activeSelf);
+			Assert.False(boss.source.isPlaying);
+			Assert.True(other.gameObject.activeSelf);
+			Object.Destroy(d.gameObject);
+			Loop.Run(1);
+		}
 	}
 }

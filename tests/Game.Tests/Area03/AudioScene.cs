@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Game.Tests.Area03
 {
 	// What a sound scene is built from: the main camera, the mixer, managed sounds and sources; the log is kept.
-	public abstract partial class AudioScene : Scene
+	public abstract class AudioScene : Scene
 	{
 		protected readonly List<string> logs = new List<string>();
 
@@ -27,6 +27,45 @@ namespace Game.Tests.Area03
 			go.SetActive(false);
 			if (parent != null) go.transform.SetParent(parent, false);
 			return go;
+		}
+
+		// A looped ManagedSound with its AudioSource, as authored in a scene (not playing on awake).
+		protected static ManagedSound Sound(string name, Transform parent = null, bool looped = true)
+		{
+			GameObject go = Off(name, parent);
+			go.AddComponent<AudioSource>();
+			ManagedSound ms = go.AddComponent<ManagedSound>();
+			ms.audioClipNames = new List<string> { name };
+			ms.movementClipNames = new List<string>();
+			ms.watchList = new List<ManagedSound>();
+			ms.collideTriggerObjects = new List<GameObject>();
+			ms.moveToLocations = new Transform[0];
+			ms.playOnAwake = false;
+			ms.looped = looped;
+			go.SetActive(true);
+			return ms;
+		}
+
+		protected static SoundMixer Mixer()
+		{
+			GameObject go = new GameObject("SoundMixer");
+			go.tag = "SoundMixer";
+			return go.AddComponent<SoundMixer>();
+		}
+
+		protected static VariableGain Gain(string name, VariableGain.SoundType type, float tone = 0f)
+		{
+			GameObject go = Off(name);
+			AudioSource s = go.AddComponent<AudioSource>();
+			s.playOnAwake = false;
+			s.clip = Resources.Load<AudioClip>(name);
+			s.loop = true;
+			if (tone != 0f) go.AddComponent<Tone>().level = tone;
+			VariableGain vg = go.AddComponent<VariableGain>();
+			vg.soundType = type;
+			vg.objectName = name;
+			go.SetActive(true);
+			return vg;
 		}
 
 		protected static AudioSource Source(string name, string clip = null, bool loop = true)

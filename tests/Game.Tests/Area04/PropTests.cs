@@ -76,7 +76,7 @@ namespace Game.Tests.Area04
 		public void J14_LighthouseRotatesWhileOnAndDims()
 		{
 			GameObject go = new GameObject("Lighthouse");
-			MeshRenderer r = new GameObject("Beam").AddComponent<MeshRenderer>();
+			MeshRenderer r = go.AddComponent<MeshRenderer>();
 			Mat(r).SetColor("_TintColor", Color.white);
 			go.SetActive(false);
 			LighthouseRotateLight l = go.AddComponent<LighthouseRotateLight>();
@@ -113,8 +113,7 @@ namespace Game.Tests.Area04
 			rb.reflectionFadeInSeconds = 1f;
 			rb.TurnOn();
 			Loop.RunSeconds(0.5f);
-			float mid = rm.GetColor("_echoRGBA").a;
-			Assert.InRange(mid, 0.1f, 0.25f);
+			Assert.InRange(rm.GetColor("_echoRGBA").a, 0.1f, 0.25f);
 			Loop.RunSeconds(0.6f);
 			Assert.Equal(0.26f, rm.GetColor("_echoRGBA").a, 4);
 			rb.Dim();
@@ -125,9 +124,8 @@ namespace Game.Tests.Area04
 		[Fact]
 		public void J9_UnderwaterSphereSetsSharedAmplitude()
 		{
-			GameObject go = new GameObject("Sphere");
-			Material m = Mat(go.AddComponent<MeshRenderer>());
-			ControlUnderwaterSphere s = go.AddComponent<ControlUnderwaterSphere>();
+			ControlUnderwaterSphere s = Make<ControlUnderwaterSphere>();
+			Material m = Mat(s.gameObject.AddComponent<MeshRenderer>());
 			s.BigWaves();
 			Assert.Equal(1f, m.GetFloat("_Amplitude"));
 			s.LittleWaves();

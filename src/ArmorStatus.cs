@@ -1,0 +1,7 @@
+// Whether the knight wears his armour.
+public enum ArmorStatus
+{
+	Off,
+	On,
+	Armored = On
+}

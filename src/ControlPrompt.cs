@@ -1,0 +1,8 @@
+// The controls a tutor can prompt for.
+public enum ControlPrompt
+{
+	Move,
+	Jump,
+	Duck,
+	Attack
+}

@@ -1,0 +1,8 @@
+// What the boss dragon is doing.
+public enum DragonState
+{
+	Idle,
+	AnimatingIn,
+	AnimatingOut,
+	Attacking
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Something a poison projectile can poison.
+public interface IPoison
+{
+	void Poison(GameObject instigator);
+}

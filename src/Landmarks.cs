@@ -1,0 +1,6 @@
+// Named places a landmark transform can stand for.
+public enum Landmarks
+{
+	Proclus,
+	Ransom
+}

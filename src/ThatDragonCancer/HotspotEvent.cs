@@ -1,0 +1,4 @@
+namespace ThatDragonCancer
+{
+	public delegate void HotspotEvent(object sender, System.EventArgs e);
+}

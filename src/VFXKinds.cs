@@ -1,0 +1,6 @@
+// The hit effects VfxManager can spawn.
+public enum VFX
+{
+	Spark,
+	ArmorExplode
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Area08.ParkActors;
+
+namespace Game.Tests.Area08
+{
+	public class DogCameraTests : ParkScene
+	{
+		JalmeraAndDogCamera Rig(out AC.Player player, out Animator head)
+		{
+			Add<AC.PlayerInput>("GameEngine").tag = "GameEngine";
+			player = Add<AC.Player>("Player");
+			player.tag = "Player";
+			GameObject cam = new GameObject("FPCam") { tag = "FirstPersonCamera" };
+			cam.AddComponent<AC.FirstPersonCamera>();
+			GameObject go = Off("DogCamera");
+			JalmeraAndDogCamera rig = go.AddComponent<JalmeraAndDogCamera>();
+			rig.fastBloom = go.AddComponent<FastBloom>();
+			rig.fastBloom.intensity = 0.5f;
+			rig.amplifyColor = go.AddComponent<AmplifyColorEffect>();
+			rig.dogLut = new Texture2D(4, 4);
+			rig.headTurnAnimator = head = Add<Animator>("Dog");
+			rig.cameraTrick1Path = Add<BezierPath>("Trick1Path");
+			for (int i = 0; i < 2; i++)
+			{
+				Transform p = new GameObject("P" + i).transform;
+				p.position = new Vector3(4 * i, 0, 0);
+				rig.cameraTrick1Path.points.Add(p);
+			}
+			rig.cutsceneTreatFallOff = Cut("FallOff");
+			rig.cutsceneTreatWarning = Cut("Warning");
+			go.SetActive(true);
+			return rig;
+		}
+
+		[Fact]
+		public void J7_LookingRightTurnsTheDanceAndMovesThePlayerAlongTheTrickPath()
+		{
+			AC.Player player;
+			Animator head;
+			JalmeraAndDogCamera rig = Rig(out player, out head);
+			rig.WatchTrick1Camera();
+			Loop.Run(1);
+			Assert.Equal(2f, player.transform.position.x, 1);
+			Input.SetAxis("Mouse X", 1f);
+			Loop.RunSeconds(0.25f);
+			Assert.Equal(0.75f, rig.currentTurn, 2);
+			Assert.Equal(1f, player.transform.position.x, 1);
+			Assert.True(head.GetFloat("random") > 0.1f, "head " + head.GetFloat("random"));
+			rig.DogDoneTrick();
+			Input.SetAxis("Mouse X", 0f);
+			Loop.RunSeconds(2f);
+			Assert.Equal(0f, head.GetFloat("random"), 1);
+		}
+
+		[Fact]
+		public void J7_BalancingTheTreatWarnsPastAQuarterAndDropsItAtTheEdge()
+		{
+			AC.Player player;
+			Animator head;
+			JalmeraAndDogCamera rig = Rig(out player, out head);
+			rig.minLeanOnSpeed = rig.maxLeanOnSpeed = 0f;
+			rig.WatchTrick2Camera();
+			Input.SetAxis("Mouse X", 1f);
+			Loop.RunSeconds(0.3f);
+			Assert.True(Logged("ran Warning"));
+			Assert.False(Logged("Treat Fell off"));
+			Loop.RunSeconds(0.25f);
+			Assert.True(Logged("Treat Fell off"));
+			Assert.True(Logged("ran FallOff"));
+			Assert.InRange(rig.currentTurn, 0.5f, 0.55f);
+		}
+
+		[Fact]
+		public void J7_HaloPulsesTheBloomAndDogVisionBlendsTheLut()
+		{
+			AC.Player player;
+			Animator head;
+			JalmeraAndDogCamera rig = Rig(out player, out head);
+			rig.DogHalo();
+			Loop.RunSeconds(0.5f);
+			Assert.Equal(1.9f, rig.fastBloom.intensity, 1);
+			rig.DogHalo();
+			Loop.RunSeconds(0.55f);
+			Assert.Equal(0.5f, rig.fastBloom.intensity, 2);
+			rig.TurnDogVisionOn();
+			Assert.Same(rig.dogLut, rig.amplifyColor.LutBlendTexture);
+			Loop.RunSeconds(1.05f);
+			Assert.Equal(0.75f, rig.amplifyColor.BlendAmount, 3);
+			rig.TurnDogVisionOff();
+			Loop.RunSeconds(1.05f);
+			Assert.Equal(0f, rig.amplifyColor.BlendAmount, 3);
+		}
+	}
+}

@@ -1,0 +1,125 @@
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Area08.ParkActors;
+
+namespace Game.Tests.Area08
+{
+	public class DogTests : ParkScene
+	{
+		JalmeraAndDogInteraction Couch(out Animator jalmera, out Animator dog)
+		{
+			GameObject go = Off("DogPlay");
+			JalmeraAndDogInteraction play = go.AddComponent<JalmeraAndDogInteraction>();
+			play.jalmeraAnim = jalmera = Add<Animator>("Jalmera");
+			play.dogAnim = dog = Add<Animator>("Dog");
+			play.enableDogMainActions = Cut("EnableMain");
+			play.disableDogMainActions = Cut("DisableMain");
+			play.enableDogStandUp = Cut("EnableStandUp");
+			play.enableDogLayingAction = Cut("EnableLaying");
+			go.SetActive(true);
+			return play;
+		}
+
+		[Fact]
+		public void J4_LeanInThatFitsTheNeedGetsPettedThenJalmeraIsHappyAndPicksANewNeed()
+		{
+			Animator jalmera, dog;
+			JalmeraAndDogInteraction play = Couch(out jalmera, out dog);
+			play.EnableDog(1);
+			Assert.Equal(1, jalmera.GetInteger("Idle"));
+			Assert.True(Logged("jalmera just decided his need: " + play.joelsNeed));
+			bool lay = play.joelsNeed == JalmeraAndDogInteraction.JoelsNeed.LAY_AND_PET || play.joelsNeed == JalmeraAndDogInteraction.JoelsNeed.LAY_AND_LICK;
+			Assert.True(lay ? jalmera.GetBool("CouchPat") : jalmera.GetInteger("Want") >= 1);
+			Loop.RunSeconds(1.6f);
+			Assert.Equal(0, jalmera.GetInteger("Want"));
+			play.joelsNeed = JalmeraAndDogInteraction.JoelsNeed.STAND_AND_PET;
+			play.DogStandActionChoice();
+			Loop.Run(3);
+			Assert.Equal(6, dog.GetInteger("Standing"));
+			Assert.Equal(1, jalmera.GetInteger("Pet"));
+			Assert.True(Logged("ran DisableMain"));
+			Loop.RunSeconds(7.1f);
+			Assert.Equal(0, jalmera.GetInteger("Pet"));
+			Assert.True(jalmera.GetBool("Clapping") || jalmera.GetBool("More"));
+			Assert.InRange(dog.GetInteger("Standing"), 0, 11);
+			Logs.Clear();
+			Loop.RunSeconds(4.1f);
+			Assert.True(Logged("jalmera just decided his need"));
+			Assert.NotEqual(JalmeraAndDogInteraction.JoelsNeed.STAND_AND_PET, play.joelsNeed);
+		}
+
+		[Fact]
+		public void J4_SittingWhenJalmeraWantsTheCouchGetsANoAndLayingEventsMoveJalmera()
+		{
+			Animator jalmera, dog;
+			JalmeraAndDogInteraction play = Couch(out jalmera, out dog);
+			DogAnimationEventsHandler events = dog.gameObject.AddComponent<DogAnimationEventsHandler>();
+			events.animatorController = play;
+			play.EnableDog(1);
+			play.joelsNeed = JalmeraAndDogInteraction.JoelsNeed.LAY_AND_PET;
+			Loop.RunSeconds(1.6f);
+			play.DogSit();
+			Loop.RunSeconds(0.6f);
+			Assert.Equal(1, dog.GetInteger("Sitting"));
+			Assert.True(Logged("comparing Jalmera's need"));
+			Assert.False(jalmera.GetBool("No"));
+			Loop.RunSeconds(2.1f);
+			Assert.True(jalmera.GetBool("No"));
+			events.SendMessage("DogIsLaying");
+			Loop.Run(1);
+			Assert.Equal(0, jalmera.GetInteger("Idle"));
+			events.SendMessage("DogIsStanding");
+			Loop.Run(1);
+			Assert.Equal(1, jalmera.GetInteger("Idle"));
+		}
+
+		[Fact]
+		public void J4_WaitingDogPlaysIdleActions()
+		{
+			Animator jalmera, dog;
+			JalmeraAndDogInteraction play = Couch(out jalmera, out dog);
+			play.EnableDog(1);
+			Loop.RunSeconds(2.1f);
+			int s = dog.GetInteger("Standing");
+			Assert.True((s >= 2 && s <= 5) || (s >= 8 && s <= 11), "standing " + s);
+			Assert.True(Logged("ran EnableMain"));
+		}
+
+		DogSoundController Sounds()
+		{
+			MainCamera(Vector3.zero);
+			DogSoundController c = Add<DogSoundController>("DogSounds");
+			c.dogPant = Sound("Pant"); c.dogChew = Sound("Chew"); c.dogExcited = Sound("Excited"); c.dogWild = Sound("Wild"); c.dogBark = Sound("Bark");
+			foreach (ManagedSound m in new[] { c.dogPant, c.dogChew, c.dogExcited, c.dogWild }) m.source.loop = true;
+			c.dogEnabled = true;
+			return c;
+		}
+
+		[Fact]
+		public void J6_EachDogStateFadesTheOthersOutAndLocksChangesForTheTransition()
+		{
+			DogSoundController c = Sounds();
+			DogAnimationEventsHandler events = Add<DogAnimationEventsHandler>("Dog");
+			events.dogSoundController = c;
+			events.DogPantSound();
+			Loop.RunSeconds(0.2f);
+			Assert.Equal(DogSoundController.DogState.PANT, c.dogState);
+			Assert.True(c.dogPant.source.isPlaying);
+			events.DogChewSound();
+			Assert.Equal(DogSoundController.DogState.PANT, c.dogState);
+			Loop.RunSeconds(0.4f);
+			events.DogChewSound();
+			Assert.Equal(DogSoundController.DogState.CHEW, c.dogState);
+			Loop.RunSeconds(1f);
+			Assert.True(c.dogChew.source.isPlaying);
+			Assert.False(c.dogPant.source.isPlaying);
+			c.DogBarkSound();
+			Assert.Equal(DogSoundController.DogState.BARKING, c.dogState);
+			Loop.RunSeconds(0.1f);
+			Assert.True(c.dogBark.source.isPlaying);
+			c.dogEnabled = false;
+			events.DogWildSound();
+			Assert.Equal(DogSoundController.DogState.BARKING, c.dogState);
+		}
+	}
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Area08
+{
+	public class DuckCameraTests : ParkScene
+	{
+		[Fact]
+		public void J3_DuckCameraTurnsOnOrbitsTheDuckAndPushingPastTheEdgeTurnsIt()
+		{
+			Add<AC.PlayerInput>("GameEngine");
+			GameObject p = Off("Player");
+			AC.Player player = p.AddComponent<AC.Player>();
+			player.lookAtTargetOnMove = true;
+			GuideDuck guide = p.AddComponent<GuideDuck>();
+			guide.enabled = false;
+			SYSAZAMoveable mv = p.AddComponent<SYSAZAMoveable>();
+			mv.enabled = false;
+			DuckCameraControl control = p.AddComponent<DuckCameraControl>();
+			GameObject cam = Off("FPCam", p.transform);
+			cam.tag = "FirstPersonCamera";
+			cam.transform.localPosition = new Vector3(0, 1.6f, 0);
+			AC.FirstPersonCamera fp = cam.AddComponent<AC.FirstPersonCamera>();
+			fp.height = 1.6f;
+			HeadBob bob = cam.AddComponent<HeadBob>();
+			bob.enabled = false;
+			GameObject d = Off("Duck");
+			d.tag = "Duck";
+			d.transform.position = new Vector3(0, 0, 5);
+			d.AddComponent<Rigidbody>().isKinematic = true;
+			Animator anim = Add<Animator>("Model", d.transform);
+			Transform camTarget = Add<Transform>("CamTarget", d.transform);
+			DuckBehaviour duck = d.AddComponent<DuckBehaviour>();
+			duck.duckTarget = new GameObject("DuckTarget").transform;
+			duck.jalmeraTransform = new GameObject("Jalmera").transform;
+			duck.jalmeraTransform.position = new Vector3(2, 0, 0);
+			d.SetActive(true);
+			cam.SetActive(true);
+			p.SetActive(true);
+			Loop.Run(1);
+			control.TurnOn();
+			Assert.Equal(Vector3.zero, cam.transform.localPosition);
+			Assert.Equal(0f, fp.height);
+			Assert.False(bob.enabled);
+			Assert.True(guide.enabled);
+			Assert.False(mv.allowRoll);
+			Assert.True(mv.freezeY);
+			Assert.Equal(-12f, fp.minY);
+			Assert.Equal(20f, fp.maxY);
+			guide.EnableFollow();
+			Assert.False(player.lookAtTargetOnMove);
+			Assert.Same(guide, duck.duckCamera);
+			Loop.RunSeconds(3f);
+			Assert.InRange(guide.camX, 17f, 25f);
+			Assert.Equal(4f, guide.camY, 1);
+			Assert.True(Vector3.Distance(guide.targetPos, p.transform.position) < 0.05f);
+			Assert.False(guide.isRotating);
+			float yaw = d.transform.eulerAngles.y;
+			Input.SetAxis("Mouse X", 1f);
+			Loop.RunSeconds(1f);
+			Assert.Equal(40f, guide.camX, 0);
+			Assert.True(guide.isRotating);
+			Assert.True(d.transform.eulerAngles.y > yaw + 5f);
+			Assert.Equal(1f, duck.lookLeftRight);
+			Input.SetAxis("Mouse X", 0f);
+			guide.ZoomOn();
+			Assert.Equal(new Vector3(2, 0, 0), duck.duckTarget.position);
+			Assert.True(guide.zoomed);
+			guide.ZoomOff();
+			Assert.Equal(d.transform.position + d.transform.forward * 0.5f, duck.duckTarget.position);
+			Events.instance.Raise(new SYSAZA.Menu.BeforeLoadLevelEvent());
+			Assert.True(player.lookAtTargetOnMove);
+			player.lookAtTargetOnMove = false;
+			control.TurnOff();
+			Assert.False(guide.enabled);
+			Assert.True(player.lookAtTargetOnMove);
+			Assert.True(bob.enabled && mv.allowRoll && !mv.freezeY);
+			Assert.Equal(-89f, fp.minY);
+			Assert.Equal(89f, fp.maxY);
+		}
+	}
+}

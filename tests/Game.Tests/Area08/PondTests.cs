@@ -1,0 +1,209 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Area08
+{
+	public class PondTests : ParkScene
+	{
+		GuideDuck guide;
+		DuckBehaviour duck;
+		Animator anim;
+		BreadDrop drop;
+
+		// The pond as the scene joins it: an orbit camera, the duck with its animated model, one bread bag of pieces.
+		void Pond(int pieces)
+		{
+			GameObject fp = new GameObject("FPCam") { tag = "FirstPersonCamera" };
+			fp.AddComponent<AC.FirstPersonCamera>();
+			guide = Add<GuideDuck>("GuideDuck");
+			GameObject d = Off("Duck");
+			d.tag = "Duck";
+			Rigidbody rb = d.AddComponent<Rigidbody>();
+			rb.useGravity = false;
+			rb.drag = 2f;
+			anim = Add<Animator>("Model", d.transform);
+			Add<Transform>("CamTarget", d.transform);
+			duck = d.AddComponent<DuckBehaviour>();
+			duck.duckTarget = new GameObject("DuckTarget").transform;
+			duck.duckCamera = guide;
+			GameObject bag = Off("BreadDrop");
+			drop = bag.AddComponent<BreadDrop>();
+			drop.waitToDrop = 0.5f;
+			drop.dropSpot = new GameObject("DropSpot").transform;
+			drop.dropSpot.position = new Vector3(0, 0, 2);
+			drop.breadPieces = new DuckBreadEat[pieces];
+			for (int i = 0; i < pieces; i++) drop.breadPieces[i] = Piece("Bread" + i);
+			d.SetActive(true);
+			bag.SetActive(true);
+		}
+
+		DuckBreadEat Piece(string name)
+		{
+			GameObject p = new GameObject(name) { tag = "Bread" };
+			Rigidbody rb = p.AddComponent<Rigidbody>();
+			rb.isKinematic = true;
+			rb.useGravity = false;
+			p.AddComponent<SphereCollider>().radius = 0.05f;
+			p.AddComponent<MeshRenderer>();
+			DuckBreadEat bread = p.AddComponent<DuckBreadEat>();
+			bread.swimToHotspot = Add<AC.Hotspot>(name + "Swim", p.transform);
+			bread.eatHotspot = Add<AC.Hotspot>(name + "Eat", p.transform);
+			bread.eatTrigger = Add<SphereCollider>(name + "Trigger", p.transform).gameObject.AddComponent<AC.AC_Trigger>();
+			return bread;
+		}
+
+		[Fact]
+		public void J1_DuckSwimsToDroppedBreadEatsItAndGoesIdle()
+		{
+			Pond(2);
+			DuckBreadEat bread = drop.breadPieces[0];
+			Assert.False(bread.gameObject.activeSelf);
+			Loop.RunSeconds(0.6f);
+			Assert.True(bread.gameObject.activeSelf);
+			Assert.Equal(2f, bread.transform.position.z);
+			Assert.Equal(1, drop.currentDropBreadIndex);
+			bread.GetComponent<Rigidbody>().isKinematic = true;
+			bread.transform.position = new Vector3(0, 0, 2);
+			bread.SwimToBread();
+			Assert.Equal(new Vector3(0, 0, 1.6f), duck.duckTarget.position);
+			Loop.RunSeconds(0.5f);
+			Assert.True(duck.isSwimming);
+			Assert.True(anim.GetFloat("speed") > 0f);
+			Loop.RunSeconds(8f);
+			Assert.InRange(duck.transform.position.z, 0.8f, 1.6f);
+			bread.eatHotspot.TurnOff();
+			bread.TargetThisBread();
+			Assert.Equal(new Vector3(0, 0, 2), duck.duckTarget.position);
+			duck.EnterEatMode();
+			Assert.False(guide.canMoveCamera);
+			for (int i = 0; i < 600 && duck.duckMode != DuckBehaviour.DuckMode.EAT; i++) Loop.Run(1);
+			Assert.Equal(DuckBehaviour.DuckMode.EAT, duck.duckMode);
+			Assert.Equal(1, anim.GetInteger("eating"));
+			Assert.True(anim.GetBool("Eat"));
+			Assert.True(Logged("Duck Eat"));
+			Loop.RunSeconds(2.05f);
+			Assert.Equal(0, anim.GetInteger("eating"));
+			Loop.RunSeconds(1f);
+			Assert.Equal(DuckBehaviour.DuckMode.EXIT_EAT, duck.duckMode);
+			for (int i = 0; i < 600 && duck.duckMode != DuckBehaviour.DuckMode.IDLE; i++) Loop.Run(1);
+			Assert.Equal(DuckBehaviour.DuckMode.IDLE, duck.duckMode);
+			Assert.True(bread.eatHotspot.IsOn());
+		}
+
+		[Fact]
+		public void J1_MouthEatsBreadThenNextPieceDrops()
+		{
+			Pond(2);
+			Loop.RunSeconds(0.6f);
+			DuckBreadEat bread = drop.breadPieces[0];
+			SphereCollider mouth = Add<SphereCollider>("Mouth", duck.transform);
+			DuckMouth dm = mouth.gameObject.AddComponent<DuckMouth>();
+			dm.breadDrop = drop;
+			dm.duckBehaviour = duck;
+			bread.objectsThatCanEatMe = new System.Collections.Generic.List<GameObject> { mouth.gameObject };
+			bread.SendMessage("OnTriggerEnter", mouth);
+			dm.SendMessage("OnTriggerEnter", bread.GetComponent<Collider>());
+			Assert.False(bread.gameObject.activeSelf);
+			Assert.False(bread.eatHotspot.IsOn());
+			Assert.Equal(0, drop.eatenID);
+			Loop.RunSeconds(0.3f);
+			Assert.True(duck.eatWhileIdle);
+			Loop.RunSeconds(0.3f);
+			Assert.Equal(DuckBehaviour.DuckMode.IDLE, duck.duckMode);
+			Assert.True(Logged("Collider interact: Mouth"));
+			Assert.True(drop.breadPieces[1].gameObject.activeSelf);
+			Assert.Equal(2, drop.currentDropBreadIndex);
+		}
+
+		[Fact]
+		public void J1_JalmeraThrowsACopyAlongTheViewAndTheSecondThrowIsEaten()
+		{
+			Pond(1);
+			Camera cam = MainCamera(new Vector3(0, 1, -1));
+			DuckBreadEat held = Piece("Held");
+			held.breadDrop = drop;
+			PositionAtTarget hand = held.gameObject.AddComponent<PositionAtTarget>();
+			foreach (Component h in new Component[] { held.swimToHotspot, held.eatHotspot, held.eatTrigger }) h.gameObject.AddComponent<PositionAtTarget>();
+			AC.Cutscene onThrow = Add<AC.Cutscene>("OnThrow");
+			held.cutsceneOnThrow = onThrow;
+			JalmeraPondBehavior jalmera = Add<Animator>("Jalmera").gameObject.AddComponent<JalmeraPondBehavior>();
+			jalmera.breadJalmeraThrows = held.gameObject;
+			held.jalmera = jalmera;
+			DuckEatsJalmeraBread auto = duck.gameObject.AddComponent<DuckEatsJalmeraBread>();
+			auto.duck = duck;
+			auto.breadDrop = drop;
+			held.maxThrowForce = held.minThrowForce = 5f;
+			Loop.RunSeconds(0.6f);
+			jalmera.waitingForThrow = true;
+			jalmera.DuplicateAndThrow();
+			Loop.Run(2);
+			Assert.False(held.GetComponent<Renderer>().enabled);
+			Assert.Equal(2, drop.droppedPieces.Count);
+			GameObject copy = drop.droppedPieces[1];
+			Assert.Equal(1, copy.GetComponent<DuckBreadEat>().id);
+			Assert.Equal(1, drop.jalmeraDropBreadIndex);
+			Assert.True(copy.GetComponent<Rigidbody>().velocity.z > 0f);
+			Assert.False(copy.GetComponent<Collider>().isTrigger);
+			Assert.False(onThrow.AreActionsRunning() || Logged("OnThrow"));
+			Loop.RunSeconds(3.2f);
+			Assert.False(jalmera.waitingForThrow);
+			copy.transform.position = new Vector3(3, 0, 0);
+			auto.SendMessage("OnTriggerEnter", copy.GetComponent<Collider>());
+			Assert.False(anim.GetBool("Wings"));
+			held.ResetDuplicateAndThrow();
+			held.DuplicateAndThrow();
+			Loop.RunSeconds(1f);
+			GameObject second = drop.droppedPieces[2];
+			second.transform.position = new Vector3(0, 0, 2);
+			second.GetComponent<Rigidbody>().isKinematic = true;
+			auto.SendMessage("OnTriggerEnter", second.GetComponent<Collider>());
+			Loop.RunSeconds(5.1f);
+			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.SWIM_TO_BREAD, auto.duckBreadMode);
+			for (int i = 0; i < 1200 && auto.duckBreadMode != DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD; i++) { Loop.Run(1); if (i % 60 == 0) System.Console.WriteLine("DBG " + duck.transform.position + " " + duck.transform.eulerAngles + " t=" + duck.duckTarget.position + " " + duck.isSwimming + " v=" + duck.GetComponent<Rigidbody>().velocity+ " av=" + duck.GetComponent<Rigidbody>().angularVelocity); }
+			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD, auto.duckBreadMode);
+			Assert.Equal(second.transform.position, duck.duckTarget.position);
+			Assert.NotEqual(DuckBehaviour.DuckMode.IDLE, duck.duckMode);
+		}
+
+		[Fact]
+		public void J1_BreadThrownOntoTheDuckScaresItAwayForFourSeconds()
+		{
+			Pond(0);
+			DuckEatsJalmeraBread auto = duck.gameObject.AddComponent<DuckEatsJalmeraBread>();
+			auto.duck = duck;
+			auto.breadDrop = drop;
+			Loop.Run(1);
+			duck.transform.position = new Vector3(5, 0, 0);
+			DuckBreadEat thrown = Piece("Thrown");
+			thrown.transform.position = new Vector3(5.1f, 0, 0);
+			drop.JalmeraThrowBreadPiece(thrown.gameObject);
+			auto.SendMessage("OnTriggerEnter", thrown.GetComponent<Collider>());
+			Assert.True(anim.GetBool("Wings"));
+			Assert.Equal(1, anim.GetInteger("duckTail"));
+			Assert.Equal(new Vector3(2, 0, 0), duck.duckTarget.position);
+			Assert.True(Logged("duck target makes us run away"));
+			Loop.RunSeconds(4.1f);
+			Assert.Equal(new Vector3(5.1f, 0, 0), duck.duckTarget.position);
+		}
+
+		[Fact]
+		public void J1_StillDuckKeepsDoingIdleActionsAndFeedingMessageActs()
+		{
+			Pond(0);
+			FeedTheDuck feed = duck.gameObject.AddComponent<FeedTheDuck>();
+			feed.duckMouth = Add<SphereCollider>("Mouth", duck.transform);
+			feed.duckMouth.enabled = false;
+			duck.GetComponent<Rigidbody>().isKinematic = true;
+			duck.EatWhileIdle();
+			int actions = 0;
+			for (int i = 0; i < 60 * 20; i++)
+			{
+				Loop.Run(1);
+				foreach (string t in new[] { "Quack", "NibbleWater", "Wings" }) if (anim.GetBool(t)) { actions++; anim.ResetTrigger(t); }
+			}
+			Assert.True(actions >= 3, "idle actions: " + actions);
+			feed.SendMessage("DuckEat");
+			Assert.True(feed.duckMouth.enabled);
+		}
+	}
+}

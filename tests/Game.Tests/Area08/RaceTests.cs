@@ -1,0 +1,181 @@
+using DG.Tweening;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Area08.ParkActors;
+
+namespace Game.Tests.Area08
+{
+	public class RaceTests : ParkScene
+	{
+		RaceManager race;
+		GoKart kart;
+		Material on;
+
+		// A square track of four checkpoints facing along it, the stoplight, the HUD and the kart.
+		void Track()
+		{
+			Rig(new Vector3(0, 0, -3));
+			GameObject rm = Off("RaceManager");
+			race = rm.AddComponent<RaceManager>();
+			race.totalLaps = 2;
+			race.gui = Hud();
+			foreach (System.Reflection.FieldInfo f in typeof(RaceManager).GetFields())
+				if (f.FieldType == typeof(AC.Cutscene)) f.SetValue(race, Cut(f.Name));
+			Vector3[] at = { new Vector3(0, 0, 0), new Vector3(0, 0, 20), new Vector3(20, 0, 20), new Vector3(20, 0, 0) };
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject cp = Off("Checkpoint" + i);
+				cp.tag = "Checkpoint";
+				cp.transform.position = at[i];
+				cp.transform.rotation = Quaternion.LookRotation(at[(i + 1) % 4] - at[i]);
+				cp.transform.localScale = new Vector3(4, 1, 1);
+				cp.AddComponent<BoxCollider>().isTrigger = true;
+				RaceGemGenerator g = cp.AddComponent<RaceGemGenerator>();
+				g.gemPrefabs = new GameObject[0];
+				g.animalPrefabs = new GameObject[0];
+				g.gemSlots = new float[0];
+				cp.SetActive(true);
+				race.checkpoints.Add(g);
+			}
+			RaceStoplight light = Add<RaceStoplight>("Stoplight");
+			light.target = light.gameObject.AddComponent<MeshRenderer>();
+			light.materialLightOff = new Material(Shader.Find("Off")) { name = "Off" };
+			light.materialLightOn = on = new Material(Shader.Find("On")) { name = "On" };
+			light.target.materials = new[] { light.materialLightOff, light.materialLightOff, light.materialLightOff, light.materialLightOff };
+			light.secondsBetweenLights = 1f;
+			race.stopLight = light;
+
+			GameObject k = Off("Wagon");
+			k.tag = "Wagon";
+			k.transform.position = new Vector3(1, 0, -2);
+			Rigidbody rb = k.AddComponent<Rigidbody>();
+			rb.isKinematic = true;
+			k.AddComponent<CapsuleCollider>();
+			race.goKart = kart = k.AddComponent<GoKart>();
+			kart.frontAxle = Add<Transform>("Axle", k.transform);
+			foreach (string w in new[] { "frontWheelLeftCollider", "frontWheelRightCollider", "backWheelLeftCollider", "backWheelRightCollider" })
+				typeof(GoKart).GetField(w).SetValue(kart, Add<WheelCollider>(w, k.transform));
+			kart.cameraMountPivot = Add<Transform>("CamPivot", Add<Transform>("CamMount", k.transform));
+			kart.points = Add<TMPro.TextMeshPro>("Points", k.transform);
+			kart.wagonBody = Add<Transform>("Body", k.transform);
+			kart.amy = Add<Animator>("Amy", k.transform);
+			kart.jalmera = Add<Animator>("JalmeraKart", k.transform);
+			kart.wagon = Add<Animator>("WagonAnim", k.transform);
+			kart.bananaDropPoint = Add<Transform>("BananaDrop", k.transform);
+			GameObject shelf = Off("Prefabs");
+			GameObject peel = new GameObject("BananaPeel") { tag = "Banana" };
+			peel.transform.SetParent(shelf.transform);
+			peel.AddComponent<Rigidbody>().isKinematic = true;
+			peel.AddComponent<SphereCollider>().enabled = false;
+			kart.bananaPeelPrefab = peel;
+			kart.enabled = false;
+			k.SetActive(true);
+			rm.SetActive(true);
+			Loop.Run(1);
+		}
+
+		bool Lit(int slot) { return race.stopLight.target.materials[slot].name.StartsWith("On"); }
+
+		void Pass(int i) { kart.OnTriggerEnter(race.checkpoints[i].GetComponent<Collider>()); }
+
+		[Fact]
+		public void J9_StoplightStartsTheRaceAndTheKartFollowsThePathToTheFinish()
+		{
+			Track();
+			race.StartRace();
+			Assert.True(Lit(3) && !Lit(2));
+			Loop.Run(1);
+			Assert.True(Logged("ran cutsceneReady"));
+			Loop.RunSeconds(1f);
+			Assert.True(Lit(2) && !Lit(3));
+			Assert.True(Logged("ran cutsceneSet"));
+			Loop.RunSeconds(1.05f);
+			Assert.True(Lit(1));
+			Assert.True(race.isRacing);
+			Assert.Equal(1, race.currentLap);
+			Assert.True(race.checkpoints[0].isActive);
+			Assert.True(race.gui.label1st.enabled);
+			kart.Ignition();
+			kart.CarMode();
+			Assert.Equal(1f, kart.wagon.GetFloat("Car"));
+			kart.Ready();
+			GameObject path = GameObject.Find("DOPath");
+			Assert.NotNull(path);
+			kart.Go();
+			Loop.RunSeconds(1f);
+			Assert.True(Logged("Do Ready"));
+			Assert.Equal(0.5f, kart.transform.localScale.x, 2);
+			Vector3 start = kart.transform.position;
+			Loop.RunSeconds(3f);
+			Assert.True(kart.currentTrackTime > 2.5f);
+			Assert.True(kart.transform.position.z > start.z + 3f);
+			Assert.InRange(kart.transform.position.x, -3f, 3f);
+			Input.SetAxis("CursorHorizontal", 1f);
+			Loop.RunSeconds(1f);
+			Assert.True(kart.amy.GetFloat("leanLeftRight") > 0.5f);
+			Assert.True(kart.steeringBallAim.x > 0f);
+			Input.SetAxis("CursorHorizontal", 0f);
+			Pass(0); Pass(1); Pass(2); Pass(3);
+			Assert.Equal(2, race.currentLap);
+			Assert.True(race.gui.lap2.enabled);
+			Assert.True(Logged("ran cutsceneFinalLap"));
+			Pass(0); Pass(1); Pass(2); Pass(3);
+			Assert.Equal(3, race.currentLap);
+			Pass(0);
+			Assert.False(race.steeringEnabled);
+			Assert.True(Logged("ran cutsceneFinishLine"));
+			Assert.False(race.checkpoints[2].isActive);
+			Assert.True(race.gui.star.flag.enabled);
+			Loop.RunSeconds(1f);
+			Assert.Equal(20f, kart.fastestTrackTime);
+			Pass(1); Pass(2); Pass(3); Pass(0);
+			Assert.True(Logged("ran cutsceneFinishLineClose"));
+			Assert.False(race.isRacing);
+			Loop.RunSeconds(2.6f);
+			Assert.False(race.gui.label1st.enabled);
+		}
+
+		[Fact]
+		public void J9_GemsScoreBananasSpinAndFacingBackwardsIsWrongWay()
+		{
+			Track();
+			race.StartRace();
+			Loop.RunSeconds(2.1f);
+			kart.Ignition();
+			kart.Ready();
+			kart.Go();
+			Loop.RunSeconds(1f);
+			race.CollectGem(null);
+			int pts = int.Parse(kart.points.text);
+			Assert.InRange(pts, 1000, 9000);
+			Assert.Equal(0, pts % 1000);
+			Loop.RunSeconds(1.1f);
+			Assert.Equal(0f, kart.points.color.a, 2);
+			kart.DropBanana();
+			Loop.RunSeconds(1.1f);
+			GameObject peel = GameObject.Find("BananaPeel(Clone)");
+			Assert.NotNull(peel);
+			Assert.True(peel.GetComponent<Collider>().enabled);
+			kart.OnTriggerEnter(peel.GetComponent<Collider>());
+			Assert.False(kart.spinningOut);
+			Loop.RunSeconds(1.1f);
+			kart.OnTriggerEnter(peel.GetComponent<Collider>());
+			Assert.True(kart.spinningOut);
+			GameObject chevron = new GameObject("Chevron") { tag = "Chevron" };
+			kart.OnTriggerEnter(chevron.AddComponent<BoxCollider>());
+			Assert.Equal(kart.maxSpeedBoost, kart.speedBoost);
+			Loop.RunSeconds(0.5f);
+			Assert.True(kart.currentBoost > 0.3f);
+			kart.transform.rotation = Quaternion.LookRotation(Vector3.back);
+			kart.enabled = false;
+			race.WrongWay();
+			Assert.True(race.gui.wrongWay.enabled);
+			Assert.True(Logged("ran cutsceneWrongWay"));
+			Loop.RunSeconds(1.1f);
+			Assert.False(race.gui.wrongWay.enabled);
+			Events.instance.Raise(new RaceEndedEvent());
+			Loop.Run(1);
+			Assert.Null(GameObject.Find("BananaPeel(Clone)"));
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Area08.ParkActors;
+
+namespace Game.Tests.Area08
+{
+	public class WagonTests : ParkScene
+	{
+		[Fact]
+		public void J12_PlayerPullsTheWagonBeyondTwoUnitsAndItBrakesWhenHeStops()
+		{
+			TDCFPS fps = Rig(new Vector3(0, 0, 3));
+			Transform player = GameObject.FindWithTag("Player").transform;
+			GameObject w = Off("Wagon");
+			Rigidbody body = w.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			Wagon wagon = w.AddComponent<Wagon>();
+			wagon.frontAxle = Add<Transform>("FrontAxle", w.transform);
+			wagon.frontAxle.localPosition = new Vector3(0, 0, 0.5f);
+			foreach (string n in new[] { "frontWheelLeft", "frontWheelRight", "backWheelLeft", "backWheelRight" })
+			{
+				typeof(Wagon).GetField(n + "Collider").SetValue(wagon, Add<WheelCollider>(n + "Collider", w.transform));
+				typeof(Wagon).GetField(n).SetValue(wagon, Add<Transform>(n, Add<Transform>(n + "Steer", w.transform)));
+			}
+			GameObject s = Off("WagonSound", w.transform);
+			s.AddComponent<AudioSource>();
+			ManagedSound rolling = s.AddComponent<ManagedSound>();
+			rolling.audioClipNames = new System.Collections.Generic.List<string> { "Roll" };
+			rolling.movementClipNames = new System.Collections.Generic.List<string>();
+			rolling.playOnAwake = false;
+			WagonSound sound = s.AddComponent<WagonSound>();
+			s.SetActive(true);
+			Rigidbody handleBody = Add<Rigidbody>("Handle");
+			handleBody.transform.position = new Vector3(0, 1, 1);
+			WagonPull handle = handleBody.gameObject.AddComponent<WagonPull>();
+			handle.myWagon = wagon;
+			handle.attachToPlayer = true;
+			w.SetActive(true);
+			Loop.Run(2);
+			handle.TurnOn();
+			sound.ToggleWagonSound(1);
+			Rigidbody pr = player.GetComponent<Rigidbody>();
+			for (int i = 0; i < 60; i++) { pr.position += new Vector3(0, 0, 0.05f); player.position = pr.position; Loop.Run(1); }
+			System.Console.WriteLine("DBG " + handle.pickedUp + " " + body.position + " " + pr.position + " " + wagon.brake + " " + handle.playerVelocity); Assert.True(wagon.gas);
+			Assert.True(Logged("GoalVel: "));
+			Assert.True(body.velocity.z > 0.1f);
+			Assert.True(handleBody.velocity.z > 0f);
+			Assert.True(rolling.source.isPlaying);
+			Assert.True(rolling.source.pitch > 0.6f);
+			pr.position = player.position = body.position + new Vector3(0, 0, 1.5f);
+			Loop.Run(3);
+			Assert.True(wagon.brake);
+			float v = body.velocity.magnitude;
+			Loop.RunSeconds(1f);
+			Assert.True(body.velocity.magnitude < v * 0.9f);
+			handle.TurnOff();
+			Assert.False(wagon.gas || wagon.brake);
+			sound.ToggleWagonSound(0);
+			Loop.Run(2);
+			Assert.False(rolling.source.isPlaying);
+		}
+	}
+}
