@@ -16,7 +16,7 @@ public class DropTacks : MonoBehaviour {
 	}
 
 	private IEnumerator doDrop() {
-		for (int i = _tacks.Length - 1; i > 0; i--) {
+		for (int i = _tacks.Length - 1; i >= 0; i--) {
 			_tacks[i].Drop();
 			yield return new WaitForSeconds(.05f);
 		}

@@ -63,7 +63,7 @@ public class FireBallProjectile : Projectile
 		// ignored, so the projectile passes through them.
 		if(otherGameObject.GetComponent<FireBallProjectile>()) { return; }
 		if(otherGameObject.GetComponent<SplittingFireball>()) { return; }
-		if(otherGameObject.transform.parent.GetComponent<Dragon>()) { return; }
+		if(otherGameObject.transform.parent != null && otherGameObject.transform.parent.GetComponent<Dragon>()) { return; }
 
 		if (bossFireball) { StartCoroutine("Explode"); } 
 		else { DestroyProjectile(); }

@@ -48,7 +48,7 @@ public class MeshAnimSine : MonoBehaviour {
 				} else if (axisOfWaves == AxisOfEffect.Z) {
 					waveIndex = vertex.z;
 				}
-				theAmplitude += Mathf.Sin((Time.time + waveIndex * scale)*speed)*power;
+				theAmplitude = Mathf.Sin((Time.time + waveIndex * scale)*speed)*power;
 			}
 			if (axisOfEffect == AxisOfEffect.X) {
 				vertex.x += theAmplitude;

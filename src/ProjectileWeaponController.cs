@@ -48,7 +48,7 @@ public class ProjectileWeaponController : MonoBehaviour
 	{
 		if (isFiring) { return; }
 
-		if (unlimitedAmmo || _ammoCount > 0) 
+		if (!unlimitedAmmo && _ammoCount > 0) 
         {
             _ammoCount--;
 		}

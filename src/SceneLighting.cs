@@ -67,6 +67,8 @@ public class SceneLighting : MonoBehaviour {
 
 	public void SetLightMapLerp(float target) {
 		
+		lightmapLerp = target;
+		
 		if(lightmapLerpUniqueSceneMaterials) {
 			
 			foreach(Renderer curRenderer in uniqueSceneMaterials) {

@@ -112,7 +112,7 @@ namespace ThatDragonCancer {
 
             if(isOneTimePerSelectable) {
                 Debug.Log(name + " was hit once, deactivating");
-                Hide();
+                Deactivate();
             }
 
             if(HitHotspot != null) {

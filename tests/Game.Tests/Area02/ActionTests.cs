@@ -272,6 +272,33 @@ namespace Game.Tests.Area02
 		}
 
 		[Fact]
+		public void J11_WaitForButtonRoutesPressAndTimeout ()
+		{
+			Engine ();
+			ActionSYSAZAWaitForButton press = Act<ActionSYSAZAWaitForButton> ();
+			press.buttonState = ActionSYSAZAWaitForButton.ButtonState.Down;
+			press.waitTime = 2f;
+			press.resultActionTrue = ResultAction.Skip;
+			press.skipActionTrue = 2;
+			ActionRunCutscene failMark = Act<ActionRunCutscene> ();
+			ActionSYSAZAWaitForButton timeout = Act<ActionSYSAZAWaitForButton> ();
+			timeout.buttonState = ActionSYSAZAWaitForButton.ButtonState.Down;
+			timeout.waitTime = 0.5f;
+			ActionRunCutscene after = Act<ActionRunCutscene> ();
+			Loop.Run (1);
+			Cutscene c = RunList (press, failMark, timeout, after);
+			Loop.RunSeconds (0.3f);
+			Input.SetButton ("InteractionA", true);
+			Loop.Run (2);
+			Input.SetButton ("InteractionA", false);
+			Assert.False (Logged ("null cutscene"));
+			Loop.RunSeconds (1f);
+			Assert.True (Logged ("Out of time :: FAIL ::"));
+			Assert.False (Logged ("null cutscene"));
+			Assert.False (c.AreActionsRunning ());
+		}
+
+		[Fact]
 		public void J12_MaterialFloatAndMaterialSwap ()
 		{
 			Engine ();

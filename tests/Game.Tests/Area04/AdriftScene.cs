@@ -14,6 +14,8 @@ namespace Game.Tests.Area04
 
 		public override void Dispose() { Application.logMessageReceived -= OnLog; base.Dispose(); }
 
+		protected static void Press(KeyCode k) { Input.SetKey(k, true); Loop.Run(1); Input.SetKey(k, false); }
+
 		protected static void Near(Vector3 e, Vector3 a) { Xunit.Assert.True(Vector3.Distance(e, a) < 1e-3f, "expected " + e + " got " + a); }
 
 		protected static void Near(Color e, Color a) { Near(new Vector3(e.r, e.g, e.b), new Vector3(a.r, a.g, a.b)); }

@@ -59,9 +59,7 @@ namespace Game.Tests.Area04
 			Assert.Contains("Enable Exit", Logs);
 			Assert.True(On("bottleExitHotspot"));
 			Assert.Same(bottle.paper.transform, Spot("bottleExitHotspot").GetComponent<PositionAtTarget>().target);
-			Input.SetKey(KeyCode.E, true);
-			Loop.Run(1);
-			Input.SetKey(KeyCode.E, false);
+			Press(KeyCode.E);
 			Events.instance.Raise(new SYSAZA.Menu.GameResumeEvent());
 			Loop.Run(2);
 			Assert.False(On("bottleExitHotspot") || inspector.isLooking || bottle.paper.activeSelf || bottle.isFinished);

@@ -58,9 +58,7 @@ namespace Game.Tests.Area04
 			Assert.Same(ryan.offsetRyanUke, ryan.GetComponent<PositionAtTarget>().target);
 			Loop.RunSeconds(3f);
 			Assert.Equal(0, Runs(Mgr.cutsceneJesusStoryEnd));
-			Input.SetKey(KeyCode.E, true);
-			Loop.Run(1);
-			Input.SetKey(KeyCode.E, false);
+			Press(KeyCode.E);
 			Assert.InRange(ryan.animator.GetInteger("Strum"), 1, 3);
 			Assert.InRange(ryan.animator.GetFloat("Cords"), 1f, 5f);
 			Loop.Run(1);

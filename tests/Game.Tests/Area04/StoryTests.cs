@@ -44,9 +44,7 @@ namespace Game.Tests.Area04
 			Run(Step(M.ReadPoem, null, AdriftPoems.RyanAmyFightResolution));
 			Assert.Contains("ReadPoem Failed: already reading", Logs);
 			Assert.Equal(AdriftPoemState.None, Mgr.GetPoemState(AdriftPoems.RyanAmyFightResolution));
-			Input.SetKey(KeyCode.K, true);
-			Loop.Run(1);
-			Input.SetKey(KeyCode.K, false);
+			Press(KeyCode.K);
 			Assert.True(Mgr.fightComplete);
 			Run(Step(M.ReadPoem, null, AdriftPoems.RyanAmyFight));
 			Assert.Contains("ReadPoem Failed: poem complete", Logs);

@@ -177,5 +177,102 @@ namespace Game.Tests.Area08
 			Loop.Run(1);
 			Assert.Null(GameObject.Find("BananaPeel(Clone)"));
 		}
+
+		[Fact]
+		public void J10_NearingACheckpointSpawnsAGemAndAnAnimalThatTheKartCollectsAndHits()
+		{
+			Track();
+			GameObject shelf = GameObject.Find("Prefabs");
+			GameObject gem = new GameObject("Gem");
+			gem.transform.SetParent(shelf.transform);
+			RaceGem rg = gem.AddComponent<RaceGem>();
+			rg.gemMaterials = new[] { new Material(Shader.Find("Gem")) { name = "GemGlowBanana" } };
+			Add<MeshRenderer>("Plane", gem.transform);
+			gem.AddComponent<SphereCollider>().isTrigger = true;
+			GameObject chicken = new GameObject("Chicken");
+			chicken.transform.SetParent(shelf.transform);
+			chicken.AddComponent<Rigidbody>().useGravity = false;
+			chicken.AddComponent<BoxCollider>();
+			chicken.AddComponent<RaceTrackAnimal>();
+			RaceGemGenerator cp = race.checkpoints[1];
+			cp.gemPrefabs = new[] { gem };
+			cp.animalPrefabs = new[] { chicken };
+			cp.gemSlots = new[] { -1f, 1f };
+			ManagedSound pickup = Sound("GemPickupSounds");
+			ManagedSound hit = Sound("AnimalHitSounds", "h0", "h1", "h2", "h3");
+			GoKartSounds voice = kart.gameObject.AddComponent<GoKartSounds>();
+			voice.jalmeraLaugh = Sound("Laugh");
+			race.StartRace();
+			Loop.RunSeconds(2.1f);
+			Transform player = AC.KickStarter.player.transform;
+			player.position = new Vector3(0, 0, 18);
+			Loop.Run(2);
+			Assert.True(cp.hasGenerated);
+			RaceGem spawned = Object.FindObjectsOfType<RaceGem>()[0] == rg ? Object.FindObjectsOfType<RaceGem>()[1] : Object.FindObjectsOfType<RaceGem>()[0];
+			Assert.Equal("GemGlowBanana", spawned.name);
+			Assert.Equal(1, System.Array.FindAll(cp.filledGemSlots, g => g != null).Length);
+			Assert.Equal(20f, spawned.transform.position.z, 3);
+			Assert.Equal(1f, Mathf.Abs(spawned.transform.position.x), 3);
+			RaceTrackAnimal animal = GameObject.Find("Chicken(Clone)").GetComponent<RaceTrackAnimal>();
+			Assert.Equal(new Vector3(1, 0, 20), animal.transform.position);
+			Loop.RunSeconds(1f);
+			Assert.Equal(1f, spawned.transform.localScale.x, 2);
+			Vector3 toCam = (AC.KickStarter.sysazaFPS.fpCam.transform.position - spawned.transform.position).normalized;
+			Assert.True(Vector3.Dot(spawned.transform.forward, toCam) > 0.99f);
+			player.position = new Vector3(0, 0, 10);
+			Loop.Run(2);
+			Assert.False(cp.hasGenerated);
+			spawned.OnTriggerEnter(kart.GetComponent<Collider>());
+			Assert.True(spawned.shrink);
+			Assert.InRange(int.Parse(kart.points.text), 1000, 9000);
+			Loop.RunSeconds(1.1f);
+			Assert.NotNull(GameObject.Find("BananaPeel(Clone)"));
+			Assert.True(pickup.source.isPlaying);
+			Loop.RunSeconds(1f);
+			Assert.True(spawned == null);
+			Collider kc = kart.GetComponent<Collider>();
+			animal.OnCollisionEnter(new Collision(kc, new[] { new ContactPoint(animal.transform.position, Vector3.up, animal.GetComponent<Collider>(), kc) }));
+			Assert.True(Logged("Wagon Hit"));
+			Assert.True(animal.GetComponent<Rigidbody>().velocity.z > 10f);
+			Assert.Same(animal.transform, hit.transform.parent);
+			Loop.Run(2);
+			Assert.Contains(hit.source.clip.name, new[] { "h2", "h3" });
+			Loop.RunSeconds(0.8f);
+			Assert.True(voice.jalmeraLaugh.source.isPlaying);
+			Events.instance.Raise(new RaceEndedEvent());
+			Loop.RunSeconds(2f);
+			Assert.True(animal == null);
+			Assert.True(Logged("Destroyed Animal"));
+			Assert.Null(hit.transform.parent);
+			Assert.False(cp.isActive);
+		}
+
+		[Fact]
+		public void J9_KartSoundsFollowSpeedBoostAndSpinOutAndCrashFadesThemAll()
+		{
+			Track();
+			GoKartSounds s = kart.gameObject.AddComponent<GoKartSounds>();
+			foreach (System.Reflection.FieldInfo f in typeof(GoKartSounds).GetFields())
+				if (f.FieldType == typeof(ManagedSound)) f.SetValue(s, Sound(f.Name));
+			Loop.Run(1);
+			s.SoundsIgnition();
+			for (int i = 0; i < 180; i++) { kart.transform.position += new Vector3(0, 0, 4f / 60f); Loop.Run(1); }
+			Assert.True(s.engineRun.source.isPlaying && s.raceCheer.source.isPlaying);
+			float v = s.engineRun.externalVolumeFactor;
+			Assert.InRange(v, 0.15f, 0.3f);
+			float speed = Mathf.Pow(v * 8f, 1f / 0.7f);
+			Assert.Equal(Mathf.Lerp(0.8f, 1.1f, Mathf.Clamp01(speed * speed / 8f)), s.engineRun.source.pitch, 2);
+			Assert.Equal(Mathf.Lerp(1f, 1.2f, speed / 8f), s.engineIdle.source.pitch, 2);
+			Assert.Equal(v, s.raceCheer.externalVolumeFactor);
+			kart.speedBoost = kart.maxSpeedBoost;
+			kart.spinningOut = true;
+			Loop.RunSeconds(0.5f);
+			Assert.True(s.carBoostSound.source.isPlaying);
+			Assert.True(s.jalmeraLaugh.source.isPlaying);
+			s.CrashCar();
+			Loop.RunSeconds(1.2f);
+			Assert.True(s.crashSound.source.isPlaying && s.raceGasp.source.isPlaying);
+			Assert.False(s.engineRun.source.isPlaying || s.engineIdle.source.isPlaying || s.tires.source.isPlaying || s.carBoostSound.source.isPlaying);
+		}
 	}
 }

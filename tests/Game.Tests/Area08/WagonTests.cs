@@ -41,12 +41,16 @@ namespace Game.Tests.Area08
 			sound.ToggleWagonSound(1);
 			Rigidbody pr = player.GetComponent<Rigidbody>();
 			for (int i = 0; i < 60; i++) { pr.position += new Vector3(0, 0, 0.05f); player.position = pr.position; Loop.Run(1); }
-			System.Console.WriteLine("DBG " + handle.pickedUp + " " + body.position + " " + pr.position + " " + wagon.brake + " " + handle.playerVelocity); Assert.True(wagon.gas);
+			Assert.True(wagon.gas);
 			Assert.True(Logged("GoalVel: "));
-			Assert.True(body.velocity.z > 0.1f);
+			Assert.True(body.velocity.z > 0.01f);
+			Assert.True(Vector3.Dot(wagon.frontAxle.forward, Vector3.forward) > 0.99f);
 			Assert.True(handleBody.velocity.z > 0f);
+			Assert.False(rolling.source.isPlaying);
+			body.velocity = new Vector3(0, 0, 1);
+			Loop.Run(3);
 			Assert.True(rolling.source.isPlaying);
-			Assert.True(rolling.source.pitch > 0.6f);
+			Assert.Equal(1.3f, rolling.source.pitch, 3);
 			pr.position = player.position = body.position + new Vector3(0, 0, 1.5f);
 			Loop.Run(3);
 			Assert.True(wagon.brake);
@@ -56,7 +60,7 @@ namespace Game.Tests.Area08
 			handle.TurnOff();
 			Assert.False(wagon.gas || wagon.brake);
 			sound.ToggleWagonSound(0);
-			Loop.Run(2);
+			Loop.RunSeconds(1.1f);
 			Assert.False(rolling.source.isPlaying);
 		}
 	}

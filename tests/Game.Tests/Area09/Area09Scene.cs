@@ -7,6 +7,13 @@ namespace Game.Tests.Area09
 	public abstract class Area09Scene : Scene
 	{
 		protected readonly List<GameEvent> Raised = new List<GameEvent>();
+		protected readonly List<string> Errors = new List<string>();
+
+		protected Area09Scene() { Application.logMessageReceived += OnLog; }
+
+		void OnLog(string text, string trace, LogType type) { if (type == LogType.Error || type == LogType.Exception) Errors.Add(text); }
+
+		public override void Dispose() { Application.logMessageReceived -= OnLog; base.Dispose(); }
 
 		protected void Listen<T>() where T : GameEvent { Events.instance.AddListener<T>(Record); }
 
@@ -32,11 +39,16 @@ namespace Game.Tests.Area09
 
 		protected static ManagedSound Sound(string name, int clips = 3)
 		{
+			if (Camera.main == null) new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject go = Off(name);
 			go.AddComponent<AudioSource>();
 			ManagedSound ms = go.AddComponent<ManagedSound>();
 			ms.audioClipNames = new List<string>();
 			for (int i = 0; i < clips; i++) ms.audioClipNames.Add(name + i);
+			ms.movementClipNames = new List<string>();
+			ms.watchList = new List<ManagedSound>();
+			ms.collideTriggerObjects = new List<GameObject>();
+			ms.moveToLocations = new Transform[0];
 			ms.playOnAwake = false;
 			go.SetActive(true);
 			return ms;
@@ -106,6 +118,75 @@ namespace Game.Tests.Area09
 		protected static BoxCollider2D Floor(float top = 0f, float width = 100000f)
 		{
 			return Box("Floor", new Vector2(0f, top - 50f), new Vector2(width, 100f));
+		}
+
+		protected static ArcadeCameraManager Arcade(CameraController2D cc, out Camera cabinet, out GameObject cabinetObj)
+		{
+			GameObject go = Off("ArcadeCameraManager");
+			ArcadeCameraManager m = go.AddComponent<ArcadeCameraManager>();
+			cabinet = new GameObject("CabinetCamera").AddComponent<Camera>();
+			cabinetObj = new GameObject("Cabinet");
+			m.cabinetCamera = cabinet;
+			m.platformCamera = cc.GetComponent<Camera>();
+			m.cabinetObjects = new[] { cabinetObj };
+			go.SetActive(true);
+			return m;
+		}
+
+		protected static LevelManager Level(Component hero, CameraController2D cc, GameObject tim = null, GameObject dragon = null)
+		{
+			GameObject go = Off("LevelManager");
+			LevelManager lm = go.AddComponent<LevelManager>();
+			lm.hero = hero.gameObject;
+			lm.platformerCamera = cc.GetComponent<Camera>();
+			lm.tim = tim ?? Off("Tim");
+			lm.bossDragon = dragon ?? new GameObject("Dragon");
+			lm.continueScreen = new GameObject("Continue");
+			lm.soundManager = Sound("Music", 1);
+			go.SetActive(true);
+			return lm;
+		}
+
+		protected static Projectile Lance()
+		{
+			GameObject go = Off("Lance");
+			go.AddComponent<BoxCollider2D>().size = new Vector2(40f, 10f);
+			LanceProjectile l = go.AddComponent<LanceProjectile>();
+			l.speed = 600f;
+			l.timeToLive = 2f;
+			l.collisionMask = 1;
+			return l;
+		}
+
+		// An object whose first child is its animated sprite view, as enemies and projectiles are built.
+		protected static GameObject Viewed(string name, float x = 0f, float y = 0f)
+		{
+			GameObject go = Off(name);
+			go.transform.position = new Vector3(x, y, 0f);
+			GameObject v = Child(go, "View");
+			v.AddComponent<SpriteRenderer>();
+			v.AddComponent<Animator>();
+			return go;
+		}
+
+		protected static T Proj<T>(string name) where T : Projectile
+		{
+			GameObject go = Viewed(name);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(20f, 20f);
+			T p = go.AddComponent<T>();
+			p.speed = 300f;
+			p.timeToLive = 3f;
+			p.collisionMask = ~0;
+			return p;
+		}
+
+		protected static Enemy Foe(float x = 0f, float y = 50f)
+		{
+			GameObject go = Viewed("Enemy", x, y);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(80f, 100f);
+			Enemy e = go.AddComponent<Enemy>();
+			go.SetActive(true);
+			return e;
 		}
 
 		protected static Animator Anim(Knight k) { return k.viewController.animator; }
