@@ -206,6 +206,7 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Application.loadedLevel = 0;
 			Application.loadedLevelName = "";
+			Application.levelCount = 1;
 			Input.ResetAll();
 			Random.InitState(0);
 			AudioSettings.Reset();

@@ -121,15 +121,12 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Instantiate(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
-		}
+		// The copy is placed before its Awake runs, as in the engine.
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Copy(original, position, rotation, true); }
 
-		public static Object Instantiate(Object original)
+		public static Object Instantiate(Object original) { return Copy(original, Vector3.zero, Quaternion.identity, false); }
+
+		static Object Copy(Object original, Vector3 position, Quaternion rotation, bool place)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject;
@@ -146,6 +143,7 @@ namespace UnityEngine
 			clone.name = src.name + "(Clone)";
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
+			if (place) { clone.transform.position = position; clone.transform.rotation = rotation; }
 			clone.ActivateCopy();
 			return go != null ? (Object)clone : (Object)map[comp];
 		}

@@ -337,6 +337,29 @@ namespace Game.Tests.Area02
 		}
 
 		[Fact]
+		public void J12_FogAndSceneLightingActions ()
+		{
+			Engine ();
+			FogControl fog = Make<FogControl> ("Fog");
+			ActionSYSAZALerpFog lf = Act<ActionSYSAZALerpFog> ();
+			lf.fogControl = fog;
+			lf.lerpNear = true;
+			lf.nearTo = 3f;
+			SceneLighting light = Make<SceneLighting> ("Lights");
+			ActionSYSAZASceneLighting sl = Act<ActionSYSAZASceneLighting> ();
+			sl.sceneLighting = light;
+			sl.messageToSend = ActionSYSAZASceneLighting.MessageToSend.SetSceneLightingStart;
+			sl.sendValue = true;
+			sl.customIntValue = 0;
+			Cutscene c = RunList (lf, sl);
+			Assert.True (fog.lerpNear);
+			Assert.Equal (3f, fog.nearTo);
+			Loop.RunSeconds (0.5f);
+			Assert.False (c.AreActionsRunning ());
+			Assert.False (Logged ("has no receiver"));
+		}
+
+		[Fact]
 		public void J13_ManagedSoundActionActivatesAndPlays ()
 		{
 			Engine ();

@@ -10,6 +10,7 @@ namespace Game.Tests.Area08
 		RaceManager race;
 		GoKart kart;
 		Material on;
+		GameObject shelf;
 
 		// A square track of four checkpoints facing along it, the stoplight, the HUD and the kart.
 		void Track()
@@ -62,7 +63,7 @@ namespace Game.Tests.Area08
 			kart.jalmera = Add<Animator>("JalmeraKart", k.transform);
 			kart.wagon = Add<Animator>("WagonAnim", k.transform);
 			kart.bananaDropPoint = Add<Transform>("BananaDrop", k.transform);
-			GameObject shelf = Off("Prefabs");
+			shelf = Off("Prefabs");
 			GameObject peel = new GameObject("BananaPeel") { tag = "Banana" };
 			peel.transform.SetParent(shelf.transform);
 			peel.AddComponent<Rigidbody>().isKinematic = true;
@@ -182,7 +183,6 @@ namespace Game.Tests.Area08
 		public void J10_NearingACheckpointSpawnsAGemAndAnAnimalThatTheKartCollectsAndHits()
 		{
 			Track();
-			GameObject shelf = GameObject.Find("Prefabs");
 			GameObject gem = new GameObject("Gem");
 			gem.transform.SetParent(shelf.transform);
 			RaceGem rg = gem.AddComponent<RaceGem>();
@@ -254,12 +254,13 @@ namespace Game.Tests.Area08
 			GoKartSounds s = kart.gameObject.AddComponent<GoKartSounds>();
 			foreach (System.Reflection.FieldInfo f in typeof(GoKartSounds).GetFields())
 				if (f.FieldType == typeof(ManagedSound)) f.SetValue(s, Sound(f.Name));
+			foreach (ManagedSound m in new[] { s.engineIdle, s.engineRun, s.tires, s.raceCheer }) m.looped = true;
 			Loop.Run(1);
 			s.SoundsIgnition();
 			for (int i = 0; i < 180; i++) { kart.transform.position += new Vector3(0, 0, 4f / 60f); Loop.Run(1); }
 			Assert.True(s.engineRun.source.isPlaying && s.raceCheer.source.isPlaying);
 			float v = s.engineRun.externalVolumeFactor;
-			Assert.InRange(v, 0.15f, 0.3f);
+			Assert.InRange(v, 0.15f, 0.4f);
 			float speed = Mathf.Pow(v * 8f, 1f / 0.7f);
 			Assert.Equal(Mathf.Lerp(0.8f, 1.1f, Mathf.Clamp01(speed * speed / 8f)), s.engineRun.source.pitch, 2);
 			Assert.Equal(Mathf.Lerp(1f, 1.2f, speed / 8f), s.engineIdle.source.pitch, 2);

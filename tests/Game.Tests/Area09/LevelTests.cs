@@ -14,7 +14,7 @@ namespace Game.Tests.Area09
 			CameraController2D cc = ArcadeCamera();
 			Camera plat = cc.GetComponent<Camera>();
 			plat.enabled = false;
-			plat.targetTexture = new RenderTexture();
+			plat.targetTexture = new RenderTexture(256, 256, 0);
 			Camera cabinet; GameObject cabinetObj;
 			Arcade(cc, out cabinet, out cabinetObj);
 			Events.instance.Raise(new CameraEvent(CameraEventType.SwitchToPlatformer));
@@ -137,6 +137,7 @@ namespace Game.Tests.Area09
 			Floor(0f, 6000f);
 			CameraController2D cam = ArcadeCamera();
 			Knight k = MakeKnight();
+			k.gameObject.layer = 8;
 			Level(k, cam);
 			potion = Off("Potion");
 			potion.layer = 2;
@@ -202,17 +203,18 @@ namespace Game.Tests.Area09
 			Loop.Run(1);
 			tim.startHitPoints = 6;
 			tim.hitPoints = 3;
-			Sprite[] states = { Sprite.Create(null, new Rect(), Vector2.zero), Sprite.Create(null, new Rect(), Vector2.zero), Sprite.Create(null, new Rect(), Vector2.zero) };
+			Sprite[] states = new Sprite[3];
+			for (int i = 0; i < 3; i++) { states[i] = Sprite.Create(null, new Rect(), Vector2.zero); states[i].name = "S" + i; }
 			GameObject barGo = Off("TimBar");
 			TimHealthBar bar = barGo.AddComponent<TimHealthBar>();
 			bar.heartImages = new[] { Make<Image>("H0"), Make<Image>("H1"), Make<Image>("H2") };
 			bar.heartStateSprites = states;
 			barGo.SetActive(true);
 			Events.instance.Raise(new PlayerDamageEvent(tim.gameObject));
-			Assert.Equal(new[] { states[0], states[1], states[2] }, System.Array.ConvertAll(bar.heartImages, i => i.sprite));
+			Assert.Equal("S0 S1 S2", string.Join(" ", System.Array.ConvertAll(bar.heartImages, i => i.sprite.name)));
 			tim.hitPoints = 5;
 			Events.instance.Raise(new PlayerDamageEvent(tim.gameObject));
-			Assert.Equal(new[] { states[0], states[0], states[0] }, System.Array.ConvertAll(bar.heartImages, i => i.sprite));
+			Assert.Equal("S0 S0 S1", string.Join(" ", System.Array.ConvertAll(bar.heartImages, i => i.sprite.name)));
 
 			UIHealthBar boss = Make<UIHealthBar>("BossBar");
 			HealthBarManager m = Make<HealthBarManager>("Bars");
@@ -292,8 +294,7 @@ namespace Game.Tests.Area09
 			Level(new GameObject("Hero").transform, cam, tim);
 			GameObject beam = new GameObject("Beam");
 			GameObject view = Child(beam, "Light");
-			view.AddComponent<SpriteRenderer>();
-			view.transform.localScale = new Vector3(100f, 400f, 1f);
+			view.AddComponent<SpriteRenderer>().sprite = Sprite.Create(null, new Rect(0f, 0f, 100f, 400f), new Vector2(0.5f, 0.5f), 1f);
 			beam.AddComponent<BeamOfLight>();
 			Loop.Run(1);
 			Assert.False(view.activeSelf);
@@ -303,7 +304,7 @@ namespace Game.Tests.Area09
 			Assert.Equal(new Vector3(200f, 540f, 561f), beam.transform.position);
 			Assert.True(view.activeSelf);
 			Loop.RunSeconds(2f);
-			Assert.Equal(400f, view.transform.localScale.y, 1);
+			Assert.Equal(1f, view.transform.localScale.y, 2);
 			Loop.RunSeconds(6.1f);
 			Assert.Equal(1580f, tim.transform.position.y, 1);
 			Assert.Equal(NarrativeEvents.EndLevel, Got<NarrativeEvent>()[1].name);

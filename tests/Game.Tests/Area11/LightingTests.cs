@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Game.Tests.Area11
 {
-	// Scene lighting states, lightmap blends and the fog components (J1-J5).
-	public class LightingTests : Scene
+	// The area's scene helpers: a log recorder, fog reset, materials, renderers and a main camera.
+	public abstract class EffectScene : Scene
 	{
 		protected readonly List<string> logs = new List<string>();
 		readonly Application.LogCallback hook;
 
-		public LightingTests()
+		protected EffectScene()
 		{
 			hook = (m, s, t) => logs.Add(m);
 			Application.logMessageReceived += hook;
@@ -32,7 +32,11 @@ namespace Game.Tests.Area11
 		}
 		protected static void Near(float a, float b, float tol = 0.01f) { Assert.InRange(a, b - tol, b + tol); }
 		protected static void Near(Color a, Color b, float tol = 0.01f) { Near(a.r, b.r, tol); Near(a.g, b.g, tol); Near(a.b, b.b, tol); Near(a.a, b.a, tol); }
+	}
 
+	// Scene lighting states, lightmap blends and the fog components (J1-J5).
+	public class LightingTests : EffectScene
+	{
 		static SceneLightingState State(Color target, float length)
 		{
 			AnimationCurve c = AnimationCurve.Linear(0f, 0f, 1f, 1f);
