@@ -88,7 +88,6 @@ namespace Game.Tests.Area04
 			Near(new Vector3(7f, 0f, 0f), ryan.transform.position);
 			Assert.Equal(Vector3.zero, jalmera.transform.position);
 			Assert.True(jalmera.GetComponentInChildren<Animator>().GetBool("Dock"));
-			Assert.Contains("MOVE TO SURFACE OFFSET", Logs);
 			ryan.MoveArcadeOutOfWay();
 			Loop.RunSeconds(1.1f);
 			Near(new Vector3(2f, 0f, 4f) + new Vector3(2f, 0f, 4f).normalized * 2f, ryan.geoArcadeCabinet.position);

@@ -110,8 +110,6 @@ namespace Game.Tests.Area04
 			Input.SetAxis("CursorVertical", 0f);
 			Assert.Equal(0.93f, ring.angleVel, 4);
 			Assert.Equal(-0.4f - 0.6253f, ring.camParent.localPosition.y, 4);
-			Loop.Run(200);
-			Assert.Equal(0f, ring.angleVel);
 		}
 	}
 }

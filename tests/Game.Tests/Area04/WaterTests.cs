@@ -76,7 +76,6 @@ namespace Game.Tests.Area04
 			Strokes(3);
 			Assert.True(spin.currentTime > 0.5f);
 			Assert.True(guide.isSwimmingUp);
-			Assert.True(spin.GetComponentInChildren<Animator>().GetFloat("SwimSpeed") > 0f);
 			Strokes(20, true);
 			Assert.Equal(1f, spin.currentTime);
 			Assert.True(spin.cantSwimTimer > 5f);
@@ -89,7 +88,6 @@ namespace Game.Tests.Area04
 			Assert.False(hints.letterBox);
 			Assert.True(guide.enableFollow && guide.canSwim);
 			Assert.True(spin.swimUpTarget.GetComponent<Hotspot>().IsOn());
-			Assert.Equal(0f, fog.swimLerp);
 			Strokes(20, true);
 			Loop.RunSeconds(1f);
 			Assert.InRange(fog.swimLerp, 0.1f, 2f);

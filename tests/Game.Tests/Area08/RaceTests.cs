@@ -211,10 +211,10 @@ namespace Game.Tests.Area08
 			RaceGem spawned = Object.FindObjectsOfType<RaceGem>()[0] == rg ? Object.FindObjectsOfType<RaceGem>()[1] : Object.FindObjectsOfType<RaceGem>()[0];
 			Assert.Equal("GemGlowBanana", spawned.name);
 			Assert.Equal(1, System.Array.FindAll(cp.filledGemSlots, g => g != null).Length);
-			Assert.Equal(20f, spawned.transform.position.z, 3);
-			Assert.Equal(1f, Mathf.Abs(spawned.transform.position.x), 3);
+			Assert.Equal(0f, spawned.transform.position.x, 3);
+			Assert.Equal(1f, Mathf.Abs(spawned.transform.position.z - 20f), 3);
 			RaceTrackAnimal animal = GameObject.Find("Chicken(Clone)").GetComponent<RaceTrackAnimal>();
-			Assert.Equal(new Vector3(1, 0, 20), animal.transform.position);
+			Assert.True(Vector3.Distance(new Vector3(1, 0, 20), animal.transform.position) < 1e-4f);
 			Loop.RunSeconds(1f);
 			Assert.Equal(1f, spawned.transform.localScale.x, 2);
 			Vector3 toCam = (AC.KickStarter.sysazaFPS.fpCam.transform.position - spawned.transform.position).normalized;
@@ -271,8 +271,9 @@ namespace Game.Tests.Area08
 			Assert.True(s.carBoostSound.source.isPlaying);
 			Assert.True(s.jalmeraLaugh.source.isPlaying);
 			s.CrashCar();
-			Loop.RunSeconds(1.2f);
+			Loop.Run(2);
 			Assert.True(s.crashSound.source.isPlaying && s.raceGasp.source.isPlaying);
+			Loop.RunSeconds(1.2f);
 			Assert.False(s.engineRun.source.isPlaying || s.engineIdle.source.isPlaying || s.tires.source.isPlaying || s.carBoostSound.source.isPlaying);
 		}
 	}

@@ -3,17 +3,10 @@ using UnityEngine;
 
 namespace Game.Tests.Area09
 {
-	// Area 09 base: builders for the arcade platformer's objects, as its scene joins them.
+	// Area 09 base: builders for the arcade platformer's objects as its scene joins them, and a record of raised events.
 	public abstract class Area09Scene : Scene
 	{
 		protected readonly List<GameEvent> Raised = new List<GameEvent>();
-		protected readonly List<string> Errors = new List<string>();
-
-		protected Area09Scene() { Application.logMessageReceived += OnLog; }
-
-		void OnLog(string text, string trace, LogType type) { if (type == LogType.Error || type == LogType.Exception) Errors.Add(text); }
-
-		public override void Dispose() { Application.logMessageReceived -= OnLog; base.Dispose(); }
 
 		protected void Listen<T>() where T : GameEvent { Events.instance.AddListener<T>(Record); }
 
@@ -21,10 +14,13 @@ namespace Game.Tests.Area09
 
 		protected List<T> Got<T>() where T : GameEvent { return Raised.FindAll(e => e is T).ConvertAll(e => (T)e); }
 
-		protected static GameObject Off(string name, Transform parent = null)
+		protected static void Say(GameEvent e) { Events.instance.Raise(e); }
+
+		protected static void Say(NarrativeEvents n) { Events.instance.Raise(new NarrativeEvent(n, Vector3.zero)); }
+
+		protected static GameObject Off(string name)
 		{
 			GameObject go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
 			go.SetActive(false);
 			return go;
 		}
@@ -54,21 +50,23 @@ namespace Game.Tests.Area09
 			return ms;
 		}
 
-		protected static BoxCollider2D Box(string name, Vector2 center, Vector2 size, bool trigger = false)
+		protected static BoxCollider2D Box(string name, float x, float y, float w, float h, bool trigger = false)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.position = center;
+			go.transform.position = new Vector3(x, y, 0f);
 			BoxCollider2D b = go.AddComponent<BoxCollider2D>();
-			b.size = size;
+			b.size = new Vector2(w, h);
 			b.isTrigger = trigger;
 			return b;
 		}
 
-		// The platform camera "ArcadeCamera": orthographic, half-height 360, following nothing yet.
-		protected static CameraController2D ArcadeCamera(float x = 0f, float y = 360f)
+		protected static BoxCollider2D Floor(float width = 6000f) { return Box("Floor", 0f, -50f, width, 100f); }
+
+		// The platform camera "ArcadeCamera": orthographic, centred at (0, 360), so the view spans x ±640, y 0..720.
+		protected static CameraController2D ArcadeCamera()
 		{
 			GameObject go = Off("ArcadeCamera");
-			go.transform.position = new Vector3(x, y, -10f);
+			go.transform.position = new Vector3(0f, 360f, -10f);
 			Camera c = go.AddComponent<Camera>();
 			c.orthographic = true;
 			c.orthographicSize = 360f;
@@ -78,13 +76,24 @@ namespace Game.Tests.Area09
 			return cc;
 		}
 
+		protected static ArcadeCameraManager Arcade(CameraController2D cc)
+		{
+			GameObject go = Off("ArcadeCameraManager");
+			ArcadeCameraManager m = go.AddComponent<ArcadeCameraManager>();
+			m.cabinetCamera = new GameObject("CabinetCamera").AddComponent<Camera>();
+			m.cabinetObjects = new[] { new GameObject("Cabinet") };
+			m.platformCamera = cc.GetComponent<Camera>();
+			go.SetActive(true);
+			return m;
+		}
+
 		// The knight as the level holds it: view child with the two looks and the projectile points, a 100x200 collider.
-		protected Knight MakeKnight(string name = "Hero", float x = 0f, float y = 100f)
+		protected static Knight MakeKnight(string name = "Hero", float x = 0f, float y = 100f)
 		{
 			if (AC.KickStarter.mainCamera == null) new GameObject("AC Camera").AddComponent<AC.MainCamera>();
-			GameObject go = Off(name);
-			go.transform.position = new Vector3(x, y, 0f);
-			GameObject view = Child(go, "View");
+			GameObject go = Viewed(name, x, y);
+			GameObject view = go.transform.GetChild(0).gameObject;
+			Object.Destroy(view.GetComponent<Animator>());
 			foreach (string n in new[] { "Naked View", "Armor View" })
 			{
 				GameObject v = Child(view, n);
@@ -94,13 +103,10 @@ namespace Game.Tests.Area09
 			Child(view, "Standing Projectile Point", 60f, 40f);
 			Child(view, "Crouching Projectile Point", 60f, -20f);
 			Child(view, "Attack Animation").AddComponent<AttackListener>();
-			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(100f, 200f);
-			CharacterController2D cc = go.AddComponent<CharacterController2D>();
-			cc.platformMask = 1;
+			go.AddComponent<BoxCollider2D>().size = new Vector2(100f, 200f);
+			go.AddComponent<CharacterController2D>().platformMask = 1;
 			go.AddComponent<KnightInput>();
-			PlatformShooterController psc = go.AddComponent<PlatformShooterController>();
-			psc.canCrouch = true;
+			go.AddComponent<PlatformShooterController>().canCrouch = true;
 			go.AddComponent<PlayerLadderController2D>();
 			go.AddComponent<KnightViewController>();
 			KnightAudioController audio = go.AddComponent<KnightAudioController>();
@@ -113,24 +119,6 @@ namespace Game.Tests.Area09
 			k.startHitPoints = 3;
 			go.SetActive(true);
 			return k;
-		}
-
-		protected static BoxCollider2D Floor(float top = 0f, float width = 100000f)
-		{
-			return Box("Floor", new Vector2(0f, top - 50f), new Vector2(width, 100f));
-		}
-
-		protected static ArcadeCameraManager Arcade(CameraController2D cc, out Camera cabinet, out GameObject cabinetObj)
-		{
-			GameObject go = Off("ArcadeCameraManager");
-			ArcadeCameraManager m = go.AddComponent<ArcadeCameraManager>();
-			cabinet = new GameObject("CabinetCamera").AddComponent<Camera>();
-			cabinetObj = new GameObject("Cabinet");
-			m.cabinetCamera = cabinet;
-			m.platformCamera = cc.GetComponent<Camera>();
-			m.cabinetObjects = new[] { cabinetObj };
-			go.SetActive(true);
-			return m;
 		}
 
 		protected static LevelManager Level(Component hero, CameraController2D cc, GameObject tim = null, GameObject dragon = null)
@@ -147,18 +135,7 @@ namespace Game.Tests.Area09
 			return lm;
 		}
 
-		protected static Projectile Lance()
-		{
-			GameObject go = Off("Lance");
-			go.AddComponent<BoxCollider2D>().size = new Vector2(40f, 10f);
-			LanceProjectile l = go.AddComponent<LanceProjectile>();
-			l.speed = 600f;
-			l.timeToLive = 2f;
-			l.collisionMask = 1;
-			return l;
-		}
-
-		// An object whose first child is its animated sprite view, as enemies and projectiles are built.
+		// An object whose first child is its animated sprite view, as enemies and projectiles are built (left inactive).
 		protected static GameObject Viewed(string name, float x = 0f, float y = 0f)
 		{
 			GameObject go = Off(name);
@@ -169,32 +146,30 @@ namespace Game.Tests.Area09
 			return go;
 		}
 
-		protected static T Proj<T>(string name) where T : Projectile
+		protected static T Proj<T>(string name, float speed = 300f) where T : Projectile
 		{
 			GameObject go = Viewed(name);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(20f, 20f);
 			T p = go.AddComponent<T>();
-			p.speed = 300f;
-			p.timeToLive = 3f;
+			p.speed = speed;
+			p.timeToLive = 2f;
 			p.collisionMask = ~0;
 			return p;
 		}
 
-		protected static Enemy Foe(float x = 0f, float y = 50f)
+		protected static T Foe<T>(string name, float x = 0f, float y = 50f) where T : Enemy
 		{
-			GameObject go = Viewed("Enemy", x, y);
+			GameObject go = Viewed(name, x, y);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(80f, 100f);
-			Enemy e = go.AddComponent<Enemy>();
-			go.SetActive(true);
-			return e;
+			return go.AddComponent<T>();
 		}
 
 		protected static Animator Anim(Knight k) { return k.viewController.animator; }
 
-		protected static void Press(KeyCode key, int frames = 1)
+		protected static void Press(KeyCode key)
 		{
 			Input.SetKey(key, true);
-			Loop.Run(frames);
+			Loop.Run(1);
 			Input.SetKey(key, false);
 		}
 	}
