@@ -16,6 +16,7 @@ namespace DG.Tweening.Core
 		{
 			if (instance != null) return;
 			tweens.Clear();
+			Holoville.HOTween.HOTween.overwrite = false;
 			GameObject go = new GameObject("[Tween Runner]");
 			go.hideFlags = HideFlags.HideInHierarchy;
 			DontDestroyOnLoad(go);

@@ -208,7 +208,7 @@ namespace Holoville.HOTween
 		internal static bool overwrite;
 
 		public static void Init(bool p_permanentInstance, bool p_renameInstanceToCountTweens, bool p_allowEditorCallbacks) { TweenRunner.Ensure(); }
-		public static void EnableOverwriteManager(bool p_logWarnings = true) { overwrite = true; }
+		public static void EnableOverwriteManager(bool p_logWarnings = true) { TweenRunner.Ensure(); overwrite = true; }
 
 		public static Tweener To(object p_target, float p_duration, TweenParms p_parms) { return p_parms.Build(p_target, p_duration, false); }
 		public static Tweener From(object p_target, float p_duration, TweenParms p_parms) { return p_parms.Build(p_target, p_duration, true); }

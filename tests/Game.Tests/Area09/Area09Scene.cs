@@ -93,7 +93,6 @@ namespace Game.Tests.Area09
 			if (AC.KickStarter.mainCamera == null) new GameObject("AC Camera").AddComponent<AC.MainCamera>();
 			GameObject go = Viewed(name, x, y);
 			GameObject view = go.transform.GetChild(0).gameObject;
-			Object.Destroy(view.GetComponent<Animator>());
 			foreach (string n in new[] { "Naked View", "Armor View" })
 			{
 				GameObject v = Child(view, n);

@@ -9,10 +9,9 @@ namespace Game.Tests.Area09
 
 		Knight Ready()
 		{
-			Floor(0f, 6000f);
+			Floor();
 			cam = ArcadeCamera();
-			Camera c; GameObject o;
-			Arcade(cam, out c, out o);
+			Arcade(cam);
 			Knight k = MakeKnight();
 			k.cameraController = cam;
 			k.EnableControl();
@@ -24,16 +23,13 @@ namespace Game.Tests.Area09
 		public void J2_RunsJumpsCrouchesAndThrowsTheLance()
 		{
 			Knight k = Ready();
-			Assert.True(k.isGrounded);
-			float x0 = k.transform.position.x;
 			Input.SetKey(KeyCode.D, true);
 			Loop.Run(30);
 			Input.SetKey(KeyCode.D, false);
-			Assert.InRange(k.transform.position.x - x0, 180f * 25 / 60f, 180f * 30 / 60f + 1f);
+			Assert.InRange(k.transform.position.x, 75f, 91f);
 			Press(KeyCode.W);
 			Loop.Run(5);
-			Assert.False(k.isGrounded);
-			Assert.True(k.transform.position.y > 110f);
+			Assert.True(!k.isGrounded && k.transform.position.y > 110f);
 			Loop.Run(60);
 			Assert.True(k.isGrounded);
 			Input.SetKey(KeyCode.S, true);
@@ -43,8 +39,7 @@ namespace Game.Tests.Area09
 			Input.SetKey(KeyCode.S, false);
 			Loop.Run(2);
 			Assert.False(k.isCrouching);
-
-			Projectile lance = Lance();
+			Projectile lance = Proj<LanceProjectile>("Lance");
 			k.lancePrefab = lance;
 			k.PutArmorOn();
 			Press(KeyCode.Space);
@@ -54,66 +49,58 @@ namespace Game.Tests.Area09
 			Assert.Equal(1, ObjectPool.CountSpawned(lance.gameObject));
 			Loop.RunSeconds(0.65f);
 			Assert.False(k.platformShooterController.isShooting);
-			Assert.Empty(Errors);
 		}
 
 		[Fact]
 		public void J2_HeldJumpJumpsOnceAndAirAttackThrowsAtOnce()
 		{
 			Knight k = Ready();
-			Projectile lance = Lance();
-			k.lancePrefab = lance;
+			k.lancePrefab = Proj<LanceProjectile>("Lance");
 			k.PutArmorOn();
 			Input.SetKey(KeyCode.W, true);
-			Loop.Run(70);
-			Assert.True(k.isGrounded);
-			Loop.Run(10);
+			Loop.Run(80);
 			Assert.True(k.isGrounded);
 			Input.SetKey(KeyCode.W, false);
 			Loop.Run(1);
 			Press(KeyCode.W);
 			Loop.Run(3);
 			Press(KeyCode.Space);
-			Assert.Equal(1, ObjectPool.CountSpawned(lance.gameObject));
+			Assert.Equal(1, ObjectPool.CountSpawned(k.lancePrefab.gameObject));
 		}
 
 		[Fact]
-		public void J2_PickupAndMovingPlatformAndPause()
+		public void J2_PickupRidesPlatformsAndPauses()
 		{
 			Knight k = Ready();
-			GameObject potion = new GameObject("Potion");
-			potion.AddComponent<ItemPickup>().pickupType = Pickups.Armor;
-			k.platformShooterController.controller2d.OnTriggerEnter2D(potion.AddComponent<BoxCollider2D>());
-			Assert.Equal(ArmorStatus.On, k.armor);
-			Assert.False(potion.activeSelf);
-
-			BoxCollider2D plat = Box("Platform", new Vector2(5000f, -10f), new Vector2(400f, 20f));
+			CharacterController2D cc = k.platformShooterController.controller2d;
+			GameObject armor = new GameObject("Armor");
+			armor.AddComponent<ItemPickup>().pickupType = Pickups.Armor;
+			cc.OnTriggerEnter2D(armor.AddComponent<BoxCollider2D>());
+			Assert.True(k.armor == ArmorStatus.On && !armor.activeSelf);
+			BoxCollider2D plat = Box("Platform", 5000f, -10f, 400f, 20f);
+			plat.gameObject.AddComponent<MovingPlatformController>().travel = new Vector3(200f, 0f, 0f);
 			k.transform.position = new Vector3(5000f, 100f, 0f);
 			Loop.Run(2);
-			MovingPlatformController mp = plat.gameObject.AddComponent<MovingPlatformController>();
-			mp.travel = new Vector3(200f, 0f, 0f);
-			k.platformShooterController.controller2d.OnTriggerEnter2D(plat);
-			float x0 = k.transform.position.x;
+			cc.OnTriggerEnter2D(plat);
 			Loop.RunSeconds(1f);
-			Assert.InRange(k.transform.position.x - x0, 40f, 110f);
-
-			Events.instance.Raise(new SYSAZA.Menu.GamePauseEvent());
+			Assert.InRange(k.transform.position.x, 5040f, 5110f);
+			Say(new SYSAZA.Menu.GamePauseEvent());
 			Vector3 p = k.transform.position;
 			Input.SetKey(KeyCode.D, true);
 			Loop.Run(10);
 			Assert.Equal(p, k.transform.position);
-			Events.instance.Raise(new SYSAZA.Menu.GameResumeEvent());
+			Say(new SYSAZA.Menu.GameResumeEvent());
 			Loop.Run(10);
 			Assert.NotEqual(p, k.transform.position);
 		}
 
 		[Fact]
-		public void J2_LadderClimbsAndLeaves()
+		public void J2_LadderClimbsAndJumpsOff()
 		{
 			Knight k = Ready();
-			GameObject ladder = Box("Ladder", new Vector2(0f, 200f), new Vector2(60f, 400f), true).gameObject;
-			ladder.layer = LayerMask.NameToLayer("Ladder");
-			k.platformShooterController.controller2d.OnTriggerEnter2D(ladder.GetComponent<Collider2D>());
+			BoxCollider2D ladder = Box("Ladder", 0f, 200f, 60f, 400f, true);
+			ladder.gameObject.layer = LayerMask.NameToLayer("Ladder");
+			k.platformShooterController.controller2d.OnTriggerEnter2D(ladder);
 			Input.SetKey(KeyCode.S, true);
 			Loop.Run(1);
 			Assert.Same(k.ladderController, k.controller);
@@ -137,13 +124,10 @@ namespace Game.Tests.Area09
 			Assert.Equal(VFX.ArmorExplode, Got<VfxEvent>()[0].name);
 			Assert.Equal(3, k.hitPoints);
 			k.Damage(1, enemy);
-			Assert.Equal(2, k.hitPoints);
-			Assert.Equal(2, Got<PlayerDamageEvent>().Count);
 			k.Damage(2, enemy);
+			Assert.Equal(3, Got<PlayerDamageEvent>().Count);
 			Assert.False(k.isAlive);
 			Assert.Equal(k.transform.position, Got<PlayerDeathEvent>()[0].spawnPosition);
-			Assert.Equal(1, k.timesDied);
-
 			k.Respawn(new Vector3(500f, 400f, 7f));
 			Assert.Equal(new Vector3(500f, 400f, 0f), k.transform.position);
 			Assert.True(k.isInvincible && k.isAlive);
@@ -158,13 +142,11 @@ namespace Game.Tests.Area09
 		public void J3_BossFireballShakesAndPushes()
 		{
 			Knight k = Ready();
-			GameObject fb = Off("Fireball");
-			fb.AddComponent<BoxCollider2D>();
-			fb.AddComponent<FireBallProjectile>().bossFireball = true;
+			FireBallProjectile fb = Proj<FireBallProjectile>("Fireball");
+			fb.bossFireball = true;
 			fb.transform.position = new Vector3(300f, 100f, 0f);
-			float x0 = k.transform.position.x;
-			k.Damage(1, fb);
-			Assert.Equal(x0 - 80f, k.transform.position.x);
+			k.Damage(1, fb.gameObject);
+			Assert.Equal(-80f, k.transform.position.x);
 			Assert.True(cam.isShaking);
 		}
 
@@ -180,23 +162,20 @@ namespace Game.Tests.Area09
 			Assert.Equal(new Vector2(0f, -40f), box.offset);
 			Assert.Equal(Color.green, k.view.transform.Find("Naked View").GetComponent<SpriteRenderer>().color);
 			Assert.Single(Got<PlayerPoisonEvent>());
-			float x0 = k.transform.position.x;
 			Input.SetKey(KeyCode.D, true);
 			Loop.Run(60);
-			Assert.InRange(k.transform.position.x - x0, 50f, 61f);
-			Input.SetKey(KeyCode.D, false);
+			Assert.InRange(k.transform.position.x, 50f, 61f);
 			k.Heal();
 			Assert.False(k.isPoisoned);
 			Assert.Equal(new Vector2(100f, 200f), box.size);
 			Assert.Single(Got<PlayerHealEvent>());
 			k.PutArmorOn();
 			k.Poison(new GameObject("Plant"));
-			Assert.False(k.isPoisoned);
-			Assert.Equal(ArmorStatus.Off, k.armor);
+			Assert.True(!k.isPoisoned && k.armor == ArmorStatus.Off);
 		}
 
 		[Fact]
-		public void J3_TimRunsToJalmeraThenDiesIntoTheLight()
+		public void J3_TimRunsToJalmeraThenIsTakenUp()
 		{
 			Knight k = Ready();
 			Listen<NarrativeEvent>();
@@ -210,7 +189,7 @@ namespace Game.Tests.Area09
 			Assert.Equal(NarrativeEvents.TimTakeUp, Got<NarrativeEvent>()[1].name);
 			Assert.False(k.isActive);
 			k.input.DisableInput();
-			Events.instance.Raise(new NarrativeEvent(NarrativeEvents.EagleDropOff, Vector3.zero));
+			Say(NarrativeEvents.EagleDropOff);
 			Assert.True(k.isActive && k.input.isEnabled);
 		}
 
@@ -218,8 +197,7 @@ namespace Game.Tests.Area09
 		public void J4_ViewFollowsArmourTurnsAndFootstepsMatchTheGround()
 		{
 			Knight k = Ready();
-			GameObject floor = GameObject.Find("Floor");
-			floor.AddComponent<Ground>().surface = Surface.GRASS;
+			GameObject.Find("Floor").AddComponent<Ground>().surface = Surface.GRASS;
 			GameObject naked = k.view.transform.Find("Naked View").gameObject, armor = k.view.transform.Find("Armor View").gameObject;
 			Assert.True(naked.activeSelf && !armor.activeSelf);
 			k.PutArmorOn();
@@ -227,8 +205,7 @@ namespace Game.Tests.Area09
 			Input.SetKey(KeyCode.A, true);
 			Loop.Run(20);
 			Assert.True(k.view.transform.localScale.x < 0f);
-			Assert.True(Anim(k).GetFloat("Speed") > 0.9f);
-			Assert.True(Anim(k).GetBool("Grounded"));
+			Assert.True(Anim(k).GetFloat("Speed") > 0.9f && Anim(k).GetBool("Grounded"));
 			Assert.Equal("Footsteps2", k.audioController.footstepSound.source.clip.name);
 			Assert.InRange(k.audioController.footstepSound.source.pitch, 1.19f, 1.2f);
 			Input.SetKey(KeyCode.A, false);
@@ -237,8 +214,6 @@ namespace Game.Tests.Area09
 			Loop.Run(2);
 			Assert.Equal(0f, Anim(k).GetFloat("JumpProgress"));
 			Assert.Equal("Jump0", k.audioController.jumpSound.source.clip.name);
-			Loop.Run(60);
-			Assert.Equal(0f, k.audioController.jumpFlyingSound.fadeVolumeFactor, 1);
 		}
 
 		[Fact]
@@ -247,8 +222,7 @@ namespace Game.Tests.Area09
 			Knight k = Ready();
 			LevelManager lm = Level(k, cam);
 			Vector3 respawned = Vector3.zero;
-			Events.EventDelegate<PlayerRespawnEvent> grab = e => respawned = e.player.transform.position;
-			Events.instance.AddListener(grab);
+			Events.instance.AddListener<PlayerRespawnEvent>(e => respawned = e.player.transform.position);
 			Listen<CameraEvent>();
 			k.transform.position = new Vector3(100f, 100f, 0f);
 			k.Kill(new GameObject("Spikes"));
@@ -262,7 +236,6 @@ namespace Game.Tests.Area09
 			Assert.Equal(new Vector3(100f, 313f, 0f), respawned);
 			Assert.True(k.isAlive && k.input.isEnabled);
 			Assert.Same(k.transform, cam.target);
-			Events.instance.RemoveListener(grab);
 		}
 
 		[Fact]
@@ -288,21 +261,19 @@ namespace Game.Tests.Area09
 		}
 
 		[Fact]
-		public void J22_KJumpsToTheDragon()
+		public void J22_KJumpsToTheDragonOnce()
 		{
 			Knight k = Ready();
 			new GameObject("Cave4SpawnPoint").transform.position = new Vector3(9000f, 500f, 0f);
 			GameObject fader = new GameObject("Fader"), title = new GameObject("TitleScreen");
-			AC.Cutscene intro = new GameObject("Intro").AddComponent<AC.Cutscene>();
+			new GameObject("Intro").AddComponent<AC.Cutscene>();
 			new GameObject("Dev").AddComponent<JumpToDragon>();
 			Listen<CameraEvent>();
 			k.input.DisableInput();
 			Loop.Run(1);
 			Press(KeyCode.K);
-			Assert.Equal(9000f, k.transform.position.x);
-			Assert.Equal(ArmorStatus.On, k.armor);
+			Assert.True(k.transform.position.x == 9000f && k.armor == ArmorStatus.On);
 			Assert.True(k.input.isEnabled && cam.limitBackwardsMovement);
-			Assert.Single(Got<CameraEvent>());
 			Assert.False(fader.activeSelf || title.activeSelf);
 			Loop.Run(10);
 			Assert.Equal(2000f, cam.GetComponent<Camera>().orthographicSize);

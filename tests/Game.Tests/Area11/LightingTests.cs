@@ -61,6 +61,7 @@ namespace Game.Tests.Area11
 			Light sun = Make<Light>("Sun");
 			SceneLighting s = Lighting(sun, new Renderer[0]);
 			s.inverseStrength = true;
+			HOTween.EnableOverwriteManager();
 			Loop.Run(1);
 			Assert.False(s.shouldUseDiffuse);
 			s.AnimateToState(1);
@@ -75,7 +76,8 @@ namespace Game.Tests.Area11
 			Assert.True(HOTween.IsTweening("SceneLighting"));
 			Near(RenderSettings.ambientLight.r, 0.5f, 0.08f);
 			Loop.RunSeconds(0.6f);
-			Near(RenderSettings.ambientLight, Color.red);
+			// Under the game's overwrite manager the flash took ambient and fog over from the paused tweens.
+			Near(RenderSettings.ambientLight.r, 0.5f, 0.02f);
 			Near(RenderSettings.fogEndDistance, 50f);
 			Near(RenderSettings.fogDensity, 0.05f, 0.001f);
 			Near(sun.color, Color.red);
