@@ -61,12 +61,12 @@ namespace UnityEngine
 			if (m_Active == value) return;
 			bool was = activeInHierarchy;
 			m_Active = value;
-			if (was != activeInHierarchy) Propagate(this, !was);
+			if (was != activeInHierarchy) Propagate(this, !was, true);
 		}
 
-		internal static void Propagate(GameObject go, bool now)
+		internal static void Propagate(GameObject go, bool now, bool root = false)
 		{
-			if (!go.m_Active) return;
+			if (!go.m_Active && !root) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c.destroyed) continue;

@@ -112,13 +112,17 @@ namespace UnityEngine
 				finally { Time.inFixed = false; }
 			}
 
+			for (bool more = true; more;)
+			{
+				more = false;
+				foreach (MonoBehaviour b in Behaviours())
+					if (!b.started && b.awoken && b.IsRunning)
+					{
+						b.started = more = true;
+						MonoBehaviour.CallMessage(b, "Start", null, false);
+					}
+			}
 			List<MonoBehaviour> list = Behaviours();
-			foreach (MonoBehaviour b in list)
-				if (!b.started && b.awoken && b.IsRunning)
-				{
-					b.started = true;
-					MonoBehaviour.CallMessage(b, "Start", null, false);
-				}
 			foreach (Component c in Component.all.ToArray()) if (c.IsRunning) Guard(c.OnEngineFrame);
 			Call(list, "Update");
 			foreach (MonoBehaviour b in list) if (!b.destroyed && b.invokes.Count > 0 && b.gameObject.activeInHierarchy) b.RunInvokes();
@@ -140,7 +144,7 @@ namespace UnityEngine
 				if (!cam.IsInstanceOfType(c) || !c.IsRunning) continue;
 				foreach (string m in new[] { "OnPreRender", "OnPostRender" })
 					foreach (MonoBehaviour b in c.gameObject.GetComponents<MonoBehaviour>())
-						if (b.IsRunning && MonoBehaviour.HasMessage(b, m)) MonoBehaviour.CallMessage(b, m, null, false);
+						if (b.IsRunning && b.started && MonoBehaviour.HasMessage(b, m)) MonoBehaviour.CallMessage(b, m, null, false);
 			}
 		}
 

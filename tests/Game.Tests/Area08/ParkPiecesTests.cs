@@ -280,5 +280,25 @@ namespace Game.Tests.Area08
 			Loop.RunSeconds(5f);
 			Assert.InRange(j.headX, -1.1f, -0.1f);
 		}
+
+		[Fact]
+		public void J5_TreatHoversUntilGivenAndSettlesBackWhenPutDown()
+		{
+			DoggyTreat treat = Add<DoggyTreat>("Treat");
+			treat.PickUpAndFloat();
+			Loop.RunSeconds(1.02f);
+			Assert.Equal(0.1f, treat.transform.position.y, 2);
+			Loop.RunSeconds(1f);
+			Assert.Equal(0f, treat.transform.position.y, 2);
+			treat.GiveToJalmera();
+			Assert.False(Holoville.HOTween.HOTween.IsTweening("DogTreatHover"));
+			treat.PickUpAndFloat();
+			Assert.False(Holoville.HOTween.HOTween.IsTweening("DogTreatHover"));
+			treat.ResetTreat();
+			treat.transform.position = new Vector3(0, 1, 0);
+			treat.PutDown();
+			Loop.RunSeconds(1.05f);
+			Assert.Equal(Vector3.zero, treat.transform.position);
+		}
 	}
 }

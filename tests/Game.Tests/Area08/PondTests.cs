@@ -205,5 +205,21 @@ namespace Game.Tests.Area08
 			feed.SendMessage("DuckEat");
 			Assert.True(feed.duckMouth.enabled);
 		}
+
+		[Fact]
+		public void J1_SunkBreadLosesBuoyancyDragsAndIsGoneAfterFiveSeconds()
+		{
+			IxdaRen.DynamicWaterSystem.BuoyancyForce buoy = Add<IxdaRen.DynamicWaterSystem.BuoyancyForce>("Bread");
+			buoy.gameObject.AddComponent<Rigidbody>();
+			SinkBread sink = buoy.gameObject.AddComponent<SinkBread>();
+			sink.Sink();
+			Assert.True(Logged("Sink Bread"));
+			Assert.False(buoy.enabled);
+			Assert.Equal(20f, buoy.GetComponent<Rigidbody>().drag);
+			Loop.RunSeconds(4.9f);
+			Assert.True(sink.gameObject.activeSelf);
+			Loop.RunSeconds(0.2f);
+			Assert.False(sink.gameObject.activeSelf);
+		}
 	}
 }

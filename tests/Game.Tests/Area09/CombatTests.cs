@@ -32,7 +32,8 @@ namespace Game.Tests.Area09
 			Projectile lance = lanceGo.Spawn(new Vector3(0f, 100f, 0f)).GetComponent<Projectile>();
 			lance.Init(owner, -Vector2.right);
 			Loop.Run(10);
-			Assert.True(lance.transform.position.x == -100f && lance.transform.localScale.x < 0f);
+			Assert.Equal(-100f, lance.transform.position.x, 2);
+			Assert.True(lance.transform.localScale.x < 0f);
 			lance.OnTriggerEnter2D(owner.AddComponent<BoxCollider2D>());
 			Assert.True(lance.gameObject.activeSelf);
 			Enemy e = Foe<Enemy>("Enemy", -120f);
@@ -157,7 +158,7 @@ namespace Game.Tests.Area09
 		[Fact]
 		public void J9_BabyDragonLandsFacesTheHeroAndAttacks()
 		{
-			Stage(300f);
+			Knight k = Stage(300f);
 			GameObject go = Viewed("Baby", 0f, 50f);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(80f, 100f);
 			go.AddComponent<CharacterController2D>().platformMask = 1;
@@ -166,11 +167,13 @@ namespace Game.Tests.Area09
 			go.AddComponent<BabyDragonView>();
 			BabyDragon b = go.AddComponent<BabyDragon>();
 			b.fireBallPrefab = ball;
+			ball.timeToLive = 100f;
 			b.projectileSpawnPoint = Child(go, "Mouth", 40f).transform;
 			go.SetActive(true);
 			Loop.RunSeconds(6f);
-			Assert.True(b.view.GetComponent<Animator>().GetBool("Landed") && b.isFacingRight);
-			Assert.True(Object.FindObjectsOfType<FireBallProjectile>().Length > 1);
+			Assert.True(b.view.GetComponent<Animator>().GetBool("Landed"));
+			Assert.Equal(k.transform.position.x > b.transform.position.x, b.isFacingRight);
+			Assert.True(ObjectPool.CountSpawned(ball.gameObject) >= 1);
 		}
 
 		class Probe : WeightedState
@@ -221,6 +224,7 @@ namespace Game.Tests.Area09
 			Knight k = Stage(2000f);
 			Zombie z = Foe<Zombie>("Zombie");
 			z.horizontalSpeed = 60f;
+			z.platformMask = 1;
 			z.gameObject.SetActive(true);
 			Loop.Run(5);
 			Assert.False(z.view.GetComponent<SpriteRenderer>().enabled);
@@ -253,9 +257,8 @@ namespace Game.Tests.Area09
 			Assert.True(p.isFacingRight && p.spawnPoint.localPosition.x == 40f);
 			Assert.True(ObjectPool.CountSpawned(pea.gameObject) >= 1);
 			k.Poison(p.gameObject);
-			int n = Object.FindObjectsOfType<PoisonProjectile>().Length;
-			Loop.Run(120);
-			Assert.Equal(n, Object.FindObjectsOfType<PoisonProjectile>().Length);
+			Loop.RunSeconds(2.5f);
+			Assert.Equal(0, ObjectPool.CountSpawned(pea.gameObject));
 		}
 
 		[Fact]

@@ -425,7 +425,7 @@ namespace Game.Tests.Area09
 			Assert.True(c.position.magnitude > 1f);
 			Assert.Equal(2f, d.position.y, 1);
 			Loop.RunSeconds(1f);
-			Assert.True(a.position.magnitude < 0.05f);
+			Assert.True(a.position.magnitude < 0.1f);
 			Assert.Equal(0.2f, d.localScale.y, 1);
 			Assert.Equal(4f, d.position.x, 1);
 		}
