@@ -108,12 +108,12 @@ namespace Game.Tests.Area09
 			go.AddComponent<PlatformShooterController>().canCrouch = true;
 			go.AddComponent<PlayerLadderController2D>();
 			go.AddComponent<KnightViewController>();
-			KnightAudioController audio = go.AddComponent<KnightAudioController>();
-			audio.footstepSound = Sound("Footsteps", 4);
-			audio.jumpSound = Sound("Jump", 2);
-			audio.jumpFlyingSound = Sound("Flying", 1);
-			audio.damageSound = Sound("Damage", 3);
-			audio.throwSound = Sound("Throw", 1);
+			KnightAudioController a = go.AddComponent<KnightAudioController>();
+			a.footstepSound = Sound("Footsteps", 4);
+			a.jumpSound = Sound("Jump");
+			a.jumpFlyingSound = Sound("Flying");
+			a.damageSound = Sound("Damage");
+			a.throwSound = Sound("Throw");
 			Knight k = go.AddComponent<Knight>();
 			k.startHitPoints = 3;
 			go.SetActive(true);

@@ -118,8 +118,12 @@ namespace Game.Tests.Area09
 			Knight k = Ready();
 			Listen<VfxEvent>(); Listen<PlayerDamageEvent>(); Listen<PlayerDeathEvent>(); Listen<PlayerRespawnEvent>();
 			k.PutArmorOn();
+			FireBallProjectile boss = Proj<FireBallProjectile>("Fireball");
+			boss.bossFireball = true;
+			boss.transform.position = new Vector3(300f, 100f, 0f);
+			k.Damage(1, boss.gameObject);
+			Assert.True(k.transform.position.x == -80f && cam.isShaking);
 			GameObject enemy = new GameObject("Enemy");
-			k.Damage(1, enemy);
 			Assert.Equal(ArmorStatus.Off, k.armor);
 			Assert.Equal(VFX.ArmorExplode, Got<VfxEvent>()[0].name);
 			Assert.Equal(3, k.hitPoints);
@@ -136,18 +140,6 @@ namespace Game.Tests.Area09
 			Assert.True(k.isAlive);
 			Loop.RunSeconds(1.1f);
 			Assert.False(k.isInvincible);
-		}
-
-		[Fact]
-		public void J3_BossFireballShakesAndPushes()
-		{
-			Knight k = Ready();
-			FireBallProjectile fb = Proj<FireBallProjectile>("Fireball");
-			fb.bossFireball = true;
-			fb.transform.position = new Vector3(300f, 100f, 0f);
-			k.Damage(1, fb.gameObject);
-			Assert.Equal(-80f, k.transform.position.x);
-			Assert.True(cam.isShaking);
 		}
 
 		[Fact]
