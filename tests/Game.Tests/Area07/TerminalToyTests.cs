@@ -5,13 +5,14 @@ using Xunit;
 
 namespace Game.Tests.Area07
 {
-	public class TerminalToyTests : HospitalScene
+	// The play-table toy with its sounds, levers, hotspots and AC variables, as the terminal scene has it.
+	public abstract class ToyScene : HospitalScene
 	{
-		TerminalToy toy;
-		Hotspot choice, timeHot, pigHot;
-		GVar timeVar, charVar;
+		protected TerminalToy toy;
+		protected Hotspot choice, timeHot, pigHot;
+		protected GVar timeVar, charVar;
 
-		TerminalToy Toy(TerminalToy.ToyMode mode = TerminalToy.ToyMode.ANIMAL)
+		protected TerminalToy Toy(TerminalToy.ToyMode mode = TerminalToy.ToyMode.ANIMAL)
 		{
 			timeVar = Var("terminalToyTime", 1);
 			charVar = Var("characterChoice", 2);
@@ -51,7 +52,10 @@ namespace Game.Tests.Area07
 			Loop.Run(1);
 			return toy;
 		}
+	}
 
+	public class TerminalToyTests : ToyScene
+	{
 		[Fact]
 		public void J1_PlayAdvancesStageSpinsArrowAndPlaysAnimal()
 		{

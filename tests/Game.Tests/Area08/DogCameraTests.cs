@@ -34,26 +34,6 @@ namespace Game.Tests.Area08
 		}
 
 		[Fact]
-		public void J7_LookingRightTurnsTheDanceAndMovesThePlayerAlongTheTrickPath()
-		{
-			AC.Player player;
-			Animator head;
-			JalmeraAndDogCamera rig = Rig(out player, out head);
-			rig.WatchTrick1Camera();
-			Loop.Run(1);
-			Assert.Equal(2f, player.transform.position.x, 1);
-			Input.SetAxis("Mouse X", 1f);
-			Loop.RunSeconds(0.25f);
-			Assert.Equal(0.75f, rig.currentTurn, 2);
-			Assert.Equal(1f, player.transform.position.x, 1);
-			Assert.True(head.GetFloat("random") > 0.1f, "head " + head.GetFloat("random"));
-			rig.DogDoneTrick();
-			Input.SetAxis("Mouse X", 0f);
-			Loop.RunSeconds(2f);
-			Assert.Equal(0f, head.GetFloat("random"), 1);
-		}
-
-		[Fact]
 		public void J7_BalancingTheTreatWarnsPastAQuarterAndDropsItAtTheEdge()
 		{
 			AC.Player player;

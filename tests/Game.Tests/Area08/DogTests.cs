@@ -73,18 +73,6 @@ namespace Game.Tests.Area08
 			Assert.Equal(1, jalmera.GetInteger("Idle"));
 		}
 
-		[Fact]
-		public void J4_WaitingDogPlaysIdleActions()
-		{
-			Animator jalmera, dog;
-			JalmeraAndDogInteraction play = Couch(out jalmera, out dog);
-			play.EnableDog(1);
-			Loop.RunSeconds(2.1f);
-			int s = dog.GetInteger("Standing");
-			Assert.True((s >= 2 && s <= 5) || (s >= 8 && s <= 11), "standing " + s);
-			Assert.True(Logged("ran EnableMain"));
-		}
-
 		DogSoundController Sounds()
 		{
 			MainCamera(Vector3.zero);

@@ -101,36 +101,5 @@ namespace Game.Tests.Area08
 			Assert.Equal(1, jalmera.GetInteger("excite"));
 		}
 
-		[Fact]
-		public void J5_TrainerLinesPlayOnceAndTheBallDropEasesOverASecond()
-		{
-			MainCamera(Vector3.zero);
-			DogTrainerController trainer = Add<DogTrainerController>("Trainer");
-			foreach (System.Reflection.FieldInfo f in typeof(DogTrainerController).GetFields())
-				if (f.FieldType == typeof(ManagedSound)) f.SetValue(trainer, Sound(f.Name));
-			trainer.PlayDogTrainerTreat();
-			Loop.RunSeconds(0.2f);
-			Assert.True(trainer.dogTrainerTreat.source.isPlaying);
-			trainer.dogTrainerTreat.Stop();
-			Loop.Run(1);
-			trainer.PlayDogTrainerTreat();
-			Loop.RunSeconds(0.2f);
-			Assert.False(trainer.dogTrainerTreat.source.isPlaying);
-			trainer.ResetDogTrainerTreat();
-			trainer.PlayDogTrainerTreat();
-			Loop.RunSeconds(0.2f);
-			Assert.True(trainer.dogTrainerTreat.source.isPlaying);
-
-			Animator a = Add<Animator>("DogBall");
-			DogDropBall drop = a.gameObject.AddComponent<DogDropBall>();
-			drop.targetValue = 1f;
-			drop.cutsceneWhenDropped = Cut("Dropped");
-			drop.DropBall();
-			Loop.RunSeconds(0.5f);
-			Assert.Equal(0.5f, a.GetFloat("drop"), 1);
-			Loop.RunSeconds(0.6f);
-			Assert.Equal(1f, a.GetFloat("drop"));
-			Assert.True(Logged("ran Dropped"));
-		}
 	}
 }

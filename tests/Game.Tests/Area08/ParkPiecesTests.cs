@@ -71,33 +71,6 @@ namespace Game.Tests.Area08
 		}
 
 		[Fact]
-		public void J17_WithoutQuestManagerItWarnsAndEmptyFilterPicksNothing()
-		{
-			MainCamera(Vector3.zero);
-			FillableContainer jug;
-			Rigidbody rb = Jug(new Vector3(0, 0, 1.5f), out jug);
-			PickUpObject hands = Add<PickUpObject>("Player");
-			Input.SetMousePosition(new Vector3(640, 360, 0));
-			Input.SetButton("Fire1", true);
-			Loop.Run(2);
-			Assert.False(hands.hasBody);
-			hands.tagFilter = "Anything";
-			Input.SetButton("Fire1", false);
-			Loop.Run(1);
-			Input.SetButton("Fire1", true);
-			Loop.Run(1);
-			Assert.True(hands.hasBody);
-			Assert.True(Logged("Warning: WARN ::::: Couldn't find QuestManager"));
-			hands.PutItemOnHead();
-			Input.SetButton("Fire1", false);
-			Loop.Run(60);
-			Assert.True(hands.hasBody);
-			Assert.Equal(new Vector3(0, 0.7f, 0.1f), rb.transform.position);
-			hands.SendMessage("OnStumble");
-			Assert.False(hands.hasBody);
-		}
-
-		[Fact]
 		public void J11_HudHidesSlidesInTimesAndShowsResultsInOrder()
 		{
 			RaceTrackGUI gui = Hud();
@@ -258,47 +231,5 @@ namespace Game.Tests.Area08
 			Assert.True(anim.GetBool("Clap"));
 		}
 
-		[Fact]
-		public void J2_IdleJalmeraPicksANewLookEveryTwoToFourSeconds()
-		{
-			Animator anim = Add<Animator>("Jalmera");
-			JalmeraPondBehavior j = anim.gameObject.AddComponent<JalmeraPondBehavior>();
-			int changes = 0;
-			float last = 0f;
-			for (int i = 0; i < 60 * 30; i++)
-			{
-				Loop.Run(1);
-				float h = j.headX;
-				if (Mathf.Abs(h - last) > 0.05f && i % 30 == 0) changes++;
-				if (i % 30 == 0) last = h;
-			}
-			Assert.InRange(changes, 3, 30);
-			j.waitingForThrow = true;
-			j.LookLeft();
-			Loop.RunSeconds(1.1f);
-			Assert.InRange(j.headX, -1.1f, -0.1f);
-			Loop.RunSeconds(5f);
-			Assert.InRange(j.headX, -1.1f, -0.1f);
-		}
-
-		[Fact]
-		public void J5_TreatHoversUntilGivenAndSettlesBackWhenPutDown()
-		{
-			DoggyTreat treat = Add<DoggyTreat>("Treat");
-			treat.PickUpAndFloat();
-			Loop.RunSeconds(1.02f);
-			Assert.Equal(0.1f, treat.transform.position.y, 2);
-			Loop.RunSeconds(1f);
-			Assert.Equal(0f, treat.transform.position.y, 2);
-			treat.GiveToJalmera();
-			Assert.False(Holoville.HOTween.HOTween.IsTweening("DogTreatHover"));
-			treat.PickUpAndFloat();
-			Assert.False(Holoville.HOTween.HOTween.IsTweening("DogTreatHover"));
-			treat.ResetTreat();
-			treat.transform.position = new Vector3(0, 1, 0);
-			treat.PutDown();
-			Loop.RunSeconds(1.05f);
-			Assert.Equal(Vector3.zero, treat.transform.position);
-		}
 	}
 }

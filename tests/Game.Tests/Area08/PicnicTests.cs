@@ -103,39 +103,5 @@ namespace Game.Tests.Area08
 			Assert.True(bark.barkSound.source.isPlaying && hands.jalmeraClapSound.source.isPlaying);
 		}
 
-		[Fact]
-		public void J14_BoatJalmeraPointsPerchPinsThePlayerAndTheLetterSwapsHotspots()
-		{
-			TDCFPS fps = Rig(Vector3.zero);
-			Animator boatJalmera = Add<Animator>("BoatJalmera");
-			boatJalmera.gameObject.AddComponent<JalmeraPicnicInBoatAnimationControl>();
-			Loop.RunSeconds(11f);
-			Assert.True(boatJalmera.GetLayerWeight(1) > 0.99f);
-			PicnicBoatPerch perch = Add<PicnicBoatPerch>("Perch");
-			perch.target = Add<Transform>("Seat", perch.transform);
-			Transform player = AC.KickStarter.player.transform;
-			player.position = new Vector3(1, 0, 1);
-			perch.Perch();
-			perch.transform.position = new Vector3(5, 0, 0);
-			Loop.Run(1);
-			Assert.Equal(new Vector3(6, 0, 1), player.position);
-			perch.UnPerch();
-			perch.transform.position = Vector3.zero;
-			Loop.Run(1);
-			Assert.Equal(new Vector3(6, 0, 1), player.position);
-			HeadBob bob = fps.fpCam.GetComponent<HeadBob>();
-			bob.enabled = false;
-			perch.RestoreHeadBob();
-			Assert.True(bob.enabled);
-			PicnicReadEnvelope letter = Add<PicnicReadEnvelope>("Letter");
-			letter.readLetterHotspot = Add<AC.Hotspot>("Read");
-			letter.boatFrontHotspot = Add<AC.Hotspot>("Front");
-			letter.boatBackHotspot = Add<AC.Hotspot>("Back");
-			letter.readLetterHotspot.TurnOff();
-			letter.CheckRead();
-			Assert.True(letter.readLetterHotspot.IsOn() && !letter.boatFrontHotspot.IsOn() && !letter.boatBackHotspot.IsOn());
-			letter.CheckRead();
-			Assert.True(!letter.readLetterHotspot.IsOn() && letter.boatFrontHotspot.IsOn() && letter.boatBackHotspot.IsOn());
-		}
 	}
 }

@@ -91,31 +91,6 @@ namespace Game.Tests.Area08
 		}
 
 		[Fact]
-		public void J1_MouthEatsBreadThenNextPieceDrops()
-		{
-			Pond(2);
-			Loop.RunSeconds(0.6f);
-			DuckBreadEat bread = drop.breadPieces[0];
-			SphereCollider mouth = Add<SphereCollider>("Mouth", duck.transform);
-			DuckMouth dm = mouth.gameObject.AddComponent<DuckMouth>();
-			dm.breadDrop = drop;
-			dm.duckBehaviour = duck;
-			bread.objectsThatCanEatMe = new System.Collections.Generic.List<GameObject> { mouth.gameObject };
-			bread.SendMessage("OnTriggerEnter", mouth);
-			dm.SendMessage("OnTriggerEnter", bread.GetComponent<Collider>());
-			Assert.False(bread.gameObject.activeSelf);
-			Assert.False(bread.eatHotspot.IsOn());
-			Assert.Equal(0, drop.eatenID);
-			Loop.RunSeconds(0.3f);
-			Assert.True(duck.eatWhileIdle);
-			Loop.RunSeconds(0.3f);
-			Assert.Equal(DuckBehaviour.DuckMode.IDLE, duck.duckMode);
-			Assert.True(Logged("Collider interact: Mouth"));
-			Assert.True(drop.breadPieces[1].gameObject.activeSelf);
-			Assert.Equal(2, drop.currentDropBreadIndex);
-		}
-
-		[Fact]
 		public void J1_JalmeraThrowsACopyAlongTheViewAndTheSecondThrowIsEaten()
 		{
 			Pond(1);

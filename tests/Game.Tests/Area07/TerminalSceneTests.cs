@@ -1,0 +1,192 @@
+using AC;
+using IxdaRen.DynamicWaterSystem;
+using ThatDragonCancer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Area07
+{
+	public class TerminalSceneTests : ToyScene
+	{
+		StormManager storm;
+		SceneLighting light;
+		FloodWater flood;
+		GameObject fall, rowboat;
+		Boat boat;
+		ReverbZoneController reverb;
+		AudioSource rowing;
+
+		// The AC engine, the player, the main camera with AC's MainCamera and the first-person rig that Launch turns.
+		void Rig()
+		{
+			PlayerInput input = Engine();
+			input.gameObject.AddComponent<PlayerCursor>();
+			Camera.main.gameObject.AddComponent<MainCamera>();
+			Make<Player>("Player").tag = "Player";
+			GameObject rig = new GameObject("FPS");
+			rig.AddComponent<MouseLook>();
+			GameObject cam = new GameObject("FPCam") { tag = "FirstPersonCamera" };
+			cam.transform.SetParent(rig.transform, false);
+			cam.AddComponent<Camera>();
+			cam.AddComponent<FirstPersonCamera>();
+			cam.AddComponent<MouseLook>();
+			cam.AddComponent<HeadBob>();
+			rig.AddComponent<TDCFPS>();
+		}
+
+		Boat BoatRig()
+		{
+			rowboat = new GameObject("Rowboat");
+			GameObject b = new GameObject("Boat");
+			b.transform.SetParent(rowboat.transform, false);
+			b.AddComponent<Rigidbody>().useGravity = false;
+			b.AddComponent<BuoyancyForce>();
+			new GameObject("CameraMount").transform.SetParent(b.transform, false);
+			b.AddComponent<MeshRenderer>();
+			boat = b.AddComponent<Boat>();
+			Marker m = Make<Marker>("PathMarker");
+			m.transform.position = new Vector3(0f, 0f, 30f);
+			boat.boatPathMarkers = new[] { m };
+			return boat;
+		}
+
+		// The storm, lighting, flood water with its waterfall, reverb zone, mixer and boat sound of the terminal room.
+		void Room()
+		{
+			storm = StormStethoscopeTests.Storm();
+			light = storm.sceneLighting;
+			fall = new GameObject("Waterfall");
+			fall.SetActive(false);
+			fall.AddComponent<SetShaderProperty>().propertyName = "_Alpha";
+			fall.AddComponent<WaterfallFadeIn>().waterfallFadeTime = 0.5f;
+			GameObject w = new GameObject("Flood");
+			w.SetActive(false);
+			w.AddComponent<DynamicWaterSolverAdvancedAmbient>();
+			flood = w.AddComponent<FloodWater>();
+			flood.waterFall = fall;
+			flood.raiseDelayTime = 0f;
+			flood.waterRaiseTime = 1f;
+			flood.waterRaiseCurve = AnimationCurve.Linear(0, 0, 1, 1);
+			GameObject tone = new GameObject("DistantRoomTone");
+			tone.AddComponent<AudioReverbZone>().enabled = false;
+			reverb = tone.AddComponent<ReverbZoneController>();
+			new GameObject("SoundMixer") { tag = "SoundMixer" }.AddComponent<SoundMixer>();
+			GameObject bs = new GameObject("BoatSound");
+			rowing = bs.AddComponent<AudioSource>();
+			rowing.playOnAwake = false;
+			rowing.clip = Resources.Load<AudioClip>("Rowing");
+			bs.AddComponent<BoatSound>();
+			BoatRig();
+		}
+
+		static FadeToBlack Fade(string name)
+		{
+			GameObject g = new GameObject(name);
+			g.SetActive(false);
+			g.AddComponent<GUITexture>();
+			return g.AddComponent<FadeToBlack>();
+		}
+
+		[Fact]
+		public void J2_CharacterTimeDrivesStormThenFloodFloatsTheToy()
+		{
+			Rig();
+			Toy();
+			Room();
+			toy.SetMode(1);
+			TerminalScene3 t = Make<TerminalScene3>();
+			t.toy = toy; t.sceneLighting = light; t.stormManager = storm; t.floodWater = flood;
+			toy.terminalScript = t;
+			Camera.main.transform.position = new Vector3(3f, 1f, -4f);
+			Loop.Run(1);
+			Assert.Equal(1, light.currentStateID);
+			toy.SetTime(2);
+			Loop.RunSeconds(3f);
+			Assert.True(toy.timeLerp > 0.03f);
+			Assert.Equal(toy.timeLerp, light.lightmapLerp, 2);
+			Assert.Equal(toy.timeLerp, storm.stormSound.windIntensity, 2);
+			Assert.Equal(storm.stormSound.rainIntensity, storm.rainConeRends[0].sharedMaterial.GetColor("_RainAlpha").a, 3);
+			toy.SetTime(toy.floodStage);
+			Assert.Equal(2, light.currentStateID);
+			Assert.True(flood.gameObject.activeSelf && fall.activeSelf);
+			Rigidbody body = toy.GetComponent<Rigidbody>();
+			Loop.RunSeconds(0.6f);
+			Assert.True(body.isKinematic);
+			Loop.RunSeconds(1.2f);
+			Assert.Equal(0.89f, flood.transform.position.y, 3);
+			Assert.False(body.isKinematic);
+			Assert.True(toy.GetComponent<BuoyancyForce>().enabled);
+			Assert.NotEqual(0f, body.angularVelocity.x);
+		}
+
+		[Fact]
+		public void J2_BoatLaunchesIntoFogAndTheEndingFadesAndOffersReset()
+		{
+			Rig();
+			Toy();
+			Room();
+			AudioListener.volume = 1f;
+			storm.lightningFoghornTransitionLength = 1f;
+			boat.GetComponent<Rigidbody>().isKinematic = false;
+			TerminalScene3 t = Make<TerminalScene3>();
+			t.toy = toy; t.sceneLighting = light; t.stormManager = storm; t.floodWater = flood;
+			t.rowboat = rowboat; t.boatScript = boat; t.boatSpawnPos = new Vector3(1f, 0f, 2f); t.lighting5Length = 2f;
+			t.thankYouFade = Fade("ThankYou"); t.resetFade = Fade("ResetFade"); t.resetFade.waitTime = 1f;
+			t.reset = Make<ResetScene>();
+			Loop.Run(1);
+			t.GoToBoat();
+			Assert.Contains("Disabled physics in Dock()", Logs);
+			Assert.True(boat.isDocked && boat.GetComponent<Rigidbody>().isKinematic && !boat.GetComponent<BuoyancyForce>().enabled);
+			Assert.True(rowing.isPlaying && rowing.loop);
+			Near(new Vector3(1f, 0f, 2f), rowboat.transform.position);
+			Assert.False(boat.GetComponent<Renderer>().enabled);
+			t.EnableBoat();
+			Assert.True(boat.isLaunched && !boat.GetComponent<Rigidbody>().isKinematic && boat.GetComponent<BuoyancyForce>().enabled);
+			Assert.True(boat.GetComponent<Renderer>().enabled && reverb.GetComponent<AudioReverbZone>().enabled);
+			Loop.RunSeconds(4.1f);
+			Assert.Equal(1f, reverb.distance);
+			Assert.Equal(0f, Object.FindObjectOfType<SoundMixer>().musicGain);
+			Loop.RunSeconds(6f);
+			Assert.Contains("StartFog()", Logs);
+			Assert.Equal(3, light.currentStateID);
+			Assert.True(boat.boatTravelDistance > 2f);
+			Near(boat.transform.Find("CameraMount").position, GameObject.FindWithTag("Player").transform.position, 0.1f);
+			Loop.RunSeconds(2.1f);
+			Assert.Equal(1f, storm.foghornDriverValue);
+			Assert.Contains("Fading out vocals", Logs);
+			Loop.RunSeconds(1.1f);
+			Assert.True(storm.hasFinishedFoghornTransition);
+			Loop.RunSeconds(5f);
+			Assert.True(t.thankYouFade.gameObject.activeSelf);
+			Assert.True(AudioListener.volume < 1f);
+			Assert.False(t.reset.canResetOnButton);
+			Loop.RunSeconds(1.1f);
+			Assert.True(AudioListener.volume <= 0f);
+			Assert.True(t.reset.canResetOnButton);
+			Assert.True(KickStarter.mainCamera.fadeAlpha > 0.5f);
+		}
+
+		[Fact]
+		public void J3_OlderDirectorLaunchesAtOnceAndLogsMissingResetInput()
+		{
+			Rig();
+			Room();
+			TerminalScene2 t = Make<TerminalScene2>();
+			t.sceneLighting = light; t.stormManager = storm; t.rowboat = rowboat; t.boatScript = boat;
+			t.groupCenter = new GameObject("Group").transform;
+			t.boatSpawnPos = new Vector3(0f, 0f, 1.45f);
+			t.thankYouFade = Fade("ThankYou");
+			Loop.Run(1);
+			t.GoToBoat();
+			Assert.True(boat.isLaunched && rowing.isPlaying);
+			Assert.False(boat.GetComponent<Renderer>().enabled);
+			Loop.Run(1);
+			Assert.Equal(Mathf.InverseLerp(0.4f, 2.5f, boat.transform.position.magnitude), reverb.distance, 3);
+			t.EnableBoat();
+			Assert.Contains("OUYA reset input not implemented", Logs);
+			Loop.RunSeconds(10.1f);
+			Assert.Equal(5, light.currentStateID);
+			Assert.True(storm.foghornDriverValue > 0f);
+		}
+	}
+}
