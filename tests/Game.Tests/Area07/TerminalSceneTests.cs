@@ -188,5 +188,61 @@ namespace Game.Tests.Area07
 			Assert.Equal(5, light.currentStateID);
 			Assert.True(storm.foghornDriverValue > 0f);
 		}
+			[Fact]
+		public void J4_LaunchedBoatTurnsToCameraDrivesAndIsRepelledByWalls()
+		{
+			Rig();
+			BoatRig();
+			Rigidbody body = boat.GetComponent<Rigidbody>();
+			body.isKinematic = true;
+			boat.GetComponent<BuoyancyForce>().enabled = false;
+			Transform cam = Camera.main.transform;
+			cam.rotation = Quaternion.Euler(0f, 90f, 0f);
+			boat.SetCameraTransform(cam);
+			Loop.Run(1);
+			boat.Launch();
+			Assert.True(boat.isLaunched && !body.isKinematic && boat.GetComponent<BuoyancyForce>().enabled);
+			Loop.RunSeconds(1f);
+			Assert.True(body.angularVelocity.y > 0f);
+			Assert.True(body.velocity.z > 0f);
+			Assert.True(boat.boatTravelDistance > 0.1f);
+			Near(boat.cameraMount.position, GameObject.FindWithTag("Player").transform.position, 0.05f);
+			BoxCollider wall = Make<BoxCollider>("Wall");
+			wall.tag = "Wall";
+			wall.transform.position = boat.transform.position + new Vector3(-3f, 2f, 0f);
+			Collider own = boat.gameObject.AddComponent<BoxCollider>();
+			boat.SendMessage("OnCollisionEnter", new Collision(wall, new[] { new ContactPoint(boat.transform.position, Vector3.right, own, wall) }));
+			Near(Vector3.right, boat.repelForce);
+			float vx = body.velocity.x;
+			Loop.RunSeconds(0.5f);
+			Assert.True(body.velocity.x > vx);
+			boat.SendMessage("OnCollisionExit", new Collision(wall));
+			Assert.Equal(Vector3.zero, boat.repelForce);
+			boat.Dock();
+			Assert.Contains("Disabled physics in Dock()", Logs);
+			Assert.True(body.isKinematic && boat.isDocked && !boat.isLaunched);
+		}
+
+		[Fact]
+		public void J4_BoatAgentTurnsInPlaceBeforeHeadingToHitHotspot()
+		{
+			GameObject a = new GameObject("BoatAgent");
+			NavMeshAgent nav = a.AddComponent<NavMeshAgent>();
+			a.AddComponent<BoatAgent>();
+			ThatDragonCancer.Hotspot spot = Make<ThatDragonCancer.Hotspot>("Spot");
+			spot.transform.position = new Vector3(0f, 0f, -10f);
+			Loop.Run(1);
+			a.SendMessage("Hit", new GameObject("NoHotspot"));
+			Loop.Run(2);
+			Assert.False(nav.hasPath);
+			a.SendMessage("Hit", spot.gameObject);
+			Loop.RunSeconds(0.5f);
+			Assert.False(nav.updatePosition);
+			Assert.True(a.transform.position.z > -0.1f);
+			Assert.True(Mathf.Abs(Mathf.DeltaAngle(0f, a.transform.eulerAngles.y)) > 30f);
+			Loop.RunSeconds(2.5f);
+			Assert.True(nav.updatePosition);
+			Assert.True(a.transform.position.z < -3f);
+		}
 	}
 }
