@@ -7,15 +7,6 @@ namespace Game.Tests.Area07
 {
 	public class FoodOxygenTests : HospitalScene
 	{
-		static TransformLerp Lerp(string name, bool move, bool rotate, bool scale)
-		{
-			TransformLerp l = Make<TransformLerp>(name);
-			if (move) l.move.to = new Vector3(1f, 1f, 0f);
-			if (rotate) l.rotate.to = new Vector3(90f, 0f, 0f);
-			if (scale) l.scale.to = new Vector3(0f, 1f, 1f);
-			return l;
-		}
-
 		[Fact]
 		public void J9_HoldingButtonBuildsPressureUntilExhaustsBlowAndClicksReset()
 		{
@@ -69,6 +60,8 @@ namespace Game.Tests.Area07
 			o.valveOpen = Hot("Open");
 			o.valveClose = Hot("Close");
 			o.ballAndMarker = ball;
+			o.oxygenValveSounds = Make<ManagedSound>("Valve").gameObject.AddComponent<OxygenValveSounds>();
+			ball.tankSounds = Make<ManagedSound>("Air").gameObject.AddComponent<OxygenMachineSounds>();
 			o.SetBallLerp(0.5f);
 			o.SetMarkerLerp(0.2f);
 			Assert.Equal(0.3f, o.ballOffset, 4);
@@ -78,11 +71,14 @@ namespace Game.Tests.Area07
 			Assert.Equal(0.5f + 10 * 0.005f, ball.targetBallLerp, 4);
 			Assert.Equal(0.35f, o.ballOffset, 4);
 			Assert.Equal(360f - 20f, o.valveTarget.localEulerAngles.y, 2);
+			Assert.Contains(Logs, l => l.StartsWith("ValeSounds: StartSound"));
 			Input.SetButton("InteractionA", false);
 			ball.randomMovePower = 0f;
 			Loop.RunSeconds(15f);
 			Assert.Equal(0.28f, ball.heightMarker.position.y, 0.01f);
 			Assert.True(ball.transform.position.y >= 0.1f && ball.transform.position.y <= 1f);
+			Assert.Contains(Logs, l => l.StartsWith("ValeSounds: StopSound"));
+			Assert.True(ball.tankSounds.GetComponent<AudioSource>().pitch > 1f);
 			ball.transform.position = new Vector3(2f, 3f, 0f);
 			Loop.Run(2);
 			Near(new Vector3(0.2f, 1f, 0f), ball.transform.position);

@@ -7,15 +7,6 @@ namespace Game.Tests.Area07
 {
 	public class HospitalPropTests : HospitalScene
 	{
-		static TransformLerp Lerp(string name, bool move, bool rotate, bool scale)
-		{
-			TransformLerp l = Make<TransformLerp>(name);
-			if (move) l.move.to = new Vector3(1f, 1f, 0f);
-			if (rotate) l.rotate.to = new Vector3(90f, 0f, 0f);
-			if (scale) l.scale.to = new Vector3(0f, 1f, 1f);
-			return l;
-		}
-
 		[Fact]
 		public void J11_RockingPushesChairDrivesAnimatorsAndTimesOut()
 		{

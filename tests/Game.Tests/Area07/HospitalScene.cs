@@ -32,6 +32,62 @@ namespace Game.Tests.Area07
 			return go.AddComponent<PlayerInput>();
 		}
 
+		// The AC engine, the player, the main camera with AC's MainCamera and the first-person rig that Launch turns.
+		protected TDCFPS Rig()
+		{
+			PlayerInput input = Engine();
+			input.gameObject.AddComponent<PlayerCursor>();
+			Camera.main.gameObject.AddComponent<MainCamera>();
+			Make<Player>("Player").tag = "Player";
+			GameObject rig = new GameObject("FPS");
+			rig.AddComponent<MouseLook>();
+			GameObject cam = new GameObject("FPCam") { tag = "FirstPersonCamera" };
+			cam.transform.SetParent(rig.transform, false);
+			cam.AddComponent<Camera>();
+			cam.AddComponent<FirstPersonCamera>();
+			cam.AddComponent<MouseLook>();
+			cam.AddComponent<HeadBob>();
+			return rig.AddComponent<TDCFPS>();
+		}
+
+		// The flood water (inactive) with its ambient waves and its waterfall, as the terminal room has them.
+		protected static FloodWater Flood(float fadeTime, float delay, float raiseTime)
+		{
+			GameObject fall = new GameObject("Waterfall"), w = new GameObject("Flood");
+			fall.SetActive(false);
+			w.SetActive(false);
+			fall.AddComponent<SetShaderProperty>().propertyName = "_Alpha";
+			fall.AddComponent<WaterfallFadeIn>().waterfallFadeTime = fadeTime;
+			w.AddComponent<IxdaRen.DynamicWaterSystem.DynamicWaterSolverAdvancedAmbient>();
+			FloodWater f = w.AddComponent<FloodWater>();
+			f.waterFall = fall;
+			f.raiseDelayTime = delay;
+			f.waterRaiseTime = raiseTime;
+			f.waterRaiseCurve = AnimationCurve.Linear(0, 0, 1, 1);
+			return f;
+		}
+
+		protected static TransformLerp Lerp(string name, bool move, bool rotate, bool scale)
+		{
+			TransformLerp l = Make<TransformLerp>(name);
+			if (move) l.move.to = new Vector3(1f, 1f, 0f);
+			if (rotate) l.rotate.to = new Vector3(90f, 0f, 0f);
+			if (scale) l.scale.to = new Vector3(0f, 1f, 1f);
+			return l;
+		}
+
+		// A ManagedSound with one clip, as authored in a scene (not playing on awake).
+		protected static ManagedSound Snd(string name)
+		{
+			GameObject g = new GameObject(name);
+			g.SetActive(false);
+			ManagedSound s = g.AddComponent<ManagedSound>();
+			s.playOnAwake = false;
+			s.audioClipNames.Add(name);
+			g.SetActive(true);
+			return s;
+		}
+
 		static int hotCount;
 
 		// A hotspot with a collider in front of the camera, on its own spot.

@@ -8,52 +8,32 @@ namespace Game.Tests.Area07
 {
 	public class StormStethoscopeTests : HospitalScene
 	{
-		static GameObject Holder(string name, int children)
+		// The storm's sound controller with its four source holders, the scene lighting and the storm manager of the terminal room.
+		internal static StormManager Storm()
 		{
-			GameObject h = new GameObject(name);
-			for (int i = 0; i < children; i++)
-			{
-				GameObject c = new GameObject(name + i);
-				c.transform.SetParent(h.transform, false);
-				c.AddComponent<AudioSource>().playOnAwake = false;
-				c.AddComponent<AudioLowPassFilter>();
-			}
-			return h;
-		}
-
-		// A storm's sound controller with its four source holders, as the terminal scene has it.
-		internal static StormSoundController StormSound()
-		{
-			Holder("StormRain", 3); Holder("StormLightning", 2); Holder("StormWind", 1); Holder("StormFoghorn", 1);
+			foreach (string n in new[] { "StormRain", "StormLightning", "StormWind", "StormFoghorn" })
+				for (int i = 0, c = n == "StormRain" ? 3 : n == "StormLightning" ? 2 : 1; i < c; i++)
+				{
+					GameObject h = new GameObject(n + i);
+					h.transform.SetParent((GameObject.Find(n) ?? new GameObject(n)).transform, false);
+					h.AddComponent<AudioSource>().playOnAwake = false;
+					h.AddComponent<AudioLowPassFilter>();
+				}
 			GameObject g = new GameObject("StormSound");
 			g.SetActive(false);
 			StormSoundController s = g.AddComponent<StormSoundController>();
-			s.rainClipNames = new[] { "r1", "r2", "r3" };
-			s.lightningClipNames = new[] { "far" };
-			s.closeLightningClipNames = new[] { "near" };
-			s.windClipName = "wind"; s.foghornClipName = "horn";
+			s.rainClipNames = new[] { "r1", "r2", "r3" }; s.lightningClipNames = new[] { "far" }; s.closeLightningClipNames = new[] { "near" };
 			g.SetActive(true);
-			return s;
-		}
-
-		internal static SceneLighting Lighting()
-		{
 			SceneLighting l = Make<SceneLighting>("SceneLighting");
 			l.sceneLight = Make<Light>("Sun");
 			l.initOnStart = false;
-			AnimationCurve c = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			l.sceneLightingStates = Enumerable.Range(0, 6).Select(i => new SceneLightingState { stateLength = 1f, ambientColorCurve = c, fogColorCurve = c, fogDensityCurve = c,
-				fogLinearEndCurve = c, lightColorCurve = c, diffuseColorCurve = c, ambientColorTarget = Color.gray, fogColorTarget = Color.gray, lightColorTarget = Color.gray,
-				diffuseColorTarget = Color.gray, fogLinearEndTarget = 50f }).ToArray();
-			return l;
-		}
-
-		internal static StormManager Storm()
-		{
+			AnimationCurve c1 = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			l.sceneLightingStates = Enumerable.Range(0, 6).Select(i => new SceneLightingState { stateLength = 1f, ambientColorCurve = c1, fogColorCurve = c1, fogDensityCurve = c1,
+				fogLinearEndCurve = c1, lightColorCurve = c1, diffuseColorCurve = c1, ambientColorTarget = Color.gray, fogColorTarget = Color.gray, fogLinearEndTarget = 50f }).ToArray();
 			StormManager m = Make<StormManager>("Storm");
-			m.stormSound = StormSound();
-			m.sceneLighting = Lighting();
-			m.stormWindSoundCurve = m.stormRainSoundCurve = m.stormLightningSoundCurve = m.lightningFoghornCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			m.stormSound = s;
+			m.sceneLighting = l;
+			m.stormWindSoundCurve = m.stormRainSoundCurve = m.stormLightningSoundCurve = m.lightningFoghornCurve = c1;
 			m.rainCone = new GameObject("RainCone");
 			m.rainCone.SetActive(false);
 			Material mat;
@@ -96,14 +76,6 @@ namespace Game.Tests.Area07
 			Assert.True(m.hasFinishedFoghornTransition);
 			Assert.Equal(0f, RenderSettings.fogEndDistance);
 			Assert.Equal(0f, s.windIntensity);
-		}
-
-		ManagedSound Snd(string name)
-		{
-			ManagedSound s = Make<ManagedSound>(name);
-			s.playOnAwake = false;
-			s.audioClipNames.Add(name);
-			return s;
 		}
 
 		static string Pose(Animator a, params string[] p) { return string.Join(" ", p.Select(n => a.GetInteger(n))); }

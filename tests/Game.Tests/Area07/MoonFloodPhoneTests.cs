@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Area07
 {
-	public class PendingTests : HospitalScene
+	public class MoonFloodPhoneTests : HospitalScene
 	{
 		[Fact]
 		public void J13_NightTransitionLerpsMaterialsSoundAndColourThenCycles()
@@ -73,20 +73,11 @@ namespace Game.Tests.Area07
 		[Fact]
 		public void J6_FloodFadesWaterfallThenRaisesWaterAndWaves()
 		{
-			GameObject fall = new GameObject("Waterfall");
-			fall.SetActive(false);
-			SetShaderProperty ssp = fall.AddComponent<SetShaderProperty>();
-			ssp.propertyName = "_Alpha";
-			fall.AddComponent<WaterfallFadeIn>().waterfallFadeTime = 1f;
-			GameObject w = new GameObject("Flood");
-			w.SetActive(false);
-			DynamicWaterSolverAdvancedAmbient amb = w.AddComponent<DynamicWaterSolverAdvancedAmbient>();
+			FloodWater f = Flood(1f, 1f, 2f);
+			GameObject w = f.gameObject, fall = f.waterFall;
+			SetShaderProperty ssp = fall.GetComponent<SetShaderProperty>();
+			DynamicWaterSolverAdvancedAmbient amb = w.GetComponent<DynamicWaterSolverAdvancedAmbient>();
 			amb.Waves = new[] { new Wave { Amplitude = 2f }, new Wave { Amplitude = 4f } };
-			FloodWater f = w.AddComponent<FloodWater>();
-			f.waterFall = fall;
-			f.raiseDelayTime = 1f;
-			f.waterRaiseTime = 2f;
-			f.waterRaiseCurve = AnimationCurve.Linear(0, 0, 1, 1);
 			w.SetActive(true);
 			Loop.Run(1);
 			Assert.Equal(-0.05f, w.transform.position.y, 4);
@@ -103,37 +94,78 @@ namespace Game.Tests.Area07
 		}
 
 		[Fact]
-		public void J7_TumorPopsBalloonAndLastBalloonEndsGame()
+		public void J7_MoonGrowsZoomsInAndTheBalloonGameRunsToGameOverAndReset()
 		{
-			Engine();
+			TDCFPS fps = Rig();
+			Var("HospitalTime_PlayedMoon", 7);
+			Loop.Run(1);
+			fps.OnBackOn();
 			GameObject jal = new GameObject("Jalmera");
 			jal.AddComponent<Rigidbody>().useGravity = false;
-			MoonGame g = Make<MoonGame>("Moon");
+			jal.transform.position = new Vector3(0f, 0f, 10f);
+			jal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+			GameObject moon = new GameObject("Moon");
+			moon.SetActive(false);
+			MoonGame g = moon.AddComponent<MoonGame>();
 			g.jalmeraMoonAnimator = jal.AddComponent<Animator>();
-			g.tvHeavyStatic = Make<ManagedSound>("Heavy");
-			g.tvStatic = Make<ManagedSound>("Static");
+			g.tumorPrefab = Make<TumorAsteroid>("Tumor").gameObject;
+			g.tumorSpawnPoint = new GameObject("Spawn").transform;
+			g.minGapBetweenTumors = 0.5f; g.maxGapBetweenTumors = 1f;
+			g.tvHeavyStatic = Snd("Heavy"); g.tvStatic = Snd("Static");
 			g.reverbZone = Make<ReverbZoneController>("Reverb");
-			g.cutsceneGameOver = Cut("over");
+			g.cutsceneGameOver = Cut("over"); g.cutsceneMoveRight = Cut("right"); g.cutsceneMoveLeft = Cut("left");
 			GameObject b1 = Make<MeshRenderer>("B1").gameObject, b2 = Make<MeshRenderer>("B2").gameObject;
 			g.balloons = new List<GameObject> { b1, b2 };
-			g.isPlaying = true;
-			TumorAsteroid t = Make<TumorAsteroid>("Tumor");
-			t.moonGame = g; t.growRate = 1f; t.shrinkRate = -2f; t.force = 1f; t.jalmeraMoonAnimator = g.jalmeraMoonAnimator;
-			t.transform.position = new Vector3(0f, 0f, 10f);
-			Loop.Run(30);
-			Assert.True(t.transform.localScale.x > 1.4f);
-			Assert.True(t.GetComponent<Rigidbody>().velocity.z < 0f);
-			t.SendMessage("OnTriggerEnter", b1.AddComponent<BoxCollider>());
-			Assert.False(b1.GetComponent<Renderer>().enabled);
-			Assert.True(g.isPlaying);
+			MoonGrow m = moon.AddComponent<MoonGrow>();
+			m.growTimeInSeconds = 2f;
+			m.jalmeraPushIntoFrameForce = 30f;
+			m.skyStars = new GameObject("Stars").transform; m.skyForeground = new GameObject("Fore").transform;
+			m.reverbZone = g.reverbZone;
+			m.cutsceneWhenZoomedIn = Cut("zoom");
+			m.tvSound = Snd("TV"); m.tvStaticSound = g.tvStatic; m.moogBass = Snd("Bass"); m.moogMelody = Snd("Melody");
+			moon.SetActive(true);
+			TransformLerp screenLerp = Make<TransformLerp>("Screen");
+			screenLerp.move.to = Vector3.up;
+			screenLerp.gameObject.AddComponent<MoonScreen>().moon = m;
+			Material cm;
+			SkyCloudLerp cloud = Rend("Cloud", out cm).gameObject.AddComponent<SkyCloudLerp>();
+			cloud.moon = m;
+			Loop.Run(1);
+			m.Grow();
+			Assert.Contains("FOUND: HospitalTime_PlayedMoon", Logs);
+			Assert.False(fps.isOnBackLookEnabled);
 			Loop.RunSeconds(1f);
-			Assert.True(t == null);
-			TumorAsteroid t2 = Make<TumorAsteroid>("Tumor2");
-			t2.moonGame = g;
+			Assert.Equal(2.5f, moon.transform.localScale.x, 0.05f);
+			Assert.Equal(0.75f, g.reverbZone.wetMix, 0.03f);
+			Near(Vector3.up, screenLerp.transform.localPosition, 0.05f);
+			Loop.RunSeconds(2f);
+			Assert.Equal(1, ((CountCut)m.cutsceneWhenZoomedIn).runs);
+			Assert.True(jal.activeSelf && g.isPlaying);
+			Assert.True(cloud.GetComponent<Renderer>().enabled && cloud.value > 0.4f);
+			Assert.Equal(cloud.value, cm.GetColor("_TintColor").a);
+			Assert.Equal(1, KickStarter.runtimeVariables.globalVars[0].val);
+			Assert.Equal(170f, Quaternion.Angle(Quaternion.identity, moon.transform.rotation), 1f);
+			Input.SetAxis("Mouse X", 1f);
+			Loop.RunSeconds(0.5f);
+			Assert.Equal(4f, g.jalmeraMoonAnimator.GetFloat("Direction"), 3);
+			Assert.Equal(1, ((CountCut)g.cutsceneMoveRight).runs);
+			Input.SetAxis("Mouse X", 0f);
+			g.tumors[0].SendMessage("OnTriggerEnter", b1.AddComponent<BoxCollider>());
+			Assert.False(b1.GetComponent<Renderer>().enabled);
+			Assert.True(g.isPlaying && g.tumors[0].dying);
+			Loop.RunSeconds(2.1f);
+			Assert.Equal(0.25f, g.tvHeavyStatic.externalVolumeFactor, 0.01f);
+			Assert.True(g.tumors.Count > 2);
+			TumorAsteroid t2 = g.tumors[g.tumors.Count - 1];
 			t2.SendMessage("OnTriggerEnter", b2.AddComponent<BoxCollider>());
 			Assert.False(g.isPlaying);
+			Assert.True(t2.dying && g.tumors.Count == 0);
 			Assert.Equal(1, ((CountCut)g.cutsceneGameOver).runs);
 			Assert.True(jal.GetComponent<Rigidbody>().useGravity);
+			Loop.RunSeconds(1f);
+			Assert.Equal(1f, moon.transform.localScale.x, 3);
+			Assert.True(fps.isOnBackLookEnabled);
+			Assert.False(cloud.GetComponent<Renderer>().enabled);
 		}
 	}
 }
