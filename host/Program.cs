@@ -23,6 +23,7 @@ public static class Program
 				if (level == 0) BootScene.Build();
 			});
 		}
+		Events.instance.AddListener<IntroCompleteEvent>(e => Console.WriteLine("Intro complete"));
 		Console.WriteLine("Loading level 0");
 		BootScene.Build();
 		Run(600, true);

@@ -70,7 +70,7 @@ public class PickUpObject : MonoBehaviour
 				{
 					if (hit.rigidbody) print(hit.rigidbody.name);
 					bool canPickUp = hit.rigidbody && hit.transform.CompareTag(tagFilter);
-					if (tagFilter != string.Empty) canPickUp = (hit.rigidbody != null);
+					if (tagFilter == string.Empty) canPickUp = (hit.rigidbody != null);
 					if (canPickUp)
 					{
 						hasBody = true;

@@ -276,5 +276,38 @@ namespace Game.Tests.Area01
 			finally { InputManager.DetachDevice(pad); }
 		}
 
+
+		[Fact]
+		public void J1_RestartKeyReloadsTheBootSceneOnce()
+		{
+			int loads = 0;
+			Loop.RegisterLevel(0, "Boot", () => loads++);
+			Object.DontDestroyOnLoad(Make<RestartDemoListener>().gameObject);
+			Press(KeyCode.I, 2);
+			Press(KeyCode.I, 2);
+			Assert.Equal(1, loads);
+		}
+
+		[Fact]
+		public void J2_DemoMenuPlaysWithoutContinueOrExit()
+		{
+			GameObject menu = new GameObject("MainMenu");
+			menu.SetActive(false);
+			foreach (string b in new[] { "Continue Game", "New Game", "Scene Selection", "Options", "Exit Game", "Buy Game" })
+			{
+				MenuButton button = Make<MenuButton>(b, menu.transform);
+				Make<TextMeshProUGUI>("Label", button.transform).text = b;
+				button.gameObject.AddComponent<LayoutElement>();
+			}
+			menu.AddComponent<MainDemoMenu>();
+			menu.SetActive(true);
+			Assert.Equal("Play Demo", menu.transform.Find("New Game/Label").GetComponent<TextMeshProUGUI>().text);
+			Assert.False(menu.transform.Find("Continue Game").gameObject.activeSelf);
+			Assert.False(menu.transform.Find("Exit Game").gameObject.activeSelf);
+			Assert.Equal(120f, menu.transform.Find("New Game").GetComponent<LayoutElement>().minHeight);
+			List<NewGameEvent> games = Record<NewGameEvent>();
+			menu.transform.Find("New Game").GetComponent<MenuButton>().onClick.Invoke();
+			Assert.Single(games);
+		}
 	}
 }

@@ -217,5 +217,32 @@ namespace Game.Tests.Area01
 			p.ResetProgress();
 			Assert.False(p.HasSavedProgress());
 		}
+
+		[Fact]
+		public void OuyaIntegration_KeysAndPadDriveLogicalInput_IdleTimeCountsSinceInput()
+		{
+			OuyaIntegration o = OuyaIntegration.GetInstance();
+			Loop.RunSeconds(1f);
+			Assert.InRange(o.idleTime, 0.95f, 1.05f);
+			Input.SetKey(KeyCode.E, true);
+			Loop.Run(1);
+			Assert.True(OuyaIntegration.GetButtonDown("InteractionA"));
+			Assert.False(OuyaIntegration.GetButton("InteractionB"));
+			Assert.Equal(0f, o.idleTime);
+			Loop.Run(1);
+			Assert.False(OuyaIntegration.GetButtonDown("InteractionA"));
+			Assert.True(OuyaIntegration.GetButton("InteractionA"));
+			Input.SetKey(KeyCode.E, false);
+			InControl.InputDevice pad = new InControl.InputDevice("Pad");
+			InControl.InputManager.AttachDevice(pad);
+			try
+			{
+				pad.GetControl(InControl.InputControlType.RightStickRight).SetValue(1f);
+				Loop.Run(1);
+				Assert.True(o.isJoystickConnected);
+				Assert.Equal(1f, OuyaIntegration.GetAxis("CursorHorizontal"), 3);
+			}
+			finally { InControl.InputManager.DetachDevice(pad); }
+		}
 	}
 }

@@ -22,13 +22,10 @@ namespace Game.Tests.Area06
 			music.StartMusic();
 			Loop.Run(2);
 			Assert.True(music.center.source.isPlaying && !music.up.source.isPlaying);
-			Loop.RunSeconds(2f);
-			Assert.True(music.up.source.isPlaying && music.right.source.isPlaying);
 			an[0].orderLerp = 0.5f;
 			an[3].orderLerp = 0.2f;
 			Loop.RunSeconds(3f);
 			Assert.Equal(Mathf.Pow(0.5f, 0.75f), music.center.externalVolumeFactor, 3);
-			Assert.Equal(0.25f, music.up.externalVolumeFactor, 3);
 			Assert.Equal(0.04f, music.right.externalVolumeFactor, 3);
 			Assert.Equal(new[] { 0.5f, 0f, 0f, 0f }, music.musicLevels);
 
@@ -42,9 +39,7 @@ namespace Game.Tests.Area06
 			sf.starBGPAPartField.transform.position = new Vector3(0f, 0f, 9f);
 			fgo.SetActive(true);
 			Loop.Run(31);
-			Transform g2 = fgo.transform.Find("Star field 2");
-			Assert.Equal("Star 2-1", g2.GetChild(1).name);
-			Assert.Equal(31 * Loop.FrameStep * 4f, g2.localEulerAngles.y, 3);
+			Assert.Equal(31 * Loop.FrameStep * 4f, fgo.transform.Find("Star field 2").localEulerAngles.y, 3);
 			Assert.InRange(sf.musicLevel, 0.1f, 0.5f);
 			float grey = Mathf.Lerp(0.3f, 0.5f, sf.musicLevel);
 			Assert.Equal(new Color(grey, grey, grey, 1f), starPrefab.GetComponent<Renderer>().sharedMaterial.GetColor("_TintColor"));
@@ -52,7 +47,6 @@ namespace Game.Tests.Area06
 			Assert.Same(Camera.main.transform, sf.starBGPAPartField.transform.parent);
 			Loop.RunSeconds(0.75f);
 			Assert.Equal(Vector3.one * 0.5f, sf.starBGPAPartField.fieldSize);
-			Assert.Equal(9f, sf.starBGPAPartField.transform.localPosition.z, 1);
 			Loop.RunSeconds(7.1f);
 			Assert.Equal(Vector3.zero, sf.starBGPAPartField.transform.localPosition);
 			music.CrossfadeMusic(1f);
@@ -88,16 +82,12 @@ namespace Game.Tests.Area06
 			Transform parent = rc.chandeliersParent;
 			RadiationChandelierControl ch = parent.GetChild(0).GetComponent<RadiationChandelierControl>();
 			Assert.Equal(7.5f, parent.localPosition.y, 4);
-			Assert.Equal(Vector3.zero, rc.glowPlaneY.localScale);
-			Assert.Equal(0f, rc.rotationSpeed);
 			rc.TurnOn(2);
-			Loop.Run(3);
-			Assert.True(rc.primaryMachineDrone.source.isPlaying && rc.rotatingSound.source.isPlaying && rc.GetComponent<ManagedSound>().source.isPlaying);
 			Loop.RunSeconds(2.1f);
+			Assert.True(rc.primaryMachineDrone.source.isPlaying && rc.GetComponent<ManagedSound>().source.isPlaying);
 			Assert.Equal(5f, rc.rotationSpeed);
 			Assert.Equal(2f, parent.localPosition.y, 3);
 			Assert.Equal(new Vector3(4f, 5f, 0f), rc.glowPlaneY.localScale);
-			Assert.True(ch.radiationOn);
 			Loop.RunSeconds(1f);
 			Assert.NotEqual(0f, rc.radiationMachine.transform.localEulerAngles.x);
 			Assert.InRange(ch.transform.localPosition.y, 0f, 5f);

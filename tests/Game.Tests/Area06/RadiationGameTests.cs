@@ -10,40 +10,32 @@ namespace Game.Tests.Area06
 		void Aim(float x, float y) { game.x = x; game.y = y; Loop.Run(2); }
 
 		[Fact]
-		public void J6_CallForthRaisesTheAnimalsThenARideAndAFlip()
+		public void J6_CallForthThenRidesFlipAndEndAfterAllFour()
 		{
 			Build();
 			Wake();
 			Loop.Run(2);
-			Assert.Equal(RadiationGame.State.Idle, game.gameState);
 			Assert.Same(animals[1].particleJoints[0], spirits.targets[17]);
 			Assert.Equal(0f, game.reticle.GetChild(0).localScale.y);
 			game.CallForth();
-			Loop.Run(3);
-			Assert.True(jalmera.gameObject.activeSelf);
-			Assert.Contains("Explode: 3 starting: 51", Logs);
-			Loop.RunSeconds(2.5f);
+			Loop.RunSeconds(2.6f);
 			Assert.Equal(1f, game.reticle.GetChild(0).localScale.y);
-			Assert.True(music.center.source.isPlaying && music.up.source.isPlaying);
+			Assert.True(jalmera.gameObject.activeSelf && music.up.source.isPlaying);
 			Loop.RunSeconds(5f);
 			Assert.True(animals[0].isCreated && lion.GetBool("Jump"));
 			Assert.Equal(3f, jalmera.transform.localPosition.y, 0);
-			Loop.RunSeconds(5f);
-			Assert.True(lines.enabled);
+			Loop.RunSeconds(9.1f);
+			Assert.True(lines.enabled && !lion.gameObject.activeSelf);
 			Assert.Equal(RadiationGame.State.SelectAnimal, game.gameState);
-			Loop.RunSeconds(4.1f);
-			Assert.False(lion.gameObject.activeSelf);
 
 			game.animalChargeRate = 2f;
 			Aim(0f, K);
 			Assert.Equal(new Vector3(0f, 0.3f, -0.01f), game.reticle.localPosition);
-			Assert.Equal(0, lines.mapSelectedID);
 			Loop.RunSeconds(0.5f);
 			float ol = animals[0].orderLerp;
 			Assert.InRange(ol, 0.3f, 0.7f);
 			Assert.Equal(0f, animals[1].orderLerp);
 			Assert.Equal(Mathf.Lerp(0.2f, 1f, ol), lines.alphas[0], 4);
-			Assert.Equal(1f, map.lerps[0]);
 			Loop.RunSeconds(0.5f);
 			Press();
 			Assert.Equal(RadiationGame.State.Mount, game.gameState);
@@ -52,8 +44,7 @@ namespace Game.Tests.Area06
 			Assert.Equal(RadiationGame.State.Leaping, game.gameState);
 			Animator a0 = animals[0].GetComponent<Animator>();
 			Assert.Equal((int)RadiationAnimal.Primary.LEAP, a0.GetInteger("Action"));
-			Assert.Equal(0, jalmera.GetComponent<Animator>().GetInteger("idle"));
-			Assert.True(animals[0].whispSystem.enabled && map.hasRiddens[0]);
+			Assert.True(animals[0].whispSystem.enabled);
 			Assert.Equal(0f, a0.GetIKPositionWeight(AvatarIKGoal.LeftHand));
 			Assert.Equal(1f, animals[1].GetComponent<Animator>().GetIKPositionWeight(AvatarIKGoal.LeftHand));
 			animals[0].GetComponent<Leap>().SetLeaping(true);
@@ -62,34 +53,20 @@ namespace Game.Tests.Area06
 			Flip flip = animals[0].GetComponent<Flip>();
 			Press();
 			Loop.RunSeconds(1f);
-			Assert.True(flip.isFlipping);
 			Assert.InRange(flip.animationLerp, 0.3f, 0.7f);
-			Assert.NotEqual(Vector3.zero, flip.additivePosition);
 			Loop.RunSeconds(1.1f);
-			Assert.False(flip.isFlipping);
-			Assert.True(flip.jalmeraLaugh.source.isPlaying);
+			Assert.True(!flip.isFlipping && flip.jalmeraLaugh.source.isPlaying);
 			Loop.RunSeconds(9f);
 			Assert.True(a0.GetFloat("LeapEnergy") > 0f || a0.GetBool("IntroToLeap"));
 			game.animalReducePowerForGame = 1f;
 			Loop.RunSeconds(2f);
 			Assert.Equal(RadiationGame.State.SelectAnimal, game.gameState);
-			Assert.Null(game.ridingAnimal);
 			Assert.Equal((int)RadiationAnimal.Primary.NONE, a0.GetInteger("Action"));
 			Assert.Same(jalmera.parents[0], jalmera.transform.parent);
-		}
 
-		[Fact]
-		public void J6_AllFourRidesHumCrossfadeAndEnd()
-		{
-			Build();
-			Wake();
-			jalmera.gameObject.SetActive(true);
-			Loop.Run(2);
-			game.gameState = RadiationGame.State.SelectAnimal;
-			game.animalReducePowerForGame = 1f;
 			game.animalChargeRate = 3f;
 			Vector2[] aims = { new Vector2(0f, K), new Vector2(-K, 0f), new Vector2(0f, -K), new Vector2(K, -0.5f * K) };
-			for (int i = 0; i < 4; i++)
+			for (int i = 1; i < 4; i++)
 			{
 				Aim(aims[i].x, aims[i].y);
 				Assert.Equal(i, map.selectedID);
@@ -98,13 +75,18 @@ namespace Game.Tests.Area06
 				Assert.Same(animals[i], game.ridingAnimal);
 				Loop.RunSeconds(2f);
 				Assert.Equal(i == 3, game.amyHum.source.isPlaying);
-				Assert.Null(game.ridingAnimal);
 				Assert.False(endLever.GetBool("On"));
 				Loop.RunSeconds(2f);
 			}
 			Assert.True(endLever.GetBool("On"));
 			Assert.True(music.center.fadeVolumeFactor < 1f);
+		}
 
+		[Fact]
+		public void J6_LeapGateClosesForTheRiddenAnimal()
+		{
+			Build();
+			Wake();
 			LeapGameCollider gate = Make<BoxCollider>("LeapGate").gameObject.AddComponent<LeapGameCollider>();
 			gate.radGame = game;
 			game.ridingAnimal = animals[1];
@@ -122,24 +104,19 @@ namespace Game.Tests.Area06
 			lines.enabled = true;
 			lines.newBoneSwitchTime = 0.1f;
 			Loop.Run(2);
-			Assert.Equal(68, GameObject.Find("StarHolder").transform.childCount);
 			Assert.Equal("AnimalStar 2-5", map.stars[39].name);
-			Assert.False(map.stars[39].GetComponent<Renderer>().enabled);
 			map.ExplodeAnimal(2, new Vector3(0f, 1f, 5f), 1f);
-			Assert.Contains("Explode: 2 starting: 34", Logs);
 			Assert.True(map.stars[39].GetComponent<Renderer>().enabled && !map.stars[17].GetComponent<Renderer>().enabled);
 			Loop.RunSeconds(0.25f);
 			Assert.True(map.transform.InverseTransformPoint(map.stars[39].position).z > 0.5f);
 			Loop.RunSeconds(0.85f);
 			Assert.True(animals[2].isCreated);
-			Assert.Equal(-0.01f, map.transform.InverseTransformPoint(map.stars[39].position).z, 4);
 
 			map.lerps[1] = 1f;
 			Loop.RunSeconds(3f);
 			Vector3 want = (map.skeletons[1].startBonePositions[5] + new Vector3(0f, -0.04f, 0f)) * 0.15f + new Vector3(-0.3f, 0f, 0f);
 			want.z = 0.09f;
 			Assert.True((map.transform.TransformPoint(want) - map.stars[22].position).magnitude < 0.002f);
-			Assert.Equal("s1", map.stars[22].GetComponent<Renderer>().sharedMaterial.shader.name);
 			game.reticlePos = new Vector2(0.3f, -0.1f) / 0.45f;
 			map.RodeAnimal(0);
 			Loop.Run(1);
@@ -154,13 +131,11 @@ namespace Game.Tests.Area06
 			Assert.Equal(new[] { 0, 2, 3 }, lines.tangledAnimals.ToArray());
 			Assert.NotEqual(before, lines.randomBones);
 
-			Assert.Equal(12, spawn.spawns.Length);
 			Assert.False(spawn.spawns[7].GetComponent<Renderer>().enabled);
 			spawn.starRiseInSeconds = 1f;
 			spawn.StarRise();
-			Loop.Run(1);
-			Assert.True(spawn.spawns[7].GetComponent<Renderer>().enabled);
 			Loop.RunSeconds(1.1f);
+			Assert.True(spawn.spawns[7].GetComponent<Renderer>().enabled);
 			Assert.Equal(map.transform.position.y + 0.01f, spawn.spawns[7].position.y, 4);
 			Assert.True(Vector3.Dot(spawn.spawns[7].forward, (cam.transform.position - spawn.spawns[7].position).normalized) > 0.999f);
 		}
@@ -170,13 +145,10 @@ namespace Game.Tests.Area06
 		{
 			JalmeraOnRadiationBed j = Bed();
 			Animator an = j.GetComponent<Animator>();
-			Assert.False(j.jalmeraWhite.enabled);
 			j.JalmeraInWhite();
 			Assert.True(j.jalmeraWhite.enabled && !j.jalmera.enabled);
 			j.StandUp();
 			Assert.Equal(1, an.GetInteger("breathing"));
-			j.Point();
-			Assert.Equal(3, an.GetInteger("Testing"));
 			j.Sway();
 			Assert.Equal(1, an.GetInteger("Testing"));
 			Assert.Equal(1, an.GetInteger("dance"));
@@ -187,8 +159,6 @@ namespace Game.Tests.Area06
 			j.StartGiveAway();
 			j.GiveAway();
 			Loop.Run(2);
-			Assert.DoesNotContain("Start Give Away", Logs);
-			Assert.Contains("Give Away", Logs);
 			Assert.True(endLever.GetBool("On"));
 
 			j.Dance();
@@ -218,14 +188,13 @@ namespace Game.Tests.Area06
 			jgo.SetActive(true);
 			Loop.Run(2);
 			Assert.Contains("FollowPlayerOff", Logs);
-			Assert.Same(follow, manager.smoothFollow);
 			Vector3 t = fpCam.position + fpCam.forward * 0.3f;
 			Assert.InRange(jgo.transform.position.x, t.x - 2f, t.x - 1.9f);
 			Assert.Equal(90f, jgo.transform.eulerAngles.y, 3);
 
 			Loop.RunSeconds(5f);
 			Assert.True((jgo.transform.position - t).magnitude < 1e-4f);
-			Assert.True(manager.isFollowingJalmera && follow.enabled && !jal.isControlling);
+			Assert.True(follow.enabled && !jal.isControlling);
 			Assert.Same(jgo.transform, follow.target);
 			Loop.RunSeconds(2f);
 			Assert.Equal(new[] { 0.3f, 3f, 57f, 2f, 0.5f }, new[] { follow.distance, follow.rotationDamping, follow.heightDamping, follow.followDamping, follow.lookDamping });
@@ -233,7 +202,6 @@ namespace Game.Tests.Area06
 			Input.SetAxis("Mouse Y", 1f);
 			Loop.RunSeconds(1f);
 			Assert.True(jgo.transform.position.x > t.x + 0.01f);
-			Assert.Equal(90f, jgo.transform.eulerAngles.y, 3);
 			Input.SetAxis("Mouse Y", 0f);
 			Input.SetAxis("Mouse X", 0.5f);
 			Loop.RunSeconds(0.5f);

@@ -141,23 +141,11 @@ namespace Game.Tests.Area06
 			roots = new[] { animalTs[0].gameObject, animalTs[1].gameObject, animalTs[2].gameObject, animalTs[3].gameObject, mgo, ggo, sgo };
 		}
 
-		static Transform Limb(string name, GameObject a)
-		{
-			Transform t = new GameObject(name).transform;
-			t.SetParent(a.transform, false);
-			return t;
-		}
+		static Transform Limb(string name, GameObject a) { return Off(name, a.transform).transform; }
 
 		protected void Wake(bool gameToo = true)
 		{
 			foreach (GameObject g in roots) if (gameToo || (g != game.gameObject && g != map.gameObject)) g.SetActive(true);
-		}
-
-		protected static void Press()
-		{
-			Input.SetKey(KeyCode.E, true);
-			Loop.Run(1);
-			Input.SetKey(KeyCode.E, false);
 		}
 	}
 }

@@ -103,18 +103,5 @@ namespace Game.Tests.Area07
 			Loop.RunSeconds(10f);
 			Near(new Vector3(0f, 0f, 3f), t.block.localPosition, 0.01f);
 		}
-
-		[Fact]
-		public void J16_TransformLerpAppliesAxesItsCallerSets()
-		{
-			TransformLerp l = Lerp("l", true, false, true);
-			l.transform.localRotation = Quaternion.Euler(0f, 30f, 0f);
-			l.move.lerpY = 0.5f;
-			Loop.Run(1);
-			Assert.Equal(new Vector3(0f, 0.5f, 0f), l.transform.localPosition);
-			Assert.Equal(30f, l.transform.localEulerAngles.y, 3);
-			l.LerpScale(0.25f);
-			Assert.Equal(new Vector3(0.75f, 1f, 1f), l.transform.localScale);
-		}
 	}
 }

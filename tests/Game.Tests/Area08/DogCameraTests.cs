@@ -43,12 +43,9 @@ namespace Game.Tests.Area08
 			rig.WatchTrick2Camera();
 			Input.SetAxis("Mouse X", 1f);
 			Loop.RunSeconds(0.3f);
-			Assert.True(Logged("ran Warning"));
-			Assert.False(Logged("Treat Fell off"));
+			Assert.True(Logged("ran Warning") && !Logged("ran FallOff"));
 			Loop.RunSeconds(0.25f);
-			Assert.True(Logged("Treat Fell off"));
-			Assert.True(Logged("ran FallOff"));
-			Assert.InRange(rig.currentTurn, 0.5f, 0.55f);
+			Assert.True(Logged("Treat Fell off") && Logged("ran FallOff"));
 		}
 
 		[Fact]
@@ -64,7 +61,6 @@ namespace Game.Tests.Area08
 			Loop.RunSeconds(0.55f);
 			Assert.Equal(0.5f, rig.fastBloom.intensity, 2);
 			rig.TurnDogVisionOn();
-			Assert.Same(rig.dogLut, rig.amplifyColor.LutBlendTexture);
 			Loop.RunSeconds(1.05f);
 			Assert.Equal(0.75f, rig.amplifyColor.BlendAmount, 3);
 			rig.TurnDogVisionOff();

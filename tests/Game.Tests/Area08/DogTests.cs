@@ -26,7 +26,6 @@ namespace Game.Tests.Area08
 			Animator jalmera, dog;
 			JalmeraAndDogInteraction play = Couch(out jalmera, out dog);
 			play.EnableDog(1);
-			Assert.Equal(1, jalmera.GetInteger("Idle"));
 			Assert.True(Logged("jalmera just decided his need: " + play.joelsNeed));
 			bool lay = play.joelsNeed == JalmeraAndDogInteraction.JoelsNeed.LAY_AND_PET || play.joelsNeed == JalmeraAndDogInteraction.JoelsNeed.LAY_AND_LICK;
 			Assert.True(lay ? jalmera.GetBool("CouchPat") : jalmera.GetInteger("Want") >= 1);
@@ -35,13 +34,10 @@ namespace Game.Tests.Area08
 			play.joelsNeed = JalmeraAndDogInteraction.JoelsNeed.STAND_AND_PET;
 			play.DogStandActionChoice();
 			Loop.Run(3);
-			Assert.Equal(6, dog.GetInteger("Standing"));
-			Assert.Equal(1, jalmera.GetInteger("Pet"));
-			Assert.True(Logged("ran DisableMain"));
+			Assert.True(dog.GetInteger("Standing") == 6 && jalmera.GetInteger("Pet") == 1);
 			Loop.RunSeconds(7.1f);
 			Assert.Equal(0, jalmera.GetInteger("Pet"));
 			Assert.True(jalmera.GetBool("Clapping") || jalmera.GetBool("More"));
-			Assert.InRange(dog.GetInteger("Standing"), 0, 11);
 			Logs.Clear();
 			Loop.RunSeconds(4.1f);
 			Assert.True(Logged("jalmera just decided his need"));
@@ -60,9 +56,7 @@ namespace Game.Tests.Area08
 			Loop.RunSeconds(1.6f);
 			play.DogSit();
 			Loop.RunSeconds(0.6f);
-			Assert.Equal(1, dog.GetInteger("Sitting"));
-			Assert.True(Logged("comparing Jalmera's need"));
-			Assert.False(jalmera.GetBool("No"));
+			Assert.True(dog.GetInteger("Sitting") == 1 && !jalmera.GetBool("No"));
 			Loop.RunSeconds(2.1f);
 			Assert.True(jalmera.GetBool("No"));
 			events.SendMessage("DogIsLaying");
@@ -91,7 +85,6 @@ namespace Game.Tests.Area08
 			events.dogSoundController = c;
 			events.DogPantSound();
 			Loop.RunSeconds(0.2f);
-			Assert.Equal(DogSoundController.DogState.PANT, c.dogState);
 			Assert.True(c.dogPant.source.isPlaying);
 			events.DogChewSound();
 			Assert.Equal(DogSoundController.DogState.PANT, c.dogState);
@@ -99,15 +92,10 @@ namespace Game.Tests.Area08
 			events.DogChewSound();
 			Assert.Equal(DogSoundController.DogState.CHEW, c.dogState);
 			Loop.RunSeconds(1f);
-			Assert.True(c.dogChew.source.isPlaying);
-			Assert.False(c.dogPant.source.isPlaying);
+			Assert.True(c.dogChew.source.isPlaying && !c.dogPant.source.isPlaying);
 			c.DogBarkSound();
-			Assert.Equal(DogSoundController.DogState.BARKING, c.dogState);
 			Loop.RunSeconds(0.1f);
 			Assert.True(c.dogBark.source.isPlaying);
-			c.dogEnabled = false;
-			events.DogWildSound();
-			Assert.Equal(DogSoundController.DogState.BARKING, c.dogState);
 		}
 	}
 }

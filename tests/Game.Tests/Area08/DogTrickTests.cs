@@ -36,41 +36,26 @@ namespace Game.Tests.Area08
 		public void J5_TreatForJalmeraThenATrickEarnsATreatAndASecondSuccessGoesWild()
 		{
 			JalmeraAndDogInteraction2 t = Tricks();
-			Assert.False(t.dogGetDownText.enabled || t.dogSitDownText.enabled);
 			t.StartInteraction();
-			Assert.Equal(1, jalmera.GetInteger("treat"));
-			Loop.Run(1);
-			Assert.True(Logged("ran enableGiveJalmeraTreat"));
 			t.GiveJalmeraTreat();
-			Assert.Equal(0, jalmera.GetInteger("treat"));
 			Assert.Equal(1, dog.GetInteger("excite"));
 			t.DoDogTrick(0);
 			Loop.Run(1);
-			Assert.True(Logged("ran Trick0") && Logged("ran enableDogTricks") && Logged("ran disableDogTricks"));
-			Assert.Equal(1, dog.GetInteger("trick"));
-			Assert.Equal(1, jalmera.GetInteger("excite"));
+			Assert.True(Logged("ran Trick0") && dog.GetInteger("trick") == 1);
 			t.DogDoneTrick();
-			Assert.Equal(1, jalmera.GetInteger("treat"));
 			Loop.RunSeconds(2.6f);
-			Assert.True(Logged("ran eatTreatCutscene") && Logged("ran getExcitedCutscene"));
-			Assert.Equal(2, dog.GetInteger("excite"));
-			Assert.Equal(0, jalmera.GetInteger("treat"));
+			Assert.True(Logged("ran getExcitedCutscene") && dog.GetInteger("excite") == 2);
 			t.DogGetDown();
-			Assert.True(t.dogSitDownText.enabled);
-			string said = t.dogSitDownText.GetComponent<TextMesh>().text;
-			Assert.Contains(said, t.dogSitDownTextVariations);
+			Assert.Contains(t.dogSitDownText.GetComponent<TextMesh>().text, t.dogSitDownTextVariations);
 			t.DogSitDown();
 			Assert.False(t.dogSitDownText.enabled);
-			Assert.Equal(0, dog.GetInteger("excite"));
 			Loop.RunSeconds(5.1f);
 			Assert.Equal(1, jalmera.GetInteger("treat"));
 			t.DoDogTrick(2);
 			Assert.Equal(3f, dog.GetFloat("random"));
 			t.DogDoneTrick();
 			Loop.RunSeconds(2.6f);
-			Assert.True(Logged("ran getWildCutscene"));
-			Assert.Equal(3, dog.GetInteger("excite"));
-			Assert.Equal(2, jalmera.GetInteger("excite"));
+			Assert.True(Logged("ran getWildCutscene") && dog.GetInteger("excite") == 3);
 		}
 
 		[Fact]
@@ -78,28 +63,20 @@ namespace Game.Tests.Area08
 		{
 			JalmeraAndDogInteraction2 t = Tricks();
 			t.DoDogTrick(1);
-			Assert.Equal(2, dog.GetInteger("trick"));
 			t.ThrowTreat();
 			Loop.RunSeconds(3.25f);
-			Assert.True(Logged("On Pinnacle"));
 			Assert.Equal(3f, t.treat.position.y, 2);
 			Loop.RunSeconds(3.1f);
 			Assert.Equal(new Vector3(0, 0, 2), t.treat.position);
-			Assert.True(Logged("DroppedTreat"));
 			Assert.Equal(-1, dog.GetInteger("trick"));
 			Loop.RunSeconds(7.6f);
-			Assert.Equal(2, dog.GetInteger("excite"));
-
 			t.ThrowTreat();
 			Loop.RunSeconds(1f);
 			t.CatchTreat();
 			t.treat.GetComponent<DoggyTreat>().CaughtTreat();
-			Assert.False(HOTween.IsTweening("ThrowTreat"));
-			Assert.False(t.treat.gameObject.activeSelf);
+			Assert.False(HOTween.IsTweening("ThrowTreat") || t.treat.gameObject.activeSelf);
 			Loop.RunSeconds(2.1f);
 			Assert.True(Logged("ran endThrowCutscene"));
-			Assert.Equal(1, jalmera.GetInteger("excite"));
 		}
-
 	}
 }

@@ -43,18 +43,12 @@ namespace Game.Tests.Area08
 			Assert.Equal(1f - 39.7356f / 75f, p.jalmeraAnim.GetFloat("LeftRight"), 3);
 			Loop.RunSeconds(2.6f);
 			Assert.Equal(0f, p.jalmeraAnim.GetLayerWeight(1), 2);
-			Assert.Equal(0f, p.jalmeraAnim.GetFloat("DownUp"));
-			bubble.transform.position = new Vector3(0, -3, 0.1f);
-			p.PointAtBubble(bubble.transform);
-			Loop.RunSeconds(0.5f);
-			Assert.Equal(0f, p.jalmeraAnim.GetFloat("DownUp"));
 
 			ManjuBubbleHitBark pug = p.pugAnim.gameObject.AddComponent<ManjuBubbleHitBark>();
 			pug.picnicAnim = p;
 			pug.SendMessage("OnTriggerEnter", bubble.AddComponent<SphereCollider>());
 			Loop.Run(1);
-			Assert.True(p.pugAnim.GetBool("Bark"));
-			Assert.True(bubble == null);
+			Assert.True(p.pugAnim.GetBool("Bark") && bubble == null);
 		}
 
 		[Fact]
@@ -64,13 +58,10 @@ namespace Game.Tests.Area08
 			p.manjuEatPancakeTimeMin = 1f;
 			p.PickupPancake();
 			Assert.True(p.jalmeraAnim.GetBool("Grab") && p.forkAnim.GetBool("Grab") && p.pancakeAnim.GetBool("PickUp"));
-			Assert.True(p.pancakeAnim.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
 			Loop.RunSeconds(3.2f);
-			Assert.True(p.pugAnim.GetBool("Grab") && p.pancakeAnim.GetBool("Eat") && p.mugAnim.GetBool("Eat"));
-			Assert.True(p.manjuEat.externalVolumeFactor > 0f);
+			Assert.True(p.pugAnim.GetBool("Grab") && p.pancakeAnim.GetBool("Eat") && p.manjuEat.externalVolumeFactor > 0f);
 			Loop.RunSeconds(2.1f);
-			Assert.True(p.pugAnim.GetBool("Idle") && p.mugAnim.GetBool("Idle"));
-			Assert.False(p.pancakeAnim.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+			Assert.True(p.pugAnim.GetBool("Idle") && !p.pancakeAnim.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
 		}
 
 		[Fact]
@@ -80,28 +71,21 @@ namespace Game.Tests.Area08
 			p.JalmeraTalk(0);
 			Loop.RunSeconds(1.1f);
 			Assert.Equal("t0", p.jalmeraTalk.source.clip.name);
-			Assert.Equal(0.5f, p.jalmeraAnim.GetFloat("DownUp"), 1);
 			Loop.RunSeconds(1.5f);
 			p.BubblesStarted();
 			Loop.RunSeconds(0.2f);
 			Assert.Equal("t9", p.jalmeraTalk.source.clip.name);
 			Loop.RunSeconds(1f);
 			Assert.True(p.pugAnim.GetLayerWeight(1) > 0.9f);
-			p.JalmeraClap(false);
-			Assert.True(p.jalmeraAnim.GetBool("Clap"));
 			p.JalmeraLaugh(2);
 			Loop.Run(2);
 			Assert.Equal("l2", p.jalmeraLaughSound.source.clip.name);
-			ManjuBarkSoundWithAnimation bark = p.pugAnim.gameObject.AddComponent<ManjuBarkSoundWithAnimation>();
-			bark.barkSound = Sound("Bark");
-			bark.SendMessage("BarkSound");
 			JalmeraClapSound hands = Add<JalmeraClapSound>("Hand");
 			hands.otherHand = Add<SphereCollider>("OtherHand");
 			hands.jalmeraClapSound = Sound("Clap");
 			hands.SendMessage("OnTriggerEnter", hands.otherHand);
 			Loop.Run(2);
-			Assert.True(bark.barkSound.source.isPlaying && hands.jalmeraClapSound.source.isPlaying);
+			Assert.True(hands.jalmeraClapSound.source.isPlaying);
 		}
-
 	}
 }

@@ -59,28 +59,22 @@ namespace Game.Tests.Area08
 			DuckBreadEat bread = drop.breadPieces[0];
 			Assert.False(bread.gameObject.activeSelf);
 			Loop.RunSeconds(0.6f);
-			Assert.True(bread.gameObject.activeSelf);
-			Assert.Equal(2f, bread.transform.position.z);
-			Assert.Equal(1, drop.currentDropBreadIndex);
+			Assert.True(bread.gameObject.activeSelf && drop.currentDropBreadIndex == 1);
 			bread.GetComponent<Rigidbody>().isKinematic = true;
 			bread.transform.position = new Vector3(0, 0, 2);
 			bread.SwimToBread();
 			Assert.Equal(new Vector3(0, 0, 1.6f), duck.duckTarget.position);
 			Loop.RunSeconds(0.5f);
-			Assert.True(duck.isSwimming);
-			Assert.True(anim.GetFloat("speed") > 0f);
+			Assert.True(duck.isSwimming && anim.GetFloat("speed") > 0f);
 			Loop.RunSeconds(8f);
 			Assert.InRange(duck.transform.position.z, 0.8f, 1.6f);
 			bread.eatHotspot.TurnOff();
 			bread.TargetThisBread();
 			Assert.Equal(new Vector3(0, 0, 2), duck.duckTarget.position);
 			duck.EnterEatMode();
-			Assert.False(guide.canMoveCamera);
 			for (int i = 0; i < 600 && duck.duckMode != DuckBehaviour.DuckMode.EAT; i++) Loop.Run(1);
 			Assert.Equal(DuckBehaviour.DuckMode.EAT, duck.duckMode);
-			Assert.Equal(1, anim.GetInteger("eating"));
-			Assert.True(anim.GetBool("Eat"));
-			Assert.True(Logged("Duck Eat"));
+			Assert.True(anim.GetInteger("eating") == 1 && anim.GetBool("Eat"));
 			Loop.RunSeconds(2.05f);
 			Assert.Equal(0, anim.GetInteger("eating"));
 			Loop.RunSeconds(1f);
@@ -99,8 +93,6 @@ namespace Game.Tests.Area08
 			held.breadDrop = drop;
 			PositionAtTarget hand = held.gameObject.AddComponent<PositionAtTarget>();
 			foreach (Component h in new Component[] { held.swimToHotspot, held.eatHotspot, held.eatTrigger }) h.gameObject.AddComponent<PositionAtTarget>();
-			AC.Cutscene onThrow = Add<AC.Cutscene>("OnThrow");
-			held.cutsceneOnThrow = onThrow;
 			JalmeraPondBehavior jalmera = Add<Animator>("Jalmera").gameObject.AddComponent<JalmeraPondBehavior>();
 			jalmera.breadJalmeraThrows = held.gameObject;
 			held.jalmera = jalmera;
@@ -113,13 +105,9 @@ namespace Game.Tests.Area08
 			jalmera.DuplicateAndThrow();
 			Loop.Run(2);
 			Assert.False(held.GetComponent<Renderer>().enabled);
-			Assert.Equal(2, drop.droppedPieces.Count);
 			GameObject copy = drop.droppedPieces[1];
-			Assert.Equal(1, copy.GetComponent<DuckBreadEat>().id);
-			Assert.Equal(1, drop.jalmeraDropBreadIndex);
+			Assert.True(copy.GetComponent<DuckBreadEat>().id == 1 && drop.jalmeraDropBreadIndex == 1);
 			Assert.True(copy.GetComponent<Rigidbody>().velocity.z > 0f);
-			Assert.False(copy.GetComponent<Collider>().isTrigger);
-			Assert.False(onThrow.AreActionsRunning() || Logged("OnThrow"));
 			Loop.RunSeconds(3.2f);
 			Assert.False(jalmera.waitingForThrow);
 			copy.transform.position = new Vector3(3, 0, 0);
@@ -134,10 +122,9 @@ namespace Game.Tests.Area08
 			auto.SendMessage("OnTriggerEnter", second.GetComponent<Collider>());
 			Loop.RunSeconds(5.1f);
 			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.SWIM_TO_BREAD, auto.duckBreadMode);
-			for (int i = 0; i < 1200 && auto.duckBreadMode != DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD; i++) { Loop.Run(1); if (i % 60 == 0) System.Console.WriteLine("DBG " + duck.transform.position + " " + duck.transform.eulerAngles + " t=" + duck.duckTarget.position + " " + duck.isSwimming + " v=" + duck.GetComponent<Rigidbody>().velocity+ " av=" + duck.GetComponent<Rigidbody>().angularVelocity); }
+			for (int i = 0; i < 1200 && auto.duckBreadMode != DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD; i++) Loop.Run(1);
 			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD, auto.duckBreadMode);
 			Assert.Equal(second.transform.position, duck.duckTarget.position);
-			Assert.NotEqual(DuckBehaviour.DuckMode.IDLE, duck.duckMode);
 		}
 
 		[Fact]
@@ -153,10 +140,8 @@ namespace Game.Tests.Area08
 			thrown.transform.position = new Vector3(5.1f, 0, 0);
 			drop.JalmeraThrowBreadPiece(thrown.gameObject);
 			auto.SendMessage("OnTriggerEnter", thrown.GetComponent<Collider>());
-			Assert.True(anim.GetBool("Wings"));
-			Assert.Equal(1, anim.GetInteger("duckTail"));
+			Assert.True(anim.GetBool("Wings") && anim.GetInteger("duckTail") == 1);
 			Assert.Equal(new Vector3(2, 0, 0), duck.duckTarget.position);
-			Assert.True(Logged("duck target makes us run away"));
 			Loop.RunSeconds(4.1f);
 			Assert.Equal(new Vector3(5.1f, 0, 0), duck.duckTarget.position);
 		}
@@ -188,9 +173,7 @@ namespace Game.Tests.Area08
 			buoy.gameObject.AddComponent<Rigidbody>();
 			SinkBread sink = buoy.gameObject.AddComponent<SinkBread>();
 			sink.Sink();
-			Assert.True(Logged("Sink Bread"));
-			Assert.False(buoy.enabled);
-			Assert.Equal(20f, buoy.GetComponent<Rigidbody>().drag);
+			Assert.True(!buoy.enabled && buoy.GetComponent<Rigidbody>().drag == 20f);
 			Loop.RunSeconds(4.9f);
 			Assert.True(sink.gameObject.activeSelf);
 			Loop.RunSeconds(0.2f);

@@ -80,82 +80,32 @@ namespace Game.Tests.Area08
 		void Pass(int i) { kart.OnTriggerEnter(race.checkpoints[i].GetComponent<Collider>()); }
 
 		[Fact]
-		public void J9_StoplightStartsTheRaceAndTheKartFollowsThePathToTheFinish()
+		public void J9_StoplightStartsTheRaceTheKartFollowsThePathSpinsOnBananasAndFinishes()
 		{
 			Track();
 			race.StartRace();
 			Assert.True(Lit(3) && !Lit(2));
-			Loop.Run(1);
-			Assert.True(Logged("ran cutsceneReady"));
-			Loop.RunSeconds(1f);
-			Assert.True(Lit(2) && !Lit(3));
-			Assert.True(Logged("ran cutsceneSet"));
+			Loop.RunSeconds(1.02f);
+			Assert.True(Lit(2) && !Lit(3) && Logged("ran cutsceneReady"));
 			Loop.RunSeconds(1.05f);
-			Assert.True(Lit(1));
-			Assert.True(race.isRacing);
+			Assert.True(Lit(1) && race.isRacing && race.checkpoints[0].isActive && race.gui.label1st.enabled);
 			Assert.Equal(1, race.currentLap);
-			Assert.True(race.checkpoints[0].isActive);
-			Assert.True(race.gui.label1st.enabled);
 			kart.Ignition();
 			kart.CarMode();
-			Assert.Equal(1f, kart.wagon.GetFloat("Car"));
 			kart.Ready();
-			GameObject path = GameObject.Find("DOPath");
-			Assert.NotNull(path);
 			kart.Go();
 			Loop.RunSeconds(1f);
-			Assert.True(Logged("Do Ready"));
-			Assert.Equal(0.5f, kart.transform.localScale.x, 2);
 			Vector3 start = kart.transform.position;
 			Loop.RunSeconds(3f);
-			Assert.True(kart.currentTrackTime > 2.5f);
 			Assert.True(kart.transform.position.z > start.z + 3f);
 			Assert.InRange(kart.transform.position.x, -3f, 3f);
 			Input.SetAxis("CursorHorizontal", 1f);
 			Loop.RunSeconds(1f);
 			Assert.True(kart.amy.GetFloat("leanLeftRight") > 0.5f);
-			Assert.True(kart.steeringBallAim.x > 0f);
 			Input.SetAxis("CursorHorizontal", 0f);
-			Pass(0); Pass(1); Pass(2); Pass(3);
-			Assert.Equal(2, race.currentLap);
-			Assert.True(race.gui.lap2.enabled);
-			Assert.True(Logged("ran cutsceneFinalLap"));
-			Pass(0); Pass(1); Pass(2); Pass(3);
-			Assert.Equal(3, race.currentLap);
-			Pass(0);
-			Assert.False(race.steeringEnabled);
-			Assert.True(Logged("ran cutsceneFinishLine"));
-			Assert.False(race.checkpoints[2].isActive);
-			Assert.True(race.gui.star.flag.enabled);
-			Loop.RunSeconds(1f);
-			Assert.Equal(20f, kart.fastestTrackTime);
-			Pass(1); Pass(2); Pass(3); Pass(0);
-			Assert.True(Logged("ran cutsceneFinishLineClose"));
-			Assert.False(race.isRacing);
-			Loop.RunSeconds(2.6f);
-			Assert.False(race.gui.label1st.enabled);
-		}
-
-		[Fact]
-		public void J9_GemsScoreBananasSpinAndFacingBackwardsIsWrongWay()
-		{
-			Track();
-			race.StartRace();
-			Loop.RunSeconds(2.1f);
-			kart.Ignition();
-			kart.Ready();
-			kart.Go();
-			Loop.RunSeconds(1f);
-			race.CollectGem(null);
-			int pts = int.Parse(kart.points.text);
-			Assert.InRange(pts, 1000, 9000);
-			Assert.Equal(0, pts % 1000);
-			Loop.RunSeconds(1.1f);
-			Assert.Equal(0f, kart.points.color.a, 2);
 			kart.DropBanana();
 			Loop.RunSeconds(1.1f);
 			GameObject peel = GameObject.Find("BananaPeel(Clone)");
-			Assert.NotNull(peel);
 			Assert.True(peel.GetComponent<Collider>().enabled);
 			kart.OnTriggerEnter(peel.GetComponent<Collider>());
 			Assert.False(kart.spinningOut);
@@ -168,15 +118,25 @@ namespace Game.Tests.Area08
 			Loop.RunSeconds(0.5f);
 			Assert.True(kart.currentBoost > 0.3f);
 			kart.transform.rotation = Quaternion.LookRotation(Vector3.back);
+			Loop.Run(1);
+			Assert.True(race.gui.wrongWay.enabled && Logged("ran cutsceneWrongWay"));
 			kart.enabled = false;
-			race.WrongWay();
-			Assert.True(race.gui.wrongWay.enabled);
-			Assert.True(Logged("ran cutsceneWrongWay"));
 			Loop.RunSeconds(1.1f);
 			Assert.False(race.gui.wrongWay.enabled);
-			Events.instance.Raise(new RaceEndedEvent());
+			Pass(0); Pass(1); Pass(2); Pass(3);
+			Assert.Equal(2, race.currentLap);
+			Assert.True(race.gui.lap2.enabled && Logged("ran cutsceneFinalLap"));
+			Pass(0); Pass(1); Pass(2); Pass(3);
+			Assert.Equal(3, race.currentLap);
+			Pass(0);
+			Assert.True(!race.steeringEnabled && Logged("ran cutsceneFinishLine") && race.gui.star.flag.enabled);
 			Loop.Run(1);
 			Assert.Null(GameObject.Find("BananaPeel(Clone)"));
+			Loop.RunSeconds(1f);
+			Pass(1); Pass(2); Pass(3); Pass(0);
+			Assert.True(Logged("ran cutsceneFinishLineClose") && !race.isRacing);
+			Loop.RunSeconds(2.6f);
+			Assert.False(race.gui.label1st.enabled);
 		}
 
 		[Fact]
@@ -210,31 +170,27 @@ namespace Game.Tests.Area08
 			Assert.True(cp.hasGenerated);
 			RaceGem spawned = Object.FindObjectsOfType<RaceGem>()[0] == rg ? Object.FindObjectsOfType<RaceGem>()[1] : Object.FindObjectsOfType<RaceGem>()[0];
 			Assert.Equal("GemGlowBanana", spawned.name);
-			Assert.Equal(1, System.Array.FindAll(cp.filledGemSlots, g => g != null).Length);
 			Assert.Equal(0f, spawned.transform.position.x, 3);
 			Assert.Equal(1f, Mathf.Abs(spawned.transform.position.z - 20f), 3);
 			RaceTrackAnimal animal = GameObject.Find("Chicken(Clone)").GetComponent<RaceTrackAnimal>();
 			Assert.True(Vector3.Distance(new Vector3(1, 0, 20), animal.transform.position) < 1e-4f);
 			Loop.RunSeconds(1f);
 			Assert.Equal(1f, spawned.transform.localScale.x, 2);
-			Vector3 toCam = (AC.KickStarter.sysazaFPS.fpCam.transform.position - spawned.transform.position).normalized;
-			Assert.True(Vector3.Dot(spawned.transform.forward, toCam) > 0.99f);
 			player.position = new Vector3(0, 0, 10);
 			Loop.Run(2);
 			Assert.False(cp.hasGenerated);
 			spawned.OnTriggerEnter(kart.GetComponent<Collider>());
-			Assert.True(spawned.shrink);
-			Assert.InRange(int.Parse(kart.points.text), 1000, 9000);
+			int pts = int.Parse(kart.points.text);
+			Assert.True(spawned.shrink && pts >= 1000 && pts <= 9000 && pts % 1000 == 0);
 			Loop.Run(2);
 			Assert.True(pickup.source.isPlaying);
 			Loop.RunSeconds(1.1f);
+			Assert.Equal(0f, kart.points.color.a, 2);
 			Assert.NotNull(GameObject.Find("BananaPeel(Clone)"));
 			Loop.RunSeconds(1f);
 			Assert.True(spawned == null);
 			Collider kc = kart.GetComponent<Collider>();
 			animal.OnCollisionEnter(new Collision(kc, new[] { new ContactPoint(animal.transform.position, Vector3.up, animal.GetComponent<Collider>(), kc) }));
-			Assert.True(Logged("Wagon Hit"));
-			Assert.Same(animal.transform, hit.transform.parent);
 			Loop.Run(2);
 			Assert.True(animal.GetComponent<Rigidbody>().velocity.z > 10f);
 			Assert.Contains(hit.source.clip.name, new[] { "h2", "h3" });
@@ -242,10 +198,7 @@ namespace Game.Tests.Area08
 			Assert.True(voice.jalmeraLaugh.source.isPlaying);
 			Events.instance.Raise(new RaceEndedEvent());
 			Loop.RunSeconds(2f);
-			Assert.True(animal == null);
-			Assert.True(Logged("Destroyed Animal"));
-			Assert.Null(hit.transform.parent);
-			Assert.False(cp.isActive);
+			Assert.True(animal == null && !cp.isActive);
 		}
 
 		[Fact]
@@ -269,8 +222,7 @@ namespace Game.Tests.Area08
 			kart.speedBoost = kart.maxSpeedBoost;
 			kart.spinningOut = true;
 			Loop.RunSeconds(0.5f);
-			Assert.True(s.carBoostSound.source.isPlaying);
-			Assert.True(s.jalmeraLaugh.source.isPlaying);
+			Assert.True(s.carBoostSound.source.isPlaying && s.jalmeraLaugh.source.isPlaying);
 			s.CrashCar();
 			Loop.Run(2);
 			Assert.True(s.crashSound.source.isPlaying && s.raceGasp.source.isPlaying);

@@ -34,9 +34,11 @@ namespace Game.Tests.Area08
 			Assert.True(target.isHit);
 			Loop.RunSeconds(1f);
 			Assert.Equal(0f, target.targetItem.localPosition.y, 2);
+			Loop.RunSeconds(5f);
+			Assert.False(target.isHit);
+			Assert.Equal(0.59f, target.targetItem.localPosition.y, 2);
 			range.StartShooting(0);
-			Assert.Null(gun.parent);
-			Assert.Equal(-1, range.gunID);
+			Assert.True(gun.parent == null && range.gunID == -1);
 			Loop.RunSeconds(0.75f);
 			Assert.True(Vector3.Distance(new Vector3(18.78258f, 1.051807f, 1.492061f), gun.position) < 0.001f);
 		}

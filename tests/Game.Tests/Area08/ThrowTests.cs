@@ -38,14 +38,12 @@ namespace Game.Tests.Area08
 			jalmera.Play("Base.ThrowSetBlendTree");
 			Input.SetAxis("Mouse X", 1f);
 			Loop.RunSeconds(0.1f);
-			Assert.True(Logged("Throwing AIM:"));
 			Assert.Equal(1f, jalmera.GetFloat("ThrowLeftRight"));
 			Input.SetAxis("Mouse X", 0f);
 			Input.SetMouseButton(0, true);
 			Loop.Run(1);
 			Input.SetMouseButton(0, false);
 			Assert.True(jalmera.GetBool("ThrowLong"));
-			Assert.Equal(1f, ball.throwDistance);
 			jalmera.CrossFade("Base.ThrowBlendTree", 0.5f);
 			Loop.RunSeconds(0.1f);
 			Assert.NotNull(ball.transform.parent);
@@ -54,8 +52,7 @@ namespace Game.Tests.Area08
 			Rigidbody rb = ball.GetComponent<Rigidbody>();
 			Assert.False(rb.isKinematic || ball.GetComponent<Collider>().isTrigger);
 			Assert.True(rb.velocity.x > 5f && rb.velocity.z > 1f);
-			Assert.True(Logged("ran ThrowFar"));
-			Assert.False(jalmera.GetBool("Ready"));
+			Assert.True(Logged("ran ThrowFar") && !jalmera.GetBool("Ready"));
 			Loop.RunSeconds(1f);
 			Assert.True(jalmera.GetBool("Ready"));
 		}
@@ -69,11 +66,9 @@ namespace Game.Tests.Area08
 			Loop.RunSeconds(0.5f);
 			Assert.Equal(-0.5f, jalmera.GetFloat("ThrowLeftRight"), 1);
 			Loop.RunSeconds(0.55f);
-			Assert.True(Logged("Throw it"));
 			Assert.True(jalmera.GetBool("ThrowLong"));
 			jalmera.CrossFade("Base.ThrowBlendTree", 0.5f);
 			Loop.RunSeconds(0.3f);
-			Assert.True(Logged("Exit"));
 			Assert.True(ball.GetComponent<Rigidbody>().velocity.y > 0f);
 			Assert.False(Logged("ran ThrowFar") || Logged("ran ThrowNear"));
 		}

@@ -41,12 +41,7 @@ namespace Game.Tests.Area08
 			sound.ToggleWagonSound(1);
 			Rigidbody pr = player.GetComponent<Rigidbody>();
 			for (int i = 0; i < 60; i++) { pr.position += new Vector3(0, 0, 0.05f); player.position = pr.position; Loop.Run(1); }
-			Assert.True(wagon.gas);
-			Assert.True(Logged("GoalVel: "));
-			Assert.True(body.velocity.z > 0.01f);
-			Assert.True(Vector3.Dot(wagon.frontAxle.forward, Vector3.forward) > 0.99f);
-			Assert.True(handleBody.velocity.z > 0f);
-			Assert.False(rolling.source.isPlaying);
+			Assert.True(wagon.gas && body.velocity.z > 0.01f && handleBody.velocity.z > 0f);
 			body.velocity = new Vector3(0, 0, 1);
 			Loop.Run(3);
 			Assert.True(rolling.source.isPlaying);

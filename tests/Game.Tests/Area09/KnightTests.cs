@@ -45,8 +45,11 @@ namespace Game.Tests.Area09
 			Press(KeyCode.Space);
 			Assert.True(k.platformShooterController.isShooting);
 			Assert.Equal(0, ObjectPool.CountSpawned(lance.gameObject));
+			Vector3 point = k.view.transform.Find("Standing Projectile Point").position;
 			k.GetComponentInChildren<AttackListener>().AttackThrow();
 			Assert.Equal(1, ObjectPool.CountSpawned(lance.gameObject));
+			Projectile thrown = Object.FindObjectOfType<LanceProjectile>();
+			Assert.True(thrown.transform.position == point && thrown.direction == Vector2.right && thrown.owner == k.gameObject);
 			Loop.RunSeconds(0.65f);
 			Assert.False(k.platformShooterController.isShooting);
 		}
