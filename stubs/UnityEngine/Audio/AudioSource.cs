@@ -16,7 +16,7 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 
 		double pos, startAt, endAt = double.MaxValue, oneShotLeft;
-		bool playing, paused, scheduled;
+		bool playing, paused, scheduled, seek;
 		int lastFrame = -1;
 
 		public AudioClip clip
@@ -33,13 +33,13 @@ namespace UnityEngine
 		public float time
 		{
 			get { return m_Clip == null ? 0f : (float)(pos / m_Clip.frequency); }
-			set { if (m_Clip != null) pos = Math.Max(0.0, Math.Min((double)value * m_Clip.frequency, m_Clip.samples)); }
+			set { if (m_Clip != null) { pos = Math.Max(0.0, Math.Min((double)value * m_Clip.frequency, m_Clip.samples)); seek = true; } }
 		}
 
 		public int timeSamples
 		{
 			get { return (int)pos; }
-			set { if (m_Clip != null) pos = Math.Max(0, Math.Min(value, m_Clip.samples)); }
+			set { if (m_Clip != null) { pos = Math.Max(0, Math.Min(value, m_Clip.samples)); seek = true; } }
 		}
 
 		bool CanPlay()
@@ -52,7 +52,8 @@ namespace UnityEngine
 		public void Play()
 		{
 			if (m_Clip == null || !CanPlay()) return;
-			if (playing || scheduled || paused) pos = 0;
+			if ((playing || scheduled || paused) && !seek) pos = 0;
+			seek = false;
 			playing = true;
 			paused = scheduled = false;
 			endAt = double.MaxValue;
@@ -66,7 +67,8 @@ namespace UnityEngine
 		public void PlayScheduled(double time)
 		{
 			if (m_Clip == null || !CanPlay()) return;
-			if (playing || scheduled || paused) pos = 0;
+			if ((playing || scheduled || paused) && !seek) pos = 0;
+			seek = false;
 			scheduled = true;
 			playing = paused = false;
 			startAt = time;
@@ -156,6 +158,7 @@ namespace UnityEngine
 			}
 			if (!playing) return;
 			if (now >= endAt) { Stop(); return; }
+			seek = false;
 			pos += dt * m_Pitch * m_Clip.frequency;
 			double n = m_Clip.samples;
 			if (pos < n && pos >= 0) return;

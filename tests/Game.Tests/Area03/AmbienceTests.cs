@@ -75,5 +75,27 @@ namespace Game.Tests.Area03
 			Object.Destroy(d.gameObject);
 			Loop.Run(1);
 		}
+
+		[Fact]
+		public void J18_FlyingSoundsFadeInByHeightOverTheOcean()
+		{
+			Cam(new Vector3(0, 50, 0));
+			FlyingSoundsControl f = Off("Flying").AddComponent<FlyingSoundsControl>();
+			f.windSource = Sound("wind").source;
+			f.oceanSource = Sound("ocean").source;
+			f.ocean = new GameObject("Ocean").transform;
+			f.toggleFadeTime = 1f;
+			f.gameObject.SetActive(true);
+			Loop.Run(1);
+			f.ToggleFlyingSounds(1);
+			Loop.RunSeconds(1.1f);
+			ManagedSound wind = f.windSource.GetComponent<ManagedSound>(), ocean = f.oceanSource.GetComponent<ManagedSound>();
+			Assert.Equal(0.2f + Mathf.Pow(0.5f, 1.5f) * 0.8f, wind.externalVolumeFactor, 3);
+			Assert.Equal(0.1f + Mathf.Pow(0.5f, 4f) * 0.9f, ocean.externalVolumeFactor, 3);
+			f.ToggleFlyingSounds(0);
+			Loop.RunSeconds(1.1f);
+			Assert.False(f.flyingSoundsEnabled);
+			Assert.Equal(0f, wind.externalVolumeFactor);
+		}
 	}
 }

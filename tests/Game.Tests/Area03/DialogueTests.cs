@@ -80,5 +80,21 @@ namespace Game.Tests.Area03
 			Assert.True(poem.gameObject.activeSelf);
 		}
 
+		[Fact]
+		public void J6_OuterSubtitlesHideWhileTheInnerVoicePlays()
+		{
+			AudioSource inner = Source("Inner", "thought", false);
+			HideOuterDialogueSubtitlesIfInner hide = new GameObject("Outer").AddComponent<HideOuterDialogueSubtitlesIfInner>();
+			GameObject line = new GameObject("OuterLine");
+			line.transform.SetParent(hide.transform, false);
+			hide.innerSources = new[] { inner };
+			inner.Play();
+			Loop.Run(2);
+			Assert.False(line.activeSelf);
+			Loop.RunSeconds(1.5f);
+			Assert.False(line.activeSelf);
+			Loop.RunSeconds(0.6f);
+			Assert.True(line.activeSelf && hide.state);
+		}
 	}
 }

@@ -174,5 +174,24 @@ namespace Game.Tests.Area03
 			Assert.Equal(0f, murmur.volume);
 			Assert.Equal(HallwayDialogueController.DialogueStatus.INTELLIGIBLE, h.status);
 		}
+
+		[Fact]
+		public void J5_HallwayMusicFadesInItsSoundsOnTheFirstCallOnly()
+		{
+			Cam(Vector3.zero);
+			GameObject hall = new GameObject("HallwayMusic");
+			ManagedSound a = Sound("drone", hall.transform), b = Sound("choir", hall.transform);
+			a.fadeVolumeFactor = b.fadeVolumeFactor = 0f;
+			TerminalHallwayMusicControl c = hall.AddComponent<TerminalHallwayMusicControl>();
+			Loop.Run(1);
+			c.PlayMusic(2);
+			Loop.RunSeconds(1f);
+			Assert.True(a.source.isPlaying && b.source.isPlaying);
+			Assert.Equal(Mathf.Pow(0.5f, 1.5f), b.fadeVolumeFactor, 1);
+			a.Stop();
+			c.PlayMusic(2);
+			Loop.RunSeconds(0.5f);
+			Assert.False(a.source.isPlaying);
+		}
 	}
 }

@@ -253,5 +253,69 @@ namespace Game.Tests.Area03
 			Loop.RunSeconds(3f);
 			Assert.Equal(PlayerDrivenTempoMusic.StrumMode.NONE, tempo.strumMode);
 		}
+
+		[Fact]
+		public void J22_StutterTestSpawnsCopiesThatStepThroughTheirClips()
+		{
+			Cam(Vector3.zero);
+			ManagedSound prefab = Sound("beep");
+			prefab.audioClipNames.Add("boop");
+			AudioStutterTest st = Off("Stutter").AddComponent<AudioStutterTest>();
+			st.sound = prefab;
+			st.instances = new List<ManagedSound>();
+			st.indices = new List<int>();
+			st.gameObject.SetActive(true);
+			Key("left shift");
+			Assert.Single(st.instances);
+			Assert.NotSame(prefab, st.instances[0]);
+			Key("space");
+			Loop.Run(2);
+			Assert.Equal("beep", st.instances[0].source.clip.name);
+			Key("space");
+			Loop.Run(2);
+			Assert.Equal("boop", st.instances[0].source.clip.name);
+			Assert.Equal(0, st.indices[0]);
+		}
+
+		[Fact]
+		public void J16_Guitar2PausesAtASyncPoint_StrummingResumes()
+		{
+			GameObject g = Off("Guitar2");
+			AudioSource[] s = new AudioSource[6];
+			for (int i = 0; i < 6; i++)
+			{
+				s[i] = Source("Src" + i, null, false);
+				s[i].transform.SetParent(g.transform, false);
+				if (i < 3) s[i].clip = AudioClip.Create("gtr" + i, 44100 * 60, 2, 44100, false);
+			}
+			PlayGuitar2 p = g.AddComponent<PlayGuitar2>();
+			PlayerDrivenTempoMusic tempo = g.AddComponent<PlayerDrivenTempoMusic>();
+			tempo.enabled = false;
+			p.userInputControl = tempo;
+			p.gtrMinimal = s[0]; p.gtrPartial = s[1]; p.gtrFull = s[2];
+			p.voiceRyan = s[3]; p.voiceIsaac = s[4]; p.voiceCaleb = s[5];
+			p.subjects = new[] { "Dog", "Sea", "Sky", "Sun", "Dad" };
+			p.crossfadeTime = 0.5f;
+			g.SetActive(true);
+			Loop.Run(1);
+			p.EnableSelectingSubject();
+			p.NewSubject(1);
+			Assert.Equal("Sea", s[5].clip.name);
+			tempo.strumMode = PlayerDrivenTempoMusic.StrumMode.FULL;
+			Loop.RunSeconds(0.6f);
+			Assert.True(s[0].isPlaying && s[5].isPlaying);
+			Assert.Equal(1f, s[2].volume);
+			tempo.strumMode = PlayerDrivenTempoMusic.StrumMode.NONE;
+			Loop.RunSeconds(6f);
+			Assert.Equal(PlayGuitar2.SongStatus.IS_PAUSED, p.songStatus);
+			Assert.False(s[0].isPlaying);
+			Assert.InRange(s[0].time, 6.217f, 6.25f);
+			Assert.Equal(0f, s[5].volume);
+			tempo.strumMode = PlayerDrivenTempoMusic.StrumMode.PARTIAL;
+			Loop.Run(1);
+			Assert.True(s[0].isPlaying);
+			Loop.RunSeconds(0.6f);
+			Assert.Equal(1f, s[1].volume);
+		}
 	}
 }
