@@ -190,7 +190,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		static Type DefaultType { get { return typeof(Object).Assembly.GetType("UnityEngine.AudioClip") ?? typeof(Object); } }
+		static Type DefaultType { get { return typeof(AudioClip); } }
 
 		public static Object Load(string path) { return Load(path, DefaultType); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }

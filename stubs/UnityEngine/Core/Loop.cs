@@ -1,7 +1,6 @@
 // Stand-in for the engine's player loop and UnityEngine.Time: fixed frame steps, lifecycle calls, coroutines, destroys and level loads.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -33,7 +32,6 @@ namespace UnityEngine
 		static int pendingLevel = -1;
 		static bool pendingAdditive;
 		static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
-		static MethodInfo audioAdvance;
 
 		public static void RegisterLevel(int index, string name, Action build)
 		{
@@ -90,12 +88,7 @@ namespace UnityEngine
 			Time.m_DeltaTime = step * Time.timeScale;
 			Time.m_Time += Time.m_DeltaTime;
 			Time.timeSinceLevelLoad += Time.m_DeltaTime;
-			if (audioAdvance == null)
-			{
-				Type a = typeof(Loop).Assembly.GetType("UnityEngine.AudioSettings");
-				audioAdvance = a == null ? null : a.GetMethod("Advance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-			}
-			if (audioAdvance != null) audioAdvance.Invoke(null, new object[] { (double)step });
+			AudioSettings.Advance(step);
 			Input.NextFrame();
 
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.m_Time + 1e-6f)
@@ -128,20 +121,18 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list) if (!b.destroyed && b.invokes.Count > 0 && b.gameObject.activeInHierarchy) b.RunInvokes();
 			Coroutines(list, Coroutine.Wait.Frame);
 			Call(list, "LateUpdate");
-			Render(list);
+			Render();
 			Call(list, "OnGUI");
 			Coroutines(list, Coroutine.Wait.EndOfFrame);
 			EndOfFrame();
 		}
 
 		// Cameras "render": the behaviours on an enabled camera's object get OnPreRender and OnPostRender.
-		static void Render(List<MonoBehaviour> list)
+		static void Render()
 		{
-			Type cam = typeof(Loop).Assembly.GetType("UnityEngine.Camera");
-			if (cam == null) return;
 			foreach (Component c in Component.all.ToArray())
 			{
-				if (!cam.IsInstanceOfType(c) || !c.IsRunning) continue;
+				if (!(c is Camera) || !c.IsRunning) continue;
 				foreach (string m in new[] { "OnPreRender", "OnPostRender" })
 					foreach (MonoBehaviour b in c.gameObject.GetComponents<MonoBehaviour>())
 						if (b.IsRunning && b.started && MonoBehaviour.HasMessage(b, m)) MonoBehaviour.CallMessage(b, m, null, false);
