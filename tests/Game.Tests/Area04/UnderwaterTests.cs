@@ -22,15 +22,7 @@ namespace Game.Tests.Area04
 			player.tag = "Player";
 			main = new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
 			main.gameObject.AddComponent<MainCamera>();
-			GameObject rig = new GameObject("FPS");
-			rig.AddComponent<MouseLook>();
-			GameObject cam = new GameObject("FPCam") { tag = "FirstPersonCamera" };
-			cam.transform.SetParent(rig.transform, false);
-			cam.AddComponent<Camera>();
-			cam.AddComponent<FirstPersonCamera>();
-			cam.AddComponent<MouseLook>();
-			cam.AddComponent<HeadBob>();
-			fps = rig.AddComponent<TDCFPS>();
+			fps = FirstPersonRig();
 			Loop.Run(1);
 		}
 	}

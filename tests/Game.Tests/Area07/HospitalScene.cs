@@ -39,15 +39,7 @@ namespace Game.Tests.Area07
 			input.gameObject.AddComponent<PlayerCursor>();
 			Camera.main.gameObject.AddComponent<MainCamera>();
 			Make<Player>("Player").tag = "Player";
-			GameObject rig = new GameObject("FPS");
-			rig.AddComponent<MouseLook>();
-			GameObject cam = new GameObject("FPCam") { tag = "FirstPersonCamera" };
-			cam.transform.SetParent(rig.transform, false);
-			cam.AddComponent<Camera>();
-			cam.AddComponent<FirstPersonCamera>();
-			cam.AddComponent<MouseLook>();
-			cam.AddComponent<HeadBob>();
-			return rig.AddComponent<TDCFPS>();
+			return FirstPersonRig();
 		}
 
 		// The flood water (inactive) with its ambient waves and its waterfall, as the terminal room has them.
