@@ -280,18 +280,20 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			Layer l = GetLayer(layerIndex);
-			AnimatorStateInfo s = new AnimatorStateInfo();
-			if (l.state == null) return s;
-			s.m_FullPath = l.full; s.m_Short = l.shortHash; s.m_Time = l.time; s.m_Speed = speed; s.m_Length = 1f;
-			return s;
+			return StateInfo(l.state, l.full, l.shortHash, l.time);
 		}
 
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
 		{
 			Layer l = GetLayer(layerIndex);
+			return StateInfo(l.nextState, l.nextFull, l.nextShort, l.nextTime);
+		}
+
+		AnimatorStateInfo StateInfo(string state, int full, int shortHash, float time)
+		{
 			AnimatorStateInfo s = new AnimatorStateInfo();
-			if (l.nextState == null) return s;
-			s.m_FullPath = l.nextFull; s.m_Short = l.nextShort; s.m_Time = l.nextTime; s.m_Speed = speed; s.m_Length = 1f;
+			if (state == null) return s;
+			s.m_FullPath = full; s.m_Short = shortHash; s.m_Time = time; s.m_Speed = speed; s.m_Length = 1f;
 			return s;
 		}
 
