@@ -283,10 +283,11 @@ namespace UnityEngine
 		bool Deliver(string methodName, object value, bool hasArg)
 		{
 			bool found = false;
+			if (!activeInHierarchy) return false;
 			foreach (Component c in components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null && mb.enabled && !mb.destroyed && MonoBehaviour.CallMessage(mb, methodName, value, hasArg)) found = true;
+				if (mb != null && !mb.destroyed && MonoBehaviour.CallMessage(mb, methodName, value, hasArg)) found = true;
 			}
 			return found;
 		}

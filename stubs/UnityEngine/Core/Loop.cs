@@ -153,7 +153,7 @@ namespace UnityEngine
 				destroys.Remove(d);
 				if (d.Key) d.Key.DestroyNow();
 			}
-			if (pendingLevel >= 0)
+			while (pendingLevel >= 0)
 			{
 				int level = pendingLevel;
 				pendingLevel = -1;

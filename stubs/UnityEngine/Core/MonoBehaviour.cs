@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -102,15 +103,7 @@ namespace UnityEngine
 			if (pick == null)
 				foreach (MethodInfo m in ms)
 					if (m.GetParameters().Length == 0) { pick = m; args = null; break; }
-			if (pick == null)
-			{
-				foreach (MethodInfo m in ms)
-				{
-					ParameterInfo[] ps = m.GetParameters();
-					if (ps.Length == 1 && (!hasArg || arg == null)) { pick = m; args = new[] { ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null }; break; }
-				}
-				if (pick == null) return false;
-			}
+			if (pick == null) return false;
 			try
 			{
 				object result = pick.Invoke(pick.IsStatic ? null : b, args);
@@ -156,11 +149,11 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			foreach (MethodInfo m in Methods(GetType(), methodName))
+			// The overload whose single parameter takes the value first, the parameterless one when there is none.
+			foreach (MethodInfo m in Methods(GetType(), methodName).OrderBy(x => value == null ? x.GetParameters().Length : x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value) ? 0 : 1))
 			{
 				if (m.ReturnType != typeof(IEnumerator)) continue;
 				int n = m.GetParameters().Length;
-				if (value == null && n > 1) continue;
 				object[] args = n == 0 ? null : new[] { value };
 				Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, args));
 				if (c != null) c.methodName = methodName;

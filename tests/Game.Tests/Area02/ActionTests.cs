@@ -357,6 +357,13 @@ namespace Game.Tests.Area02
 			Loop.RunSeconds (0.5f);
 			Assert.False (c.AreActionsRunning ());
 			Assert.False (Logged ("has no receiver"));
+			float lerp = light.lightmapLerp;
+			sl.messageToSend = ActionSYSAZASceneLighting.MessageToSend.BlendLightmaps;
+			sl.sendValue = false;
+			RunList (sl);
+			Loop.RunSeconds (0.5f);
+			Assert.Equal (lerp, light.lightmapLerp);
+			Assert.True (Logged ("BlendLightmaps has no receiver"));
 		}
 
 		[Fact]

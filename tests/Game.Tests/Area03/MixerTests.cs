@@ -10,12 +10,17 @@ namespace Game.Tests.Area03
 		{
 			SoundMixer mixer = Mixer();
 			mixer.fadeInOnLevelLoad = true;
+			mixer.fadeInOnLevelLoadTime = 1f;
 			Assert.True(AudioListener.pause);
 			Assert.Equal(0f, mixer.masterGain);
 			VariableGain fx = Gain("fan", VariableGain.SoundType.SoundFX, 0.5f);
 			VariableGain vo = Gain("voice", VariableGain.SoundType.Vocal);
 			fx.GetComponent<AudioSource>().Play();
-			Loop.RunSeconds(3.2f);
+			Loop.RunSeconds(0.5f);
+			Assert.Equal(0.354f, mixer.masterGain, 2);
+			Loop.RunSeconds(0.7f);
+			Assert.Equal(1f, mixer.masterGain, 3);
+			Loop.RunSeconds(2f);
 			Assert.False(AudioListener.pause);
 			Assert.Equal(1f, mixer.masterGain, 3);
 			Assert.Equal(1f, fx.percentOfPeakLevel, 3);

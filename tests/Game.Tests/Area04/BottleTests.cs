@@ -1,4 +1,5 @@
 using AC;
+using SYSAZA.Menu;
 using UnityEngine;
 using Xunit;
 using M = AC.SYSAZAAdriftSceneManager.MessageToSend;
@@ -100,10 +101,17 @@ namespace Game.Tests.Area04
 		[Fact]
 		public void J3_LoaderAddsSceneAndDirectorPlaysArrivalCutscene()
 		{
-			Loop.RegisterLevel(1, "_Adrift_base_scene", () => new GameObject("AdriftBase"));
-			AdriftSceneLoader loader = Make<AdriftSceneLoader>();
-			Loop.Run(3);
-			Assert.NotNull(GameObject.Find("AdriftBase"));
+			Make<GameSettings>();
+			FastBloom bloom = null;
+			AdriftSceneLoader loader = null;
+			Loop.RegisterLevel(1, "_Adrift_base_scene", () => bloom = new GameObject("AdriftBase", typeof(Camera), typeof(FastBloom)) { tag = "MainCamera" }.GetComponent<FastBloom>());
+			Loop.RegisterLevel(2, "Adrift", () => loader = Make<AdriftSceneLoader>());
+			Application.LoadLevel(2);
+			Loop.Run(1);
+			Assert.NotNull(bloom);
+			bloom.enabled = false;
+			Loop.Run(1);
+			Assert.True(bloom.enabled);
 			Director();
 			Mgr.CheckLoader();
 			Assert.Equal(1, Runs(Mgr.cutsceneFromSorryGuysItsNotGood));

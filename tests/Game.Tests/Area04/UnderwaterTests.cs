@@ -45,6 +45,19 @@ namespace Game.Tests.Area04
 		}
 
 		[Fact]
+		public void J7_UkeMessageReachesTheDisabledGuide()
+		{
+			Rig();
+			player.gameObject.AddComponent<GuideUnderwater>().enabled = false;
+			ActionSendMessagePlayer msg = ScriptableObject.CreateInstance<ActionSendMessagePlayer>();
+			msg.messageToSend = ActionSendMessagePlayer.MessageToSend.Custom;
+			msg.customMessage = "UkeAngles";
+			msg.Run();
+			Assert.Equal(85f, fps.fpCam.maxY);
+			Assert.Equal(60f, fps.mouseLookY.maximumY);
+		}
+
+		[Fact]
 		public void J7_GuideOrbitsPlayerAroundArcadeThenFacesForward()
 		{
 			Rig();
