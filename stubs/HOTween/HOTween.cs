@@ -58,14 +58,14 @@ namespace Holoville.HOTween
 	{
 		internal Tweener() { }
 
-		// With the overwrite manager on, a starting tween takes its properties away from older tweens of the same target.
+		// With the overwrite manager on, a starting tween takes its properties away from older running tweens of the same target (paused ones keep theirs).
 		internal override void Startup()
 		{
 			base.Startup();
 			if (!HOTween.overwrite) return;
 			foreach (TweenCore t in TweenRunner.Live())
 			{
-				if (t == this || !(t is Tweener) || !t.initialized || !ReferenceEquals(t.target, target)) continue;
+				if (t == this || !(t is Tweener) || !t.initialized || t.paused || !ReferenceEquals(t.target, target)) continue;
 				t.plugs.RemoveAll(p => plugs.Exists(q => q.name == p.name));
 				if (t.plugs.Count == 0) t.Kill(false);
 			}

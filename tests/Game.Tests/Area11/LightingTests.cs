@@ -76,8 +76,8 @@ namespace Game.Tests.Area11
 			Assert.True(HOTween.IsTweening("SceneLighting"));
 			Near(RenderSettings.ambientLight.r, 0.5f, 0.08f);
 			Loop.RunSeconds(0.6f);
-			// Under the game's overwrite manager the flash took ambient and fog over from the paused tweens.
-			Near(RenderSettings.ambientLight.r, 0.5f, 0.02f);
+			Near(RenderSettings.ambientLight, Color.red);
+			Near(RenderSettings.fogColor, Color.red);
 			Near(RenderSettings.fogEndDistance, 50f);
 			Near(RenderSettings.fogDensity, 0.05f, 0.001f);
 			Near(sun.color, Color.red);
