@@ -1,4 +1,4 @@
-// Stand-in for the dynamic water asset's base types (mesh base, settings, native library, buoyancy, ambient solver): managed path only.
+// Stand-in for the dynamic water asset's base types (mesh base, settings, native library, buoyancy, water volume, ambient solver): managed path only.
 using System;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -13,9 +13,43 @@ namespace IxdaRen.DynamicWaterSystem
 		bool MeshBakeObstructionData { get; }
 	}
 
+	// Floats its rigidbody in the water volume that it is in: the water's density against its own lifts the share of the
+	// body (its collider's height) below the surface, and the water drags it, so it rests at the surface or sinks.
 	public class BuoyancyForce : MonoBehaviour
 	{
 		public float Density = 700f;
+		const float WaterDrag = 3f;
+
+		void FixedUpdate()
+		{
+			Rigidbody body = GetComponent<Rigidbody>();
+			if (body == null || body.isKinematic) return;
+			Collider own = GetComponent<Collider>();
+			Bounds b = own != null ? own.bounds : new Bounds(body.position, Vector3.zero);
+			FluidVolume water = FluidVolume.Holding(b);
+			if (water == null) return;
+			float level = water.Bounds.max.y;
+			float under = b.size.y > 0f ? Mathf.Clamp01((level - b.min.y) / b.size.y) : (b.center.y <= level ? 1f : 0f);
+			body.AddForce(-Physics.gravity * under * water.Density / Density - body.velocity * under * WaterDrag, ForceMode.Acceleration);
+		}
+	}
+
+	// The water of a dynamic water object: its collider's bounds hold the water, and their top is the surface.
+	public class FluidVolume : MonoBehaviour
+	{
+		public float Density = 1000f;
+
+		public Bounds Bounds
+		{
+			get { Collider c = GetComponent<Collider>(); return c != null ? c.bounds : new Bounds(transform.position, Vector3.zero); }
+		}
+
+		// The scene's enabled volume that the bounds reach into, or null.
+		public static FluidVolume Holding(Bounds b)
+		{
+			foreach (FluidVolume v in FindObjectsOfType<FluidVolume>()) if (v.Bounds.Intersects(b)) return v;
+			return null;
+		}
 	}
 
 	[Serializable]

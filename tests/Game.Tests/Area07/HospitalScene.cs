@@ -42,12 +42,18 @@ namespace Game.Tests.Area07
 			return FirstPersonRig();
 		}
 
-		// The flood water (inactive) with its ambient waves and its waterfall, as the terminal room has them.
+		// The flood water (inactive) with its ambient waves, its volume below the surface and its waterfall, as the
+		// terminal room has them.
 		protected static FloodWater Flood(float fadeTime, float delay, float raiseTime)
 		{
 			GameObject fall = new GameObject("Waterfall"), w = new GameObject("Flood");
 			fall.SetActive(false);
 			w.SetActive(false);
+			BoxCollider volume = w.AddComponent<BoxCollider>();
+			volume.isTrigger = true;
+			volume.center = new Vector3(0f, -1f, 0f);
+			volume.size = new Vector3(20f, 2f, 20f);
+			w.AddComponent<IxdaRen.DynamicWaterSystem.FluidVolume>();
 			fall.AddComponent<SetShaderProperty>().propertyName = "_Alpha";
 			fall.AddComponent<WaterfallFadeIn>().waterfallFadeTime = fadeTime;
 			w.AddComponent<IxdaRen.DynamicWaterSystem.DynamicWaterSolverAdvancedAmbient>();

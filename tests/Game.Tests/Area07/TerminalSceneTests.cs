@@ -62,6 +62,7 @@ namespace Game.Tests.Area07
 		{
 			Rig();
 			Toy();
+			toy.gameObject.AddComponent<BoxCollider>();
 			Room();
 			toy.SetMode(1);
 			TerminalScene3 t = Make<TerminalScene3>();
@@ -86,6 +87,8 @@ namespace Game.Tests.Area07
 			Assert.False(body.isKinematic);
 			Assert.True(toy.GetComponent<BuoyancyForce>().enabled);
 			Assert.NotEqual(0f, body.angularVelocity.x);
+			Loop.RunSeconds(5f);
+			Assert.Equal(0.89f - 0.2f, body.position.y, 2);
 		}
 
 		[Fact]

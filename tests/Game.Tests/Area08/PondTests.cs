@@ -10,9 +10,15 @@ namespace Game.Tests.Area08
 		Animator anim;
 		BreadDrop drop;
 
-		// The pond as the scene joins it: an orbit camera, the duck with its animated model, one bread bag of pieces.
+		// The pond as the scene joins it: the water with its volume (surface at y 0), an orbit camera, the duck with its
+		// animated model, one bread bag of floating pieces.
 		void Pond(int pieces)
 		{
+			BoxCollider water = Add<BoxCollider>("Water");
+			water.isTrigger = true;
+			water.center = new Vector3(0, -1, 0);
+			water.size = new Vector3(40, 2, 40);
+			water.gameObject.AddComponent<IxdaRen.DynamicWaterSystem.FluidVolume>();
 			GameObject fp = new GameObject("FPCam") { tag = "FirstPersonCamera" };
 			fp.AddComponent<AC.FirstPersonCamera>();
 			guide = Add<GuideDuck>("GuideDuck");
@@ -30,7 +36,7 @@ namespace Game.Tests.Area08
 			drop = bag.AddComponent<BreadDrop>();
 			drop.waitToDrop = 0.5f;
 			drop.dropSpot = new GameObject("DropSpot").transform;
-			drop.dropSpot.position = new Vector3(0, 0, 2);
+			drop.dropSpot.position = new Vector3(0, 0.5f, 2);
 			drop.breadPieces = new DuckBreadEat[pieces];
 			for (int i = 0; i < pieces; i++) drop.breadPieces[i] = Piece("Bread" + i);
 			d.SetActive(true);
@@ -44,12 +50,25 @@ namespace Game.Tests.Area08
 			rb.isKinematic = true;
 			rb.useGravity = false;
 			p.AddComponent<SphereCollider>().radius = 0.05f;
+			p.AddComponent<IxdaRen.DynamicWaterSystem.BuoyancyForce>();
 			p.AddComponent<MeshRenderer>();
 			DuckBreadEat bread = p.AddComponent<DuckBreadEat>();
 			bread.swimToHotspot = Add<AC.Hotspot>(name + "Swim", p.transform);
 			bread.eatHotspot = Add<AC.Hotspot>(name + "Eat", p.transform);
 			bread.eatTrigger = Add<SphereCollider>(name + "Trigger", p.transform).gameObject.AddComponent<AC.AC_Trigger>();
 			return bread;
+		}
+
+		[Fact]
+		public void J1_DroppedBreadFallsOntoThePondAndFloatsAtTheSurface()
+		{
+			Pond(1);
+			Rigidbody bread = drop.breadPieces[0].GetComponent<Rigidbody>();
+			Loop.RunSeconds(0.6f);
+			Assert.True(bread.gameObject.activeSelf && bread.velocity.y < 0f);
+			Loop.RunSeconds(10f);
+			Assert.InRange(bread.position.y, -0.021f, -0.019f);
+			Assert.InRange(bread.velocity.magnitude, 0f, 0.01f);
 		}
 
 		[Fact]
@@ -60,17 +79,15 @@ namespace Game.Tests.Area08
 			Assert.False(bread.gameObject.activeSelf);
 			Loop.RunSeconds(0.6f);
 			Assert.True(bread.gameObject.activeSelf && drop.currentDropBreadIndex == 1);
-			bread.GetComponent<Rigidbody>().isKinematic = true;
-			bread.transform.position = new Vector3(0, 0, 2);
 			bread.SwimToBread();
-			Assert.Equal(new Vector3(0, 0, 1.6f), duck.duckTarget.position);
+			Assert.True(bread.transform.position + new Vector3(0, 0, -0.4f) == duck.duckTarget.position);
 			Loop.RunSeconds(0.5f);
 			Assert.True(duck.isSwimming && anim.GetFloat("speed") > 0f);
 			Loop.RunSeconds(8f);
 			Assert.InRange(duck.transform.position.z, 0.8f, 1.6f);
 			bread.eatHotspot.TurnOff();
 			bread.TargetThisBread();
-			Assert.Equal(new Vector3(0, 0, 2), duck.duckTarget.position);
+			Assert.True(bread.transform.position == duck.duckTarget.position);
 			duck.EnterEatMode();
 			for (int i = 0; i < 600 && duck.duckMode != DuckBehaviour.DuckMode.EAT; i++) Loop.Run(1);
 			Assert.Equal(DuckBehaviour.DuckMode.EAT, duck.duckMode);
@@ -117,14 +134,12 @@ namespace Game.Tests.Area08
 			held.DuplicateAndThrow();
 			Loop.RunSeconds(1f);
 			GameObject second = drop.droppedPieces[2];
-			second.transform.position = new Vector3(0, 0, 2);
-			second.GetComponent<Rigidbody>().isKinematic = true;
 			auto.SendMessage("OnTriggerEnter", second.GetComponent<Collider>());
 			Loop.RunSeconds(5.1f);
 			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.SWIM_TO_BREAD, auto.duckBreadMode);
 			for (int i = 0; i < 1200 && auto.duckBreadMode != DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD; i++) Loop.Run(1);
 			Assert.Equal(DuckEatsJalmeraBread.DuckBreadMode.EAT_BREAD, auto.duckBreadMode);
-			Assert.Equal(second.transform.position, duck.duckTarget.position);
+			Assert.True(second.transform.position == duck.duckTarget.position);
 		}
 
 		[Fact]
