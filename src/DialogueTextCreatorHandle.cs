@@ -89,7 +89,7 @@ public class DialogueTextCreatorHandle : MonoBehaviour
 		if(_isPlayingNoSource)
 		{
 			UpdateDialogueTimeUsingDelta();
-			_wasPlaying = true;
+			if(_dialogueTime < lastLineEndTime) _wasPlaying = true;
 			UpdateLineVisibility();
 		}
 		else

@@ -60,6 +60,8 @@ namespace Game.Tests.Area03
 		public void J6_PlayNoSourceRunsOnItsOwnClock_ManagerActivatesByClipName()
 		{
 			Cam(Vector3.zero);
+			List<DialogueTextCompleteEvent> done = new List<DialogueTextCompleteEvent>();
+			Events.instance.AddListener<DialogueTextCompleteEvent>(done.Add);
 			GameObject[] lines;
 			DialogueTextCreatorHandle h = Handle("letter", null, out lines);
 			h.PlayNoSource();
@@ -67,6 +69,12 @@ namespace Game.Tests.Area03
 			Assert.True(lines[1].activeSelf);
 			Loop.RunSeconds(0.5f);
 			Assert.False(lines[1].activeSelf);
+			Loop.RunSeconds(1f);
+			Assert.Single(done);
+			h.PlayNoSource();
+			Loop.RunSeconds(2f);
+			Assert.Equal(2, done.Count);
+			Events.instance.RemoveListener<DialogueTextCompleteEvent>(done.Add);
 
 			ManagedSound narrator = Sound("narrator");
 			narrator.audioClipNames.Add("poem");
