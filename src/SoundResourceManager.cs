@@ -97,12 +97,15 @@ public class SoundResourceManager : MonoBehaviour
         // per crossing of the cutoff rather than on every check.
         if (unloadManager != null && unloadManager.systemOn == true)
         {
-            if (soundPropagation != null && soundPropagation.listDis >= cutoffDistance && soundPropagation.sources[0].enabled == true)
+            float distance = (soundPropagation != null) ? soundPropagation.listDis : Vector3.Distance(player.position, transform.position);
+            AudioSource first = (soundPropagation != null) ? soundPropagation.sources[0] : source;
+
+            if (distance >= cutoffDistance && first.enabled == true)
             {
                 Pause();
             }
 
-            else if (soundPropagation != null && soundPropagation.listDis < cutoffDistance && soundPropagation.sources[0].enabled == false)
+            else if (distance < cutoffDistance && first.enabled == false)
             {
                 Play();
             }

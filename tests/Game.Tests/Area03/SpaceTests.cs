@@ -65,17 +65,19 @@ namespace Game.Tests.Area03
 			sp.occlusionPortals = new Transform[0];
 			sp.gameObject.AddComponent<SoundResourceManager>();
 			sp.gameObject.SetActive(true);
+			AudioSource own;
+			Emitter<SoundResourceManager>("Drip", Vector3.zero, 10f, out own).gameObject.SetActive(true);
 			Loop.Run(2);
 			Assert.Null(src.clip);
-			Assert.False(src.enabled);
+			Assert.False(src.enabled || own.enabled);
 			Camera.main.transform.position = new Vector3(0, 0, 6);
 			Loop.Run(2);
-			Assert.True(src.enabled);
+			Assert.True(src.enabled && own.enabled);
 			src.clip = Resources.Load<AudioClip>("pump");
 			src.Play();
 			Camera.main.transform.position = new Vector3(0, 0, 14);
 			Loop.Run(2);
-			Assert.False(src.enabled);
+			Assert.False(src.enabled || own.enabled);
 			Assert.False(src.isPlaying);
 		}
 
@@ -144,10 +146,11 @@ namespace Game.Tests.Area03
 		[Fact]
 		public void J11_DivingCrossfadesSurfaceAndUnderwater()
 		{
-			Camera cam = Cam(new Vector3(0, 5, 0));
+			Camera cam = Cam(new Vector3(0, 10, 0));
 			GameObject go = Off("Water");
 			WaterSoundControl w = go.AddComponent<WaterSoundControl>();
 			w.waterPlane = new GameObject("Plane").transform;
+			w.waterPlane.position = new Vector3(0, 5, 0);
 			w.surfaceWater = Sound("surface");
 			w.surfaceSounds = new[] { Sound("gulls") };
 			w.underWaterSounds = new[] { Sound("under") };
