@@ -34,7 +34,6 @@ public class WaterSoundControl : MonoBehaviour
 	{
 		waterLevel = waterPlane.position.y;
 		mainCamera = Camera.main.transform;
-		surfaceMaxHeight=waterLevel+surfaceMaxHeight;
 		
 		Invoke("MonitorCameraHeight",2.0f);
 	}

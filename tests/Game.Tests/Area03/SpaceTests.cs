@@ -163,7 +163,7 @@ namespace Game.Tests.Area03
 			go.SetActive(true);
 			Loop.RunSeconds(2.2f);
 			Assert.Equal(500f, w.surfaceHP.cutoffFrequency, 1);
-			cam.transform.position = new Vector3(0, -5, 0);
+			cam.transform.position = Vector3.zero;
 			Loop.RunSeconds(1.2f);
 			Assert.True(w.goDown.source.isPlaying);
 			Assert.Equal(0f, w.surfaceSounds[0].externalVolumeFactor);
