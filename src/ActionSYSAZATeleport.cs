@@ -143,11 +143,7 @@ public class ActionSYSAZATeleport : Action
                         if (c != null)
                         {
                             c.SetLookDirection(teleporterTransform.forward, false);
-                            // InverseTransformPoint turns the marker's world position into the
-                            // object's local space, which is the offset passed with Translate. For
-                            // example, an unrotated object at (1,0,0) and a marker at (3,0,5) give
-                            // (2,0,5).
-                            tMover.Move(obToMove.transform.InverseTransformPoint(teleporterTransform.position), MoveMethod.Smooth, transitionTime, TransformType.Translate);
+                            tMover.Move(teleporterTransform, MoveMethod.Smooth, transitionTime, TransformType.Translate);
                         }
                         else
                         {
@@ -189,7 +185,7 @@ public class ActionSYSAZATeleport : Action
                             if (c != null)
                             {
                                 c.SetLookDirection(teleporterTransform.forward, false);
-                                tMover.Move(obToMove.transform.InverseTransformPoint(teleporterTransform.position), MoveMethod.Smooth, transitionTime, TransformType.Translate);
+                                tMover.Move(teleporterTransform, MoveMethod.Smooth, transitionTime, TransformType.Translate);
                             }
                             else if (tMover != null)
                             {

@@ -31,6 +31,25 @@ namespace Game.Tests.Area02
 		}
 
 		[Fact]
+		public void J3_TeleportMovesACharacterOntoItsMarker ()
+		{
+			Rig ();
+			Marker marker = Make<Marker> ("Marker");
+			marker.transform.position = new Vector3 (12f, 0f, 3f);
+			Char npc = Make<Char> ("Npc");
+			npc.transform.position = new Vector3 (10f, 0f, 0f);
+			ActionSYSAZATeleport tp = Act<ActionSYSAZATeleport> ();
+			tp.obToMove = npc.gameObject;
+			tp.teleporter = marker;
+			tp.faceTarget = true;
+			tp.transitionTime = 0.5f;
+			tp.willWait = true;
+			RunList (tp);
+			Loop.RunSeconds (1f);
+			Near (marker.transform.position, npc.transform.position);
+		}
+
+		[Fact]
 		public void J3_TeleportSnapsWithRotationOrWarnsWithoutTarget ()
 		{
 			Rig ();
