@@ -44,7 +44,7 @@ public class HospitalHallwayDayNightCycle : MonoBehaviour {
 	}
 
 	public void OnDestroy () {
-		sounds.dayNightValue = destroyTime;
+		sounds.dayNightValue = 1 - destroyTime;
 		UpdateMaterials(destroyTime);
 	}
 
@@ -88,7 +88,7 @@ public class HospitalHallwayDayNightCycle : MonoBehaviour {
 
 		float t = 0;
 		float startTime = lm;
-		float seconds = (targetTime == 1) ? dayToNightInSeconds : nightToDayInSeconds;
+		float seconds = (day) ? nightToDayInSeconds : dayToNightInSeconds;
 		isCycling = true;
 		targetTime = (day) ? 0 : 1;
 		Debug.Log("Transition: " + day);

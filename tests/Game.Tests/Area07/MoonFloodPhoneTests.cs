@@ -22,6 +22,7 @@ namespace Game.Tests.Area07
 			HospitalHallwayDayNightCycle c = host.AddComponent<HospitalHallwayDayNightCycle>();
 			c.sounds = Make<DayNightSoundscapeSounds>("Sounds");
 			c.sounds.enabled = false;
+			c.dayToNightInSeconds = 2f;
 			host.SetActive(true);
 			Assert.Equal(1f, c.sounds.dayNightValue);
 			c.Night();
@@ -29,7 +30,7 @@ namespace Game.Tests.Area07
 			Assert.Contains("Transition: False", Logs);
 			Assert.Contains("Lerping to: 1", Logs);
 			Loop.RunSeconds(1.5f);
-			Assert.Equal(0.5f, c.time, 0.02f);
+			Assert.Equal(0.75f, c.time, 0.02f);
 			Assert.Equal(c.time, m.GetFloat("_LightMapLerp"));
 			Assert.Equal(1f - c.time, c.sounds.dayNightValue);
 			Assert.Equal(c.time, fx.BlendAmount);
@@ -42,6 +43,9 @@ namespace Game.Tests.Area07
 			Loop.RunSeconds(4.5f);
 			Assert.Equal(2, Logs.FindAll(l => l == "Lerping to: 1").Count);
 			Assert.True(c.isCycling && c.time > 0.2f);
+			Object.Destroy(host);
+			Loop.Run(1);
+			Assert.Equal(1f, c.sounds.dayNightValue);
 		}
 
 		[Fact]
