@@ -282,8 +282,8 @@ namespace UnityEngine
 
 		bool Deliver(string methodName, object value, bool hasArg)
 		{
-			bool found = false;
 			if (!activeInHierarchy) return false;
+			bool found = false;
 			foreach (Component c in components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

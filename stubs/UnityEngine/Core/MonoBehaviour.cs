@@ -89,6 +89,13 @@ namespace UnityEngine
 
 		internal static bool HasMessage(MonoBehaviour b, string method) { return Methods(b.GetType(), method).Length > 0; }
 
+		// A method whose single parameter takes the value (null for a reference type).
+		static bool Takes(MethodInfo m, object arg)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			return ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg));
+		}
+
 		internal static bool CallMessage(MonoBehaviour b, string method, object arg, bool hasArg)
 		{
 			MethodInfo[] ms = Methods(b.GetType(), method);
@@ -96,10 +103,7 @@ namespace UnityEngine
 			MethodInfo pick = null;
 			object[] args = null;
 			foreach (MethodInfo m in ms)
-			{
-				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length == 1 && hasArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { pick = m; args = new[] { arg }; break; }
-			}
+				if (hasArg && Takes(m, arg)) { pick = m; args = new[] { arg }; break; }
 			if (pick == null)
 				foreach (MethodInfo m in ms)
 					if (m.GetParameters().Length == 0) { pick = m; args = null; break; }
@@ -150,7 +154,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			// The overload whose single parameter takes the value first, the parameterless one when there is none.
-			foreach (MethodInfo m in Methods(GetType(), methodName).OrderBy(x => value == null ? x.GetParameters().Length : x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value) ? 0 : 1))
+			foreach (MethodInfo m in Methods(GetType(), methodName).OrderBy(x => value == null ? x.GetParameters().Length : Takes(x, value) ? 0 : 1))
 			{
 				if (m.ReturnType != typeof(IEnumerator)) continue;
 				int n = m.GetParameters().Length;
