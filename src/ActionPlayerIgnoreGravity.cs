@@ -26,7 +26,8 @@ public class ActionPlayerIgnoreGravity : Action
 	override public float Run ()
 	{
 		if (isPlayer) {
-			player = GameObject.FindWithTag("Player").GetComponent<Player>();
+			GameObject playerObject = GameObject.FindWithTag("Player");
+			player = (playerObject != null) ? playerObject.GetComponent<Player>() : null;
 			if (player != null) {
 				player.ignoreGravity = ignoreGravity;
 				if (setKinematic)
