@@ -19,7 +19,8 @@ public class ActionResizePlayerCollider : Action
 	override public float Run( ) {
 		// The collider is looked up again on every run, so any collider assigned beforehand is
 		// replaced.
-		collider = GameObject.FindWithTag("Player").GetComponent<CapsuleCollider>();
+		GameObject player = GameObject.FindWithTag("Player");
+		collider = (player != null) ? player.GetComponent<CapsuleCollider>() : null;
 		if (collider != null) {
 			collider.radius = radius;
 			collider.height = height;
