@@ -95,7 +95,7 @@ public class ActionSYSAZAHotspotEnable : Action
                     }
                 }
             }
-            else
+            else if (hotspot != null)
             {
                 if (enable)
                 {
