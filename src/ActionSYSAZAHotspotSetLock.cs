@@ -17,7 +17,7 @@ public class ActionSYSAZAHotspotSetLock : Action
     {
         if (!isRunning)
         {
-            if (hotspot == null)
+            if (hotspot == null && !(isMultiple && isAll))
             {
                 if (hotspots == null || (hotspots != null && hotspots.Length == 0))
                 {
@@ -61,7 +61,10 @@ public class ActionSYSAZAHotspotSetLock : Action
             else
             {
 
-                SetLockAndAddIfNeeded(hotspot);
+                if (hotspot != null)
+                {
+                    SetLockAndAddIfNeeded(hotspot);
+                }
 
             }
 
