@@ -27,9 +27,9 @@ public class ActionSYSAZAManagedSound : Action
 
         if (!isRunning)
         {
-            if (managedSound == null)
+            if (managedSound == null && !(isMultiple && isAll))
             {
-                if (managedSounds == null || (managedSounds != null && managedSounds.Length == 0))
+                if (!isMultiple || managedSounds == null || (managedSounds != null && managedSounds.Length == 0))
                 {
                     Debug.LogWarning("SYSAZA Managed Sound had no managed sounds");
                     return 0f;
@@ -135,6 +135,7 @@ public class ActionSYSAZAManagedSound : Action
                 }
             }
 
+            lastSamples = 0f;
             isRunning = true;
 
             return defaultPauseTime;
@@ -147,18 +148,21 @@ public class ActionSYSAZAManagedSound : Action
                 {
 
                     bool allDone = true;
-                    foreach (ManagedSound m in managedSounds)
+                    float samples = 0f;
+                    foreach (ManagedSound m in managedSounds ?? new ManagedSound[0])
                     {
-                        if (m.source.timeSamples < m.source.clip.samples)
+                        if (m.source.clip == null || m.source.timeSamples < m.source.clip.samples)
                         {
                             allDone = false;
                         }
+                        samples += m.source.timeSamples;
                     }
-                    if (allDone)
+                    if (allDone || (lastSamples > 1 && samples == 0))
                     {
                         isRunning = false;
                         return 0f;
                     }
+                    lastSamples = samples;
                 }
                 else
                 {

@@ -401,5 +401,38 @@ namespace Game.Tests.Area02
 			Loop.RunSeconds (0.5f);
 			Assert.False (c.AreActionsRunning ());
 		}
+
+		[Fact]
+		public void J13_ManagedSoundActionWaitsForSeveralSounds ()
+		{
+			Engine ();
+			ActionSYSAZAManagedSound a = Act<ActionSYSAZAManagedSound> ();
+			a.isMultiple = true;
+			a.managedSounds = new[] { Sound ("Birds"), Sound ("Wind") };
+			a.messageToSend = ActionSYSAZAManagedSound.MessageToSend.PlayDelayed;
+			a.sendValue = true;
+			a.customValue = 0.5f;
+			a.willWait = true;
+			for (int run = 0; run < 2; run++)
+			{
+				Cutscene c = RunList (a);
+				Loop.RunSeconds (0.3f);
+				Assert.True (c.AreActionsRunning ());
+				Loop.RunSeconds (1.5f);
+				Assert.False (c.AreActionsRunning ());
+			}
+		}
+
+		static ManagedSound Sound (string clip)
+		{
+			GameObject g = new GameObject (clip);
+			g.SetActive (false);
+			g.AddComponent<AudioSource> ();
+			ManagedSound ms = g.AddComponent<ManagedSound> ();
+			ms.audioClipNames = new System.Collections.Generic.List<string> { clip };
+			ms.playOnAwake = false;
+			g.SetActive (true);
+			return ms;
+		}
 	}
 }
