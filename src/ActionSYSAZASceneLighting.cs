@@ -26,9 +26,9 @@ public class ActionSYSAZASceneLighting : Action
 
         if (!isRunning)
         {
-            if (sceneLighting == null)
+            if (sceneLighting == null && !(isMultiple && isAll))
             {
-                if (sceneLightings == null || (sceneLightings != null && sceneLightings.Length == 0))
+                if (!isMultiple || sceneLightings == null || (sceneLightings != null && sceneLightings.Length == 0))
                 {
                     Debug.LogWarning("SYSAZA Scene Lighting had no scene lighting setups");
                     return 0f;

@@ -383,6 +383,13 @@ namespace Game.Tests.Area02
 			Loop.RunSeconds (0.5f);
 			Assert.Equal (lerp, light.lightmapLerp);
 			Assert.True (Logged ("BlendLightmaps has no receiver"));
+			sl.isMultiple = sl.isAll = true;
+			sl.sceneLighting = null;
+			sl.messageToSend = ActionSYSAZASceneLighting.MessageToSend.SetLightMapLerp;
+			sl.sendValue = true;
+			sl.customValue = 0.7f;
+			RunList (sl);
+			Assert.Equal (0.7f, light.lightmapLerp);
 		}
 
 		[Fact]
