@@ -30,7 +30,7 @@ public class ActionSYSAZASetMaterialFloat : Action
 
             for (int i = 0; i < meshMats.Length; i++)
             {
-                meshMats[i].SetFloat(floatProperty, floatPropertyValue);
+                if (meshMats[i] != null) meshMats[i].SetFloat(floatProperty, floatPropertyValue);
             }
             meshrend.sharedMaterials = meshMats;
         }
@@ -52,6 +52,7 @@ public class ActionSYSAZASetMaterialFloat : Action
             {
                 for (int i = 0; i < obsToAffect.Length; i++)
                 {
+                    if (obsToAffect[i] == null) continue;
                     if (obsToAffect[i].GetComponent<MeshRenderer>() != null)
                     {
                         meshRenderers.Add(obsToAffect[i].GetComponent<MeshRenderer>());
