@@ -34,7 +34,7 @@ public class ActionSYSAZASetMaterials : Action
 
             for (int i = 0; i < meshMats.Length; i++)
             {
-                if ((replaceMaterial != null && meshMats[i].name == replaceMaterial.name) || replaceMaterial == null)
+                if ((replaceMaterial != null && meshMats[i] != null && meshMats[i].name == replaceMaterial.name) || replaceMaterial == null)
                 {
                     if (copyFloatProperty && copyFloatProperties.Length > 0 && meshMats[i] != null)
                     {
@@ -44,6 +44,10 @@ public class ActionSYSAZASetMaterials : Action
                             if (meshMats[i].HasProperty(copyFloatProperties[j]))
                             {
                                 floatValues[j] = meshMats[i].GetFloat(copyFloatProperties[j]);
+                            }
+                            else if (withMaterial != null && withMaterial.HasProperty(copyFloatProperties[j]))
+                            {
+                                floatValues[j] = withMaterial.GetFloat(copyFloatProperties[j]);
                             }
                         }
                     }

@@ -328,6 +328,9 @@ namespace Game.Tests.Area02
 			Material gold = new Material (Shader.Find ("Standard")) { name = "Gold" };
 			root.AddComponent<MeshRenderer> ().sharedMaterials = new[] { bark };
 			leaf.AddComponent<MeshRenderer> ().sharedMaterials = new[] { bark };
+			GameObject twig = new GameObject ("Twig");
+			twig.transform.SetParent (root.transform, false);
+			twig.AddComponent<MeshRenderer> ().sharedMaterials = new[] { null, bark };
 			ActionSYSAZASetMaterialFloat f = Act<ActionSYSAZASetMaterialFloat> ();
 			f.obToAffect = root;
 			f.floatProperty = "_Glow";
@@ -342,6 +345,7 @@ namespace Game.Tests.Area02
 			RunList (f, swap);
 			Assert.Equal (0.8f, bark.GetFloat ("_Glow"));
 			Assert.Same (gold, leaf.GetComponent<MeshRenderer> ().sharedMaterials[0]);
+			Assert.Same (gold, twig.GetComponent<MeshRenderer> ().sharedMaterials[1]);
 			Assert.Equal (0.8f, gold.GetFloat ("_Glow"));
 			ActionSYSAZASetMaterialFloat tween = Act<ActionSYSAZASetMaterialFloat> ();
 			tween.obToAffect = root;
