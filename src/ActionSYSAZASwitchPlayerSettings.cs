@@ -98,10 +98,13 @@ public class ActionSYSAZASwitchPlayerSettings : Action
                 AC.KickStarter.sysazaFPS.ClampY(constrainYMins[playerID], constrainYMaxs[playerID]);
                 // The camera's own limits are set to ±89 for every preset, so the narrower preset
                 // range comes from ClampY.
-                AC.KickStarter.sysazaFPS.fpCam.minY = -89;
-                AC.KickStarter.sysazaFPS.fpCam.maxY = 89;
-                AC.KickStarter.sysazaFPS.fpCam.GetComponent<Camera>().nearClipPlane = near[playerID];
-                AC.KickStarter.sysazaFPS.fpCam.GetComponent<Camera>().farClipPlane = far[playerID];
+                if (AC.KickStarter.sysazaFPS.fpCam!=null)
+                {
+                    AC.KickStarter.sysazaFPS.fpCam.minY = -89;
+                    AC.KickStarter.sysazaFPS.fpCam.maxY = 89;
+                    AC.KickStarter.sysazaFPS.fpCam.GetComponent<Camera>().nearClipPlane = near[playerID];
+                    AC.KickStarter.sysazaFPS.fpCam.GetComponent<Camera>().farClipPlane = far[playerID];
+                }
             }
         }
         else
