@@ -230,6 +230,9 @@ public class AdriftSceneManager : Singleton<AdriftSceneManager> {
             }else if (_currentPoem == AdriftPoems.RyanAmyFight) {
                 argumentVO.FadeAndStop(1f);
             }
+            else if (_currentPoem == AdriftPoems.RyanAmyFightResolution) {
+                argumentResolutionVO.FadeAndStop(1f);
+            }
             else{
                 jesusPart1VO.FadeAndStop(1f);
                 jesusPart2VO.FadeAndStop(1f);
@@ -360,7 +363,7 @@ public class AdriftSceneManager : Singleton<AdriftSceneManager> {
 
     public void LookAtHotspot(Hotspot lookAtHotspot)
     {
-        if (lookAtHotspot.IsOn())
+        if (lookAtHotspot.IsOn() && _currentHotspot != null)
         {
             EnterHotspot(_currentHotspot);
         }
