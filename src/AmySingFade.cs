@@ -32,7 +32,8 @@ public class AmySingFade : MonoBehaviour {
 
 	void Start()
 	{
-		StartCoroutine (BloomFade ());
+		if (fadeBloom && bloom)
+			StartCoroutine (BloomFade ());
 	}
 
 	IEnumerator BloomFade()
@@ -56,6 +57,8 @@ public class AmySingFade : MonoBehaviour {
 			t += Time.deltaTime;
 			yield return 0;
 		}
+		amyClose.externalVolumeFactor = 1.0f;
+		amyDistant.externalVolumeFactor = 0.0f;
 	}
 	
 	public void FadeOut ()
