@@ -33,7 +33,7 @@ public class AudioSpawnControl : MonoBehaviour
                 {
                     GameObject go = Instantiate(obj, obj.transform.position, obj.transform.rotation) as GameObject;
                     go.transform.parent = obj.transform.parent;
-                    obj.GetComponent<ManagedSound>().source.clip = null;
+                    go.GetComponent<ManagedSound>().source.clip = null;
                     go.transform.Translate(transform.right * x);
                     go.transform.Translate(transform.forward * y);
                     GetCount();
