@@ -69,12 +69,11 @@ public class BabyDragon : Enemy
         {
             var targetDir = _transform.InverseTransformPoint(_heroTransform.position);
             var forward = isFacingRight ? Vector2.right : -Vector2.right;
-            var angle = Vector2.Angle(forward, targetDir);
-            var add = angle / (isFacingRight ? -90f : 90f);
+            var angle = Vector2.SignedAngle(forward, targetDir);
             var curRot = _transform.rotation;
             var fireball = fireBallPrefab.Spawn(
                 projectileSpawnPoint.position, 
-                new Quaternion(curRot.x, curRot.y, curRot.z + add, curRot.w)
+                curRot * Quaternion.Euler(0f, 0f, angle)
             );
             fireball.Init(gameObject, direction);
         }
