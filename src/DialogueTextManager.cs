@@ -34,7 +34,7 @@ public class DialogueTextManager : MonoBehaviour
 		{
 			if(dtch.clipWatchName != string.Empty)
 			{
-				_dialogueDict.Add(dtch.clipWatchName, dtch.gameObject);
+				_dialogueDict[dtch.clipWatchName] = dtch.gameObject;
 				dtch.gameObject.SetActive(false);
 			}
 		}

@@ -80,10 +80,13 @@ namespace Game.Tests.Area03
 			narrator.audioClipNames.Add("poem");
 			narrator.gameObject.AddComponent<DialogueTextManager>();
 			GameObject[] poemLines;
+			DialogueTextCreatorHandle reprise = Handle("poem", narrator.source, out _);
+			reprise.clipWatchName = "poem";
 			DialogueTextCreatorHandle poem = Handle("poem", narrator.source, out poemLines);
 			poem.clipWatchName = "poem";
 			Loop.Run(2);
 			Assert.False(poem.gameObject.activeSelf);
+			Assert.False(reprise.gameObject.activeSelf);
 			narrator.PlayByClipName("poem");
 			Assert.True(poem.gameObject.activeSelf);
 		}
