@@ -63,6 +63,7 @@ public class Dragon : Enemy
     public void Activate()
     {
         _isActive = true;
+        _hasBossFightBegan = true;
         _state = DragonState.Idle;
         _heroTransform = LevelManager.Instance.hero.transform;
         SetAttackLocation(0);
@@ -196,6 +197,7 @@ public class Dragon : Enemy
 
     void OnPlayerRespawnEvent(PlayerRespawnEvent e)
     {
+        if(!_hasBossFightBegan) return;
         _isActive = true;
         if(_state != DragonState.Idle)
         {
@@ -212,6 +214,7 @@ public class Dragon : Enemy
         if( e.name == NarrativeEvents.SwitchToTim )
         {
             Stop();
+            _hasBossFightBegan = false;
         }
         else if ( e.name == NarrativeEvents.TimReadyToFight )
         {

@@ -124,6 +124,8 @@ namespace Game.Tests.Area09
 			}
 			d.gameObject.SetActive(true);
 			Listen<BossDamageEvent>(); Listen<ScoreEvent>();
+			k.Respawn(k.transform.position);
+			Assert.Equal(new Vector3(5000f, 300f, 0f), d.transform.position);
 			Say(NarrativeEvents.TimReadyToFight);
 			Assert.Equal(-4500f, d.transform.position.x);
 			Loop.RunSeconds(2.1f);
