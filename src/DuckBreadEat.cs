@@ -62,7 +62,7 @@ public class DuckBreadEat : MonoBehaviour {
 	}
 	
 	void FixedUpdate() {
-		currentVelocity = (transform.position - lastPosition)*Time.deltaTime;
+		currentVelocity = (transform.position - lastPosition)/Time.deltaTime;
 		lastPosition = transform.position;
 	}
 	
