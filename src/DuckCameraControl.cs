@@ -8,6 +8,7 @@ public class DuckCameraControl : MonoBehaviour {
 	private FirstPersonCamera fpCam;
 	
 	private Vector3 startOffset;
+	private float? startHeight;
 	
 	private GuideDuck guideDuck;
 	
@@ -22,6 +23,7 @@ public class DuckCameraControl : MonoBehaviour {
 
 		startOffset = fpCamTransform.localPosition;
 		fpCamTransform.localPosition = Vector3.zero;
+		startHeight = fpCam.height;
 		fpCam.height = 0f;
 		
 		HeadBob headBob = fpCam.GetComponent<HeadBob>();
@@ -54,10 +56,13 @@ public class DuckCameraControl : MonoBehaviour {
 			fpCamTransform = GameObject.FindGameObjectWithTag("FirstPersonCamera").transform;
 		}
 		
-		fpCamTransform.localPosition = Vector3.zero;
+		fpCamTransform.localPosition = startOffset;
 		
 		if(fpCam == null) {
 			fpCam = fpCamTransform.GetComponent<FirstPersonCamera>();
+		}
+		if(startHeight.HasValue) {
+			fpCam.height = startHeight.Value;
 		}
 		
 		HeadBob headBob = fpCam.GetComponent<HeadBob>();
