@@ -14,6 +14,7 @@ public class DuckEatsJalmeraBread : MonoBehaviour {
 	public DuckBreadMode duckBreadMode;
 	
 	private int breadToAutoEatID = -1;
+	private bool waitingToEat = false;
 	
 	void OnTriggerEnter(Collider other) {
 		if(other.CompareTag("Bread")) {
@@ -31,7 +32,8 @@ public class DuckEatsJalmeraBread : MonoBehaviour {
 	
 	void Update() {
 		if(duckBreadMode == DuckBreadMode.SWIM_TO_BREAD) {
-				if(!duck.isSwimming) {
+				if(!duck.isSwimming && !waitingToEat) {
+					waitingToEat = true;
 					StartCoroutine(
 							WaitThenEatBread());
 				}
@@ -51,6 +53,7 @@ public class DuckEatsJalmeraBread : MonoBehaviour {
 	
 	IEnumerator WaitThenEatBread() {
 		yield return new WaitForSeconds(5.0f);
+		waitingToEat = false;
 		if(breadToAutoEatID >= 0) {
 			breadDrop.TargetThisBread(breadToAutoEatID);
 			duck.EnterEatMode();
