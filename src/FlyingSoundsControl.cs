@@ -48,7 +48,7 @@ public class FlyingSoundsControl : MonoBehaviour {
 
 			//height volume
 			currentHeight = transform.position.y - oceanHeight;
-			heightVolumeFactor = 1 - Mathf.Abs(currentHeight / maxHeight);
+			heightVolumeFactor = Mathf.Clamp01(1 - Mathf.Abs(currentHeight / maxHeight));
 
 			//overall volume
 			windVolume = (windVolumeMin + Mathf.Pow(1 - heightVolumeFactor, 1.5f) * windVolumeRange) * fadeVolumeFactor;
@@ -65,10 +65,12 @@ public class FlyingSoundsControl : MonoBehaviour {
 	public void ToggleFlyingSounds(int value){
 		Debug.Log("toggleFlyingSounds");
 		if(value == 0 && flyingSoundsEnabled == true){
+			StopAllCoroutines();
 			fading = false;
 			StartCoroutine(FadeOutFlyingSounds());
 		}
-		else if(value == 1 && flyingSoundsEnabled == false){
+		else if(value == 1 && (flyingSoundsEnabled == false || fading == true)){
+			StopAllCoroutines();
 			fading = false;
 			StartCoroutine(FadeInFlyingSounds());
 		}

@@ -96,6 +96,17 @@ namespace Game.Tests.Area03
 			Loop.RunSeconds(1.1f);
 			Assert.False(f.flyingSoundsEnabled);
 			Assert.Equal(0f, wind.externalVolumeFactor);
+			f.ToggleFlyingSounds(1);
+			Loop.RunSeconds(0.5f);
+			f.ToggleFlyingSounds(0);
+			Loop.RunSeconds(0.5f);
+			f.ToggleFlyingSounds(1);
+			Loop.RunSeconds(1.1f);
+			Assert.True(f.flyingSoundsEnabled);
+			Assert.Equal(1f, f.fadeVolumeFactor, 3);
+			Camera.main.transform.position = new Vector3(0, 200, 0);
+			Loop.Run(1);
+			Assert.Equal(0.1f, ocean.externalVolumeFactor, 3);
 		}
 	}
 }
