@@ -21,20 +21,27 @@ public class FogControl : MonoBehaviour
 
     private float prevNearTo;
     private float prevFarTo;
+    private float savedNearTo;
+    private float savedFarTo;
+    private bool restored = false;
 
 
 
     public void TurnOn() {
         if (lerpNear) {
+            StopCoroutine("LerpNear");
             StartCoroutine("LerpNear");
         }
         if (lerpFar) {
+            StopCoroutine("LerpFar");
             StartCoroutine("LerpFar");
         }
         if (lerpColor) {
+            StopCoroutine("LerpColor");
             StartCoroutine("LerpColor");
         }
         if (lerpSky) {
+            StopCoroutine("LerpSky");
             StartCoroutine("LerpSky");
         }
     }
@@ -113,6 +120,13 @@ public class FogControl : MonoBehaviour
 
 
 public void NewLerpNearFar() {
+    if (restored) {
+        nearTo = savedNearTo;
+        farTo = savedFarTo;
+        restored = false;
+    }
+    StopCoroutine ("LerpNear");
+    StopCoroutine ("LerpFar");
     prevNearTo = RenderSettings.fogStartDistance;
     prevFarTo = RenderSettings.fogEndDistance;
     StartCoroutine ("LerpNear");
@@ -120,6 +134,13 @@ public void NewLerpNearFar() {
 }
 
 public void RestoreOldNearFar() {
+    if (!restored) {
+        savedNearTo = nearTo;
+        savedFarTo = farTo;
+        restored = true;
+    }
+    StopCoroutine ("LerpNear");
+    StopCoroutine ("LerpFar");
     nearTo = prevNearTo;
     farTo = prevFarTo;
     StartCoroutine ("LerpNear");

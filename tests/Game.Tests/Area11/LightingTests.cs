@@ -201,6 +201,9 @@ namespace Game.Tests.Area11
 			Loop.RunSeconds(0.6f);
 			Assert.Equal(100f, RenderSettings.fogEndDistance);
 			Assert.Equal(0f, RenderSettings.fogStartDistance);
+			f.NewLerpNearFar();
+			Loop.RunSeconds(0.6f);
+			Assert.Equal(50f, RenderSettings.fogEndDistance);
 		}
 
 		[Fact]
