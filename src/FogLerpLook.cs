@@ -68,6 +68,7 @@ public class FogLerpLook : MonoBehaviour
     private bool roundUp = false;
     private float roundFrom = 0;
     private float roundTime = 0;
+    private bool lerpingBeforeLightning = false;
 
     private Transform cam;
 
@@ -271,7 +272,7 @@ public class FogLerpLook : MonoBehaviour
                 UpdateLightmapTint(Color.Lerp(tintCurrent, tintTarget, t));
             }
 
-            if (t == 1.0f && onArriveDisable == true)
+            if ((t >= 1.0f || currentValue >= 1.0f) && onArriveDisable == true)
             {
                 TurnOff();
             }
@@ -298,7 +299,9 @@ public class FogLerpLook : MonoBehaviour
             {
                 float time = length * 0.5f;
 
+                lerpingBeforeLightning = lerping;
                 lerping = false;
+                fogColorCurrent = RenderSettings.fogColor;
 
                 TweenParms parms = new TweenParms().Id("LightningStrike").
                     Prop("fogColorCurrent", lightningColor).Ease(EaseType.EaseOutCubic).
@@ -312,7 +315,7 @@ public class FogLerpLook : MonoBehaviour
 
     public void CompleteFogColorTween()
     {
-        lerping = true;
+        lerping = lerping || lerpingBeforeLightning;
         Debug.Log("Done with Lightning");        
     }
 

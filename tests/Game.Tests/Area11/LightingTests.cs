@@ -222,6 +222,14 @@ namespace Game.Tests.Area11
 			cam.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 			Loop.RunSeconds(3f);
 			Near(RenderSettings.fogEndDistance, 100f);
+			FogLerpLook d = Make<FogLerpLook>();
+			d.lerpType = FogLerpLook.FogLerpType.DIRECTIONAL; d.onArriveDisable = true; d.tintSkinnedMeshRenderers = new SkinnedMeshRenderer[0];
+			d.directional = Make<Light>("Sun"); d.toColor = Color.yellow;
+			d.from = f.to; d.to = new GameObject("Gate").transform; d.to.position = new Vector3(10f, 0f, 1f);
+			d.TurnOn();
+			Loop.RunSeconds(1.2f);
+			Assert.False(d.lerping);
+			Near(d.directional.color, Color.yellow, 0.03f);
 		}
 
 		[Fact]
