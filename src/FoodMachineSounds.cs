@@ -108,5 +108,5 @@ public class FoodMachineSounds : MonoBehaviour {
 		machineRunning = false;
 	}
 
-		public void ResetVent(int id){vents[id].PlayAtIndex(UnityEngine.Random.Range(1,3));}
+		public void ResetVent(int id){if(soundsPresent == true){vents[id].PlayAtIndex(UnityEngine.Random.Range(1,3));}}
 }
