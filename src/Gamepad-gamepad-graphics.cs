@@ -52,6 +52,7 @@ public class GamePadTutor : MonoBehaviour, IControlsTutor {
 	}
 
 	void UpdateActiveButton(GameObject ob) {
+		ClearTween();
 		HideOverlays(_graphics);
 		ob.SetActive(true);
 		_overlaySprite = ob.GetComponent<Image>();
@@ -71,6 +72,7 @@ public class GamePadTutor : MonoBehaviour, IControlsTutor {
     }
     public void HideControls(ControlPrompt prompt)
     {
+        ClearTween();
         HideOverlays(_graphics);
     }
 }
