@@ -394,6 +394,7 @@ public class GoKart : MonoBehaviour {
         {
             Destroy(b);
         }
+        bananas.Clear();
     }
 
     // Update is called once per frame
@@ -478,7 +479,7 @@ public class GoKart : MonoBehaviour {
                             spinningOutTime = 1f;
                         }
 
-                        wagonBody.localRotation = Quaternion.Euler(new Vector3(0f, 360f / spinningOutTime, 0f));
+                        wagonBody.localRotation = Quaternion.Euler(new Vector3(0f, 360f * spinningOutTime, 0f));
                     }
                 }
 
@@ -521,6 +522,7 @@ public class GoKart : MonoBehaviour {
                     if(fastestTrackTime != 20f)
                     {
                         fastestTrackTime = 20f;
+                        if(_pathTween != null) _pathTween.Kill();
                         CreatePathTween();
                         currentTrackTime = 0f;
                     }

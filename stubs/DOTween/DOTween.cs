@@ -35,6 +35,8 @@ namespace DG.Tweening
 			GoTo(delay + Mathf.Max(0f, to));
 			paused = !andPlay;
 		}
+
+		public new void Kill(bool complete = false) { base.Kill(complete); }
 	}
 
 	public class Tweener : Tween

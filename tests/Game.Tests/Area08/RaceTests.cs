@@ -117,6 +117,7 @@ namespace Game.Tests.Area08
 			Assert.Equal(kart.maxSpeedBoost, kart.speedBoost);
 			Loop.RunSeconds(0.5f);
 			Assert.True(kart.currentBoost > 0.3f);
+			Assert.InRange(kart.wagonBody.localEulerAngles.y, 150f, 210f);
 			kart.transform.rotation = Quaternion.LookRotation(Vector3.back);
 			Loop.Run(1);
 			Assert.True(race.gui.wrongWay.enabled && Logged("ran cutsceneWrongWay"));
