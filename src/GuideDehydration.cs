@@ -100,6 +100,7 @@ public class GuideDehydration : MonoBehaviour
         for (var i = 0f; i < 1; i += Time.deltaTime)
         {
             Vector3 tempPosition = Vector3.Lerp(fromPosition, targetPosition, i);
+            transform.position = tempPosition;
             yield return null;
         }
         yield return null;

@@ -47,6 +47,7 @@ namespace Game.Tests.Area05
 			Assert.InRange(g.currentTime, 0.29f, 0.31f);
 			Loop.RunSeconds(0.5f);
 			Assert.False(g.isEnabled);
+			Assert.InRange(player.transform.position.z, 0.3f, 0.7f);
 			Loop.RunSeconds(0.6f);
 			Assert.True(g.isEnabled && Near(new Vector3(3, 0, 0), player.transform.position));
 
