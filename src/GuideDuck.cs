@@ -241,7 +241,7 @@ public class GuideDuck : MonoBehaviour {
 				if (cursorHorizontal > .1f || cursorHorizontal < -.1f) {
 					targetCamX += playerInput.freeAim.x * horizontalTurnFactor * customFreeAimFactor;
 				} else {
-					targetCamX = Mathf.SmoothStep(targetCamX, 0f, .7f * Time.deltaTime);
+					targetCamX = Mathf.SmoothStep(targetCamX, Mathf.Lerp(targetCamMinX, targetCamMaxX, .5f), .7f * Time.deltaTime);
 					
 				}
 				
@@ -304,7 +304,7 @@ public class GuideDuck : MonoBehaviour {
 				currentRotatePower = rotatePower;
 				
 				rotateSpeed = Mathf.Lerp(rotateSpeed, 0f, rotateSpeedDamp);
-				if (rotateSpeed > .01f) {
+				if (Mathf.Abs(rotateSpeed) > .01f) {
 					duck.Rotate(Vector3.up, Time.deltaTime * rotateSpeed);
 				}
 				
