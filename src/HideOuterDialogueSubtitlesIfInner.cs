@@ -42,6 +42,7 @@ public class HideOuterDialogueSubtitlesIfInner : MonoBehaviour {
 	{
 		SetOuterState(true);
 		StopCoroutine("DoShow");
+		waiting = false;
 	}
 	
 	void SetOuterState(bool _state)

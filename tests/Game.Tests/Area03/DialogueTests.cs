@@ -106,6 +106,12 @@ namespace Game.Tests.Area03
 			Assert.False(line.activeSelf);
 			Loop.RunSeconds(0.6f);
 			Assert.True(line.activeSelf && hide.state);
+			inner.Play();
+			Loop.RunSeconds(1.1f);
+			hide.TurnOnImmediately();
+			inner.Play();
+			Loop.RunSeconds(2.2f);
+			Assert.True(line.activeSelf);
 		}
 	}
 }
