@@ -63,6 +63,8 @@ public class HotspotIconManager : MonoBehaviour {
     void LateUpdate() {
 
         closestHotspotID = -1;
+        closestToCenterHotspotID = -1;
+        closestToMouseHotspotID = -1;
         float bestZcenterDist = 1000f;
         Vector2 zCenterDistVec = Vector2.one * 1000f;
 
