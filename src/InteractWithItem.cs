@@ -86,12 +86,12 @@ public class InteractWithItem : MonoBehaviour {
 		
     }
     
-    void Update () {
+    void OnGUI () {
         if (isActive && isVisible)
         {
+            GUI.DrawTexture(new Rect(Screen.width - 100, Screen.height - 50, icon.texture.width, icon.texture.height), icon.texture);
             if (!guiDrawn)
             {
-                GUI.DrawTexture(new Rect(Screen.width - 100, Screen.height - 50, icon.texture.width, icon.texture.height), icon.texture);
                     guiDrawn = true;
                     Debug.Log("GUI Should be drawn!");
             }
