@@ -31,8 +31,9 @@ public class InteractiveRigidbody : MonoBehaviour {
 		}
 		
 		if ( gravityActive ) {
-			// Every collision after gravity is on schedules its own Dropped call.
+			// The first collision after gravity is on schedules the Dropped call.
 			Invoke( "Dropped", droppedTimeout );
+			gravityActive = false;
 		}
 	}
 	
