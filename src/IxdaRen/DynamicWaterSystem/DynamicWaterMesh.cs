@@ -212,7 +212,7 @@ namespace IxdaRen.DynamicWaterSystem {
                     if (x == _grid.x - 1) {
                         if (_meshData.Vertices[nodeIndex].x > _size.x) {
                             offset = (_size.x - _meshData.Vertices[nodeIndex].x) / _nodeSize;
-                            _meshData.UV[nodeIndex].x -= tX * offset;
+                            _meshData.UV[nodeIndex].x += tX * offset;
                             _meshData.Vertices[nodeIndex].x = _size.x;
                         }
                         if (_size.x - _meshData.Vertices[nodeIndex].x < _nodeSize) {
@@ -225,7 +225,7 @@ namespace IxdaRen.DynamicWaterSystem {
                     if (y == _grid.y - 1) {
                         if (_meshData.Vertices[nodeIndex].z > _size.y) {
                             offset = (_size.y - _meshData.Vertices[nodeIndex].z) / _nodeSize;
-                            _meshData.UV[nodeIndex].y -= tY * offset;
+                            _meshData.UV[nodeIndex].y += tY * offset;
                             _meshData.Vertices[nodeIndex].z = _size.y;
                         }
                         if (_size.y - _meshData.Vertices[nodeIndex].z < _nodeSize) {
