@@ -7,6 +7,7 @@ public class JalmeraSwingSoundControl : MonoBehaviour {
 
 	public float swingTime = 0f;
 	public float swingTimeGoal = 5f;
+	private float _baseSwingTimeGoal;
 	
 	public Transform jalmeraSwing;
 	private Vector3 jalmeraLastPosition;
@@ -21,6 +22,7 @@ public class JalmeraSwingSoundControl : MonoBehaviour {
 	
 	void Start () {
 		_parent = jalmeraLaugh.transform.parent;
+		_baseSwingTimeGoal = swingTimeGoal;
 	}
 	
 	void Update () {
@@ -43,7 +45,7 @@ public class JalmeraSwingSoundControl : MonoBehaviour {
 						
 						JalmeraRespond();
 						swingTime = 0f;
-						swingTimeGoal *= Random.Range(.8f, 1.3f);
+						swingTimeGoal = _baseSwingTimeGoal * Random.Range(.8f, 1.3f);
 					}
 				} else {
 					//at highest swing reset timer to prepare for next swing
