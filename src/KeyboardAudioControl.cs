@@ -13,7 +13,7 @@ public class KeyboardAudioControl : MonoBehaviour {
 	}
 
 	void Update () {
-		for(int i = 0; i < clips.Length; i++){
+		for(int i = 0; i <= clips.Length && i < 10; i++){
 			if(Input.GetKeyDown(i.ToString())){
 				if(i != 0){
 					GetComponent<AudioSource>().clip = clips[i-1];
