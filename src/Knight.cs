@@ -530,8 +530,8 @@ public class Knight : LivingObject, IPoison
         _collider.size = new Vector2(_crawlingColliderWidth, _crawlingColliderHeight);
         int faceDirection = isFacingRight ? 1 : -1;
         _collider.offset = new Vector2(
-            _collider.offset.x + (_crawlXOffset * faceDirection),
-            _collider.offset.y - _crawlYOffset);
+            _standingColliderCenter.x + (_crawlXOffset * faceDirection),
+            _standingColliderCenter.y - _crawlYOffset);
     }
 
     private void SetCrouchCollider()
@@ -616,6 +616,7 @@ public class Knight : LivingObject, IPoison
 
     public void EnableControl()
     {
+        StopCoroutine("SetActiveFalseWhenGrounded");
         input.EnableInput();
         isActive = true;
     }
@@ -630,7 +631,7 @@ public class Knight : LivingObject, IPoison
         }
         else
         {
-            StartCoroutine(SetActiveFalseWhenGrounded());
+            StartCoroutine("SetActiveFalseWhenGrounded");
         }
     }
 

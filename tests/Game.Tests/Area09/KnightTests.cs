@@ -72,6 +72,18 @@ namespace Game.Tests.Area09
 		}
 
 		[Fact]
+		public void J2_ControlTakenInTheAirAndGivenBackStays()
+		{
+			Knight k = Ready();
+			Press(KeyCode.W);
+			Loop.Run(3);
+			k.DisableControl();
+			k.EnableControl();
+			Loop.Run(60);
+			Assert.True(k.isGrounded && k.isActive);
+		}
+
+		[Fact]
 		public void J2_PickupRidesPlatformsAndPauses()
 		{
 			Knight k = Ready();
@@ -164,6 +176,12 @@ namespace Game.Tests.Area09
 			Assert.False(k.isPoisoned);
 			Assert.Equal(new Vector2(100f, 200f), box.size);
 			Assert.Single(Got<PlayerHealEvent>());
+			Input.SetKey(KeyCode.S, true);
+			Loop.Run(2);
+			k.Poison(new GameObject("Plant"));
+			Assert.Equal(new Vector2(0f, -40f), box.offset);
+			Input.SetKey(KeyCode.S, false);
+			k.Heal();
 			k.PutArmorOn();
 			k.Poison(new GameObject("Plant"));
 			Assert.True(!k.isPoisoned && k.armor == ArmorStatus.Off);
