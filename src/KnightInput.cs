@@ -12,6 +12,15 @@ public class KnightInput : CharacterInput
         BindKeyboardActions();
     }
 
+    void OnDestroy()
+    {
+        if (_playerActions != null)
+        {
+            _playerActions.Destroy();
+            _playerActions = null;
+        }
+    }
+
     private void BindControllerActions()
     {
         _playerActions.Left.AddDefaultBinding(InputControlType.LeftStickLeft);
