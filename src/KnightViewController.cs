@@ -130,6 +130,7 @@ public class KnightViewController : MonoBehaviour
 
         animator.SetBool(_animGrounded, _isGrounded);
         animator.SetBool(_animCrouching, _isCrouching);
+		TintView(_isPoisoned ? _poisonedColor : Color.white);
 		
 		if(frame > -1f){
 			animator.SetFloat(_animJumpProgress, frame);
@@ -247,11 +248,11 @@ public class KnightViewController : MonoBehaviour
 		while(time > 0f){
 			renderer.color = Color.clear;
 			yield return new WaitForSeconds(blinkIntervalTime);
-			renderer.color = Color.white;
+			renderer.color = _isPoisoned ? _poisonedColor : Color.white;
 			yield return new WaitForSeconds(blinkIntervalTime);
 			time -= (blinkIntervalTime*2);
 		}
-		renderer.color = Color.white;
+		renderer.color = _isPoisoned ? _poisonedColor : Color.white;
 	}
 
 	private void TintView(Color viewColor)
