@@ -9,6 +9,7 @@ public class LeverControl : MonoBehaviour {
 	private Transform myTransform;
 	private float transitionTime = 2f;
 	public bool on;
+	private Coroutine leverRoutine;
 
 	void Start () {
 		myTransform = transform;
@@ -22,12 +23,14 @@ public class LeverControl : MonoBehaviour {
 
 	private void PullLever (int time) {
 		transitionTime = time;
-		StopCoroutine("LeverTransition");
+		if(leverRoutine != null){
+			StopCoroutine(leverRoutine);
+		}
 		if(on){
-			StartCoroutine(LeverTransition(offRotation));
+			leverRoutine = StartCoroutine(LeverTransition(offRotation));
 		}
 		else{
-			StartCoroutine(LeverTransition(onRotation));
+			leverRoutine = StartCoroutine(LeverTransition(onRotation));
 		}
 	}
 
