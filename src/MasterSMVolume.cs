@@ -48,6 +48,7 @@ public class MasterSMVolume : MonoBehaviour {
 			peakTimer = 3;
 		}
 		
+		masterDBPeak = peak;
 		if(masterDBPeak >= 1){
 			color = Color.red;
 			colorTimer = 5;
@@ -67,10 +68,11 @@ public class MasterSMVolume : MonoBehaviour {
 			data[i] = data[i] * gain;
 			
 			if(Mathf.Abs(data[i]) > peak){peak = Mathf.Abs(data[i]);}
-			if(data[i] > 1 && clip == false){clip = true;}
+			if(Mathf.Abs(data[i]) > 1 && clip == false){clip = true;}
 			
 			dataSum += data[i] * data[i];
 		}
+		RMSMeter(dataSum);
 	}
 
 	float sum;

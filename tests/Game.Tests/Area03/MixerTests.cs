@@ -88,6 +88,7 @@ namespace Game.Tests.Area03
 			mixer.masterGain = 1.5f;
 			Loop.Run(2);
 			Assert.True(master.clip);
+			Assert.Equal(Color.red, master.color);
 			master.PlayTestTone("-6");
 			Assert.Equal("minus_6dBFS", meter.GetComponent<AudioSource>().clip.name);
 		}
