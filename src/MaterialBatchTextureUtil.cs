@@ -49,6 +49,7 @@ public class MaterialBatchTextureUtil : MonoBehaviour {
 	// Perform gamma conversion and store
 	private RenderTexture ReplaceTextureWithRenderTexture(Texture texture, Material material)
 	{
+		if (texture == null) return null;
 		if(adjustedTextures.ContainsKey(texture)) {
 			DestroyImmediate(adjustedTextures[texture]);
 			adjustedTextures.Remove(texture);

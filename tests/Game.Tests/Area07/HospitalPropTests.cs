@@ -93,6 +93,18 @@ namespace Game.Tests.Area07
 		}
 
 		[Fact]
+		public void J14_BatchBlitsTexturesIntoRenderTexturesPastAMaterialWithout()
+		{
+			MaterialBatchTextureUtil u = Make<MaterialBatchTextureUtil>();
+			u.conversionMaterial = new Material(Shader.Find("Gamma"));
+			Material bare = new Material(Shader.Find("A")), lit = new Material(Shader.Find("B"));
+			lit.SetTexture("_MainTex", new Texture2D(1, 1));
+			u.items = new[] { new MaterialBatchItem { material = new[] { bare } }, new MaterialBatchItem { material = new[] { lit } } };
+			Loop.Run(1);
+			Assert.IsType<RenderTexture>(lit.GetTexture("_MainTex"));
+		}
+
+		[Fact]
 		public void J16_TimeToyEasesBlockToStage()
 		{
 			TimeToy t = Make<TimeToy>();
