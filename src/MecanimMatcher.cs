@@ -39,14 +39,18 @@ public class MecanimMatcher : MonoBehaviour {
 		float time = (Time.time * waterTreadingSpeed + treadingOffset*waterTreadingSpeed);
 		
 		// Floaty arms
-		Rigidbody leftRB = leftHandTarget.GetComponent<Rigidbody>();
-		leftRB.AddRelativeForce(
-			Mathf.Sin(time) * waterTreadingForce, 
-			0.0f, Mathf.Sin(time) * waterTreadingForce, ForceMode.Force);
-		Rigidbody rightRB = rightHandTarget.GetComponent<Rigidbody>();
-		rightRB.AddRelativeForce(
-			Mathf.Sin((time + 0.1f)) * -waterTreadingForce, 
-			0.0f, Mathf.Sin(time) * waterTreadingForce, ForceMode.Force);
+		if (leftHandTarget != null) {
+			Rigidbody leftRB = leftHandTarget.GetComponent<Rigidbody>();
+			leftRB.AddRelativeForce(
+				Mathf.Sin(time) * waterTreadingForce, 
+				0.0f, Mathf.Sin(time) * waterTreadingForce, ForceMode.Force);
+		}
+		if (rightHandTarget != null) {
+			Rigidbody rightRB = rightHandTarget.GetComponent<Rigidbody>();
+			rightRB.AddRelativeForce(
+				Mathf.Sin((time + 0.1f)) * -waterTreadingForce, 
+				0.0f, Mathf.Sin(time) * waterTreadingForce, ForceMode.Force);
+		}
 		
 		weight = 1.0f;
 		if (water != null)

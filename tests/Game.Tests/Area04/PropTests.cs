@@ -157,6 +157,11 @@ namespace Game.Tests.Area04
 			mm.water = null;
 			Loop.Run(1);
 			Assert.Equal(1f, anim.GetIKPositionWeight(AvatarIKGoal.LeftHand));
+			mm.leftHandTarget = null;
+			mm.water = go.transform;
+			mm.blendStartHeight = -1f;
+			Loop.Run(1);
+			Assert.Equal(0.5f, anim.GetIKPositionWeight(AvatarIKGoal.RightHand), 4);
 		}
 
 		[Fact]
