@@ -15,6 +15,7 @@ public class MeshAnimSine : MonoBehaviour {
 	
 	void Start() {
 		mesh = GetComponent<MeshFilter>().mesh;
+		mesh.Optimize();
 		verts = new Vector3[mesh.vertices.Length];
 		normals = new Vector3[mesh.normals.Length];
 		defaults = new Vector3[mesh.vertices.Length];
@@ -56,13 +57,11 @@ public class MeshAnimSine : MonoBehaviour {
 				vertex.y += theAmplitude;
 			} else if (axisOfEffect == AxisOfEffect.Z) {
 				vertex.z += theAmplitude;
-				vertex.x -= theAmplitude;
 			}
 			verts[i] = vertex;
 		}
 		mesh.vertices = verts;
 		mesh.RecalculateNormals();
-		mesh.Optimize();
 		lastPower = power; lastSpeed = speed; lastScale = scale;
 	}
 }
