@@ -11,7 +11,7 @@ public class MirrorCamera : MonoBehaviour {
 	void Update () {
 		// Rotate Mirror to follow the player's position
 		Vector3 playerPos = AC.KickStarter.sysazaFPS.transform.position;
-		float angleTerm = Vector2.Angle(new Vector2(playerPos.z, playerPos.x), new Vector2(transform.position.z, transform.position.x));
+		float angleTerm = Mathf.Atan2(playerPos.x - transform.position.x, playerPos.z - transform.position.z) * Mathf.Rad2Deg;
 		transform.localRotation = Quaternion.Euler(10.0f, angleTerm + 180.0f, 0.0f);
 	}
 }

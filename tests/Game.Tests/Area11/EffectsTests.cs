@@ -251,7 +251,7 @@ namespace Game.Tests.Area11
 			Near(cur.transform.eulerAngles.z, 360f - 60f * Time.time);
 			Near(face.transform.eulerAngles.y, 90f, 0.01f);
 			Near(trav.transform.eulerAngles.y, 180f, 0.01f);
-			Near(mirror.transform.localEulerAngles.y, 270f, 0.01f);
+			Near(mirror.transform.localEulerAngles.y, 315f, 0.01f);
 			Near(mirror.transform.localEulerAngles.x, 10f, 0.01f);
 			Assert.True(body.angularVelocity.y > 0.5f);
 			RotateWaypoint wp = Make<RotateWaypoint>();
