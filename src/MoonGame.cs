@@ -117,6 +117,7 @@ public class MoonGame : MonoBehaviour {
 	/// Update clears this before starting a new fade, and the fade loop runs only while it is true.
 	/// </summary>
 	private bool changingStatic = false;
+	private int staticFadeId = 0;
 	public ManagedSound balloonPop;
 
 	private MoonGrow moonGrow;
@@ -379,6 +380,7 @@ public class MoonGame : MonoBehaviour {
 					}
 					balloonsLeft = newBalloons;
 					changingStatic = false;
+					staticFadeId++;
 					// The target is the fraction of balloons lost: with 4 balloons and 1 gone it
 					// is 0.25, which the fade squares to 0.0625.
 					StartCoroutine(IncreaseStaticVolume(1.0f - (float)balloonsLeft/(float)totalNumberOfBalloons));
@@ -415,11 +417,12 @@ public class MoonGame : MonoBehaviour {
 			// when every balloon is gone.
 			target = Mathf.Pow (target, 2.0f);
 			changingStatic = true;
+			int fadeId = staticFadeId;
 			float start = tvHeavyStatic.externalVolumeFactor;
 			float t = 0.0f;
 			// Fades over two seconds while the light static's fade factor mirrors it, so the two
 			// volumes always sum to 1.
-			while(t < 2.0f && changingStatic){
+			while(t < 2.0f && changingStatic && fadeId == staticFadeId){
 				t += Time.deltaTime;
 				tvHeavyStatic.externalVolumeFactor = Mathf.Lerp(start, target, t/2.0f);
 				tvStatic.fadeVolumeFactor = 1.0f - tvHeavyStatic.externalVolumeFactor;
