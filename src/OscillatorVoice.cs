@@ -36,6 +36,8 @@ public class OscillatorVoice : MonoBehaviour
 
     double lastAudioTime;
 
+    Coroutine attackDecaySustainRoutine;
+
     [HideInInspector]
     public double[] evenOrderPartialStrengths;
     [HideInInspector]
@@ -89,14 +91,14 @@ public class OscillatorVoice : MonoBehaviour
                 sh = Math.Sin(phase);
 
                 // Partial oscillators
-                for (int i = 0, n = 2; i < evenOrderPartialStrengths.Length - 1; i++, n += 2)
+                for (int i = 0, n = 2; i < evenOrderPartialStrengths.Length; i++, n += 2)
                 {
                     increment = frequency * n * 2 * Mathf.PI / samplerate;
                     evenOrderPartialPhases[i] += increment;
                     if (evenOrderPartialPhases[i] > 2 * Math.PI)
                         evenOrderPartialPhases[i] = 0;
 
-                    sh = (sh + lowpass.Process(evenOrderPartialStrengths[i] * Math.Sin(evenOrderPartialPhases[i]))) / 2;
+                    sh = (sh + (evenOrderPartialStrengths[i] * Math.Sin(evenOrderPartialPhases[i]))) / 2;
                 }
 
                 // Sub oscillator (two octaves below the fundamental)
@@ -150,8 +152,9 @@ public class OscillatorVoice : MonoBehaviour
             frequency = _frequency;
             noteHeld = true;
 
-            StopCoroutine("AttackDecaySustain");
-            StartCoroutine(AttackDecaySustain());
+            if (attackDecaySustainRoutine != null)
+                StopCoroutine(attackDecaySustainRoutine);
+            attackDecaySustainRoutine = StartCoroutine(AttackDecaySustain());
         }
     }
 
