@@ -73,11 +73,11 @@ public class FoodMachineSounds : MonoBehaviour {
 			pumpMotorIdle.PlayAndFade(machineOnOffRampTime, true);
 			pipes.PlayAndFade(machineOnOffRampTime * 1.3f);
 			foodInside.PlayAndFade(machineOnOffRampTime * 2);
+			Invoke("PumpMotorVariable",machineOnOffRampTime);
 			}
 		}
 
 		machineRunning = true;
-		Invoke("PumpMotorVariable",machineOnOffRampTime);
 	}
 
 	public void TurnMachineOff(){

@@ -49,11 +49,12 @@ public class OxygenMachineSounds : MonoBehaviour
     public void TurnMachineOn()
     {
         if (!machineRunning)
+        {
             airTank.PlayAndFade(machineOnOffRampTime, true);
+            Invoke("TankIsVariable", machineOnOffRampTime);
+        }
 
         machineRunning = true;
-
-        Invoke("TankIsVariable", machineOnOffRampTime);
     }
 
     public void TurnMachineOff()

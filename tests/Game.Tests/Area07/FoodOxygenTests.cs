@@ -65,6 +65,9 @@ namespace Game.Tests.Area07
 			o.SetBallLerp(0.5f);
 			o.SetMarkerLerp(0.2f);
 			Assert.Equal(0.3f, o.ballOffset, 4);
+			Input.SetKey("o", true);
+			Loop.Run(1);
+			Input.SetKey("o", false);
 			Aim(o.valveOpen);
 			Input.SetButton("InteractionA", true);
 			Loop.Run(10);
@@ -74,11 +77,14 @@ namespace Game.Tests.Area07
 			Assert.Contains(Logs, l => l.StartsWith("ValeSounds: StartSound"));
 			Input.SetButton("InteractionA", false);
 			ball.randomMovePower = 0f;
-			Loop.RunSeconds(15f);
+			Loop.RunSeconds(14f);
+			float volume = ball.tankSounds.GetComponent<ManagedSound>().externalVolumeFactor;
+			Loop.RunSeconds(1f);
 			Assert.Equal(0.28f, ball.heightMarker.position.y, 0.01f);
 			Assert.True(ball.transform.position.y >= 0.1f && ball.transform.position.y <= 1f);
 			Assert.Contains(Logs, l => l.StartsWith("ValeSounds: StopSound"));
 			Assert.True(ball.tankSounds.GetComponent<AudioSource>().pitch > 1f);
+			Assert.NotEqual(volume, ball.tankSounds.GetComponent<ManagedSound>().externalVolumeFactor);
 			ball.transform.position = new Vector3(2f, 3f, 0f);
 			Loop.Run(2);
 			Near(new Vector3(0.2f, 1f, 0f), ball.transform.position);
