@@ -135,7 +135,7 @@ public class PicnicAnimationControl : MonoBehaviour {
 	
 	public void PointYesOrNo(Transform bubble){
 		if (!pointing){
-			int t = Random.Range(0, 1);
+			int t = Random.Range(0, 2);
 			if (t == 0){
 				PointAtBubble(bubble);
 			}
@@ -152,6 +152,7 @@ public class PicnicAnimationControl : MonoBehaviour {
 	
 	
 	IEnumerator BubblePoint(float pointTime){
+		pointing = true;
 		while (clapping) yield return new WaitForSeconds(0.5f);
 		
 		float t = 0;
