@@ -127,7 +127,7 @@ public class PictureFrameViewer : MonoBehaviour {
 	}
 	void Awake() {
 		
-		if(zoomedPictureMaterialName != null)
+		if(!string.IsNullOrEmpty(zoomedPictureMaterialName))
 			zoomedPictureMaterial = Resources.Load<Material>(zoomedPictureMaterialName);
 		cursorManager = AdvGame.GetReferences().cursorManager;	
 
@@ -163,7 +163,7 @@ public class PictureFrameViewer : MonoBehaviour {
 				deltaRotation = Mathf.Atan2(offset.x * (viewerAxis == VIEWER_AXIS.NegX ? -1 : 1), offset.y ) * Mathf.Rad2Deg;
 			if(deltaRotation < 0)
 				deltaRotation = 360 + deltaRotation;
-			if((deltaRotation >= 315 && deltaRotation < 360) || (deltaRotation > 0 && deltaRotation < 45)) {
+			if((deltaRotation >= 315 && deltaRotation < 360) || (deltaRotation >= 0 && deltaRotation < 45 && offset.y > 0)) {
 				top.Add(viewersInGroup[j]);
 			} else if(deltaRotation >= 45 && deltaRotation < 135) {
 				right.Add(viewersInGroup[j]);
