@@ -79,13 +79,14 @@ public class Plant : Enemy
                 spawnPoint.localPosition = new Vector3(spawnPointX, _spawnPointPos.y, _spawnPointPos.z);
             }
 
-            if (_isShooting || _hero.isPoisoned) return;
-
-            _framesUntilShoot--;
-
-            if (_framesUntilShoot == 0)
+            if (!_isShooting && !_hero.isPoisoned)
             {
-                StartCoroutine("Shoot");
+                _framesUntilShoot--;
+
+                if (_framesUntilShoot == 0)
+                {
+                    StartCoroutine("Shoot");
+                }
             }
         }
 
