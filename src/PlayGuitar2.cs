@@ -255,6 +255,7 @@ public class PlayGuitar2 : MonoBehaviour {
 			yield return 0;
 		}
 		songStatus = SongStatus.SELECTING_SUBJECT;
+		songAboutToEnd = false;
 	}
 	
 	public void EnableSelectingSubject( ) {
@@ -321,7 +322,7 @@ public class PlayGuitar2 : MonoBehaviour {
 			Debug.Log("subject reminder called.");
 			string subjectReminderClipName;
 			
-			int rand = Random.Range (0, ryanWhatShouldISing.Length-1);
+			int rand = Random.Range (0, ryanWhatShouldISing.Length);
 			
 			if (rand == lastNewSubjectReminderClip) {
 				if (rand < ryanWhatShouldISing.Length-1) {
