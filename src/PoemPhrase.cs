@@ -163,6 +163,7 @@ public class PoemPhrase : MonoBehaviour {
 			if( pauseLine != null && pauseLine != this ){
 				parentPoemPhrase.SendMessage("OnTagMessage", "PoemResumed", SendMessageOptions.DontRequireReceiver);
 				pauseLine.Activate();
+				pauseLine = null;
 			}else{
 				if( parentPoemPhrase == this){
 					parentPoemPhrase.SendMessage("OnTagMessage", "PoemBegan", SendMessageOptions.DontRequireReceiver);
@@ -174,6 +175,7 @@ public class PoemPhrase : MonoBehaviour {
 				isWaitingForAudio = true;
 			
 				audioTimer = 0;
+				textTimer = 0;
 				hasStartedAudio = false;
 			}
 		}else{

@@ -265,6 +265,13 @@ namespace Game.Tests.Area10
 			Assert.Equal("v1", p.GetComponent<AudioSource>().clip.name);
 			Loop.Run(2);
 			Assert.True(p.GetComponent<AudioSource>().isPlaying);
+			l2.audio = AudioClip.Create("v2", 22050, 1, 44100, false);
+			Loop.RunSeconds(2f);
+			p.SendMessage("OnTagMessage", "OnTagDeactivated");
+			p.SendMessage("OnTagMessage", "OnTagActivated");
+			Assert.Equal("v0", p.GetComponent<AudioSource>().clip.name);
+			Loop.RunSeconds(1.05f);
+			Assert.True(p.GetComponent<Renderer>().enabled);
 		}
 
 		static TextMeshProUGUI Text(string name) { return new GameObject(name).AddComponent<TextMeshProUGUI>(); }
