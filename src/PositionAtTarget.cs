@@ -33,7 +33,8 @@ public class PositionAtTarget : MonoBehaviour {
 	void Update() {
 		if(!turnOn) return;
 		if(firstPersonCamera == null) {
-			firstPersonCamera = GameObject.FindWithTag("FirstPersonCamera").GetComponent<FirstPersonCamera>();
+			GameObject firstPersonCameraObject = GameObject.FindWithTag("FirstPersonCamera");
+			if(firstPersonCameraObject != null) firstPersonCamera = firstPersonCameraObject.GetComponent<FirstPersonCamera>();
 		}
 		if(target != null) {
 			float amount = (smoothFollow) ? Time.deltaTime*smoothCatchUp : 1;

@@ -255,6 +255,17 @@ namespace Game.Tests.Area02
 		}
 
 		[Fact]
+		public void J15_PositionAtTargetFollowsWithoutAFirstPersonCamera ()
+		{
+			Transform target = new GameObject ("Target").transform;
+			target.position = new Vector3 (2f, 0f, 5f);
+			PositionAtTarget pat = Make<PositionAtTarget> ("Tag");
+			pat.target = target;
+			Loop.Run (1);
+			Near (target.position, pat.transform.position);
+		}
+
+		[Fact]
 		public void J15_LookAtTargetEasesTheCameraOntoIt ()
 		{
 			Rig ();
