@@ -105,9 +105,9 @@ public abstract class Projectile : MonoBehaviour {
     /// Move defines the movement of the projectile.
     /// </summary>
     protected virtual void Move() {
-        // Moves speed units per second along _velocity, in the projectile's local space, which is
-        // what Translate uses by default.
-        _transform.Translate(_velocity * _speed * Time.deltaTime);
+        // Moves speed units per second along _velocity, in world space, since _velocity is already
+        // rotated into the projectile's orientation.
+        _transform.Translate(_velocity * _speed * Time.deltaTime, Space.World);
     }
 
     /// <summary>

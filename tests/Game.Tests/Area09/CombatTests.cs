@@ -161,6 +161,30 @@ namespace Game.Tests.Area09
 		public void J9_BabyDragonLandsFacesTheHeroAndAttacks()
 		{
 			Knight k = Stage(300f);
+			BabyDragon b = Baby();
+			ball.timeToLive = 100f;
+			Loop.RunSeconds(6f);
+			Assert.True(b.view.GetComponent<Animator>().GetBool("Landed"));
+			Assert.Equal(k.transform.position.x > b.transform.position.x, b.isFacingRight);
+			Assert.True(ObjectPool.CountSpawned(ball.gameObject) >= 1);
+		}
+
+		[Fact]
+		public void J9_BabyDragonAimsItsFireballAtTheHero()
+		{
+			Knight k = Stage(300f);
+			BabyDragon b = Baby();
+			for (int i = 0; i < 600 && ObjectPool.CountSpawned(ball.gameObject) == 0; i++) Loop.Run(1);
+			Vector3 aim = k.transform.position - b.transform.position;
+			FireBallProjectile fb = System.Array.Find(Object.FindObjectsOfType<FireBallProjectile>(), f => f.gameObject.activeSelf && f != ball);
+			Vector3 p = fb.transform.position;
+			Loop.Run(10);
+			Vector3 moved = fb.transform.position - p;
+			Assert.Equal(Mathf.Atan2(aim.y, aim.x), Mathf.Atan2(moved.y, moved.x), 2);
+		}
+
+		BabyDragon Baby()
+		{
 			GameObject go = Viewed("Baby", 0f, 50f);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(80f, 100f);
 			go.AddComponent<CharacterController2D>().platformMask = 1;
@@ -169,13 +193,9 @@ namespace Game.Tests.Area09
 			go.AddComponent<BabyDragonView>();
 			BabyDragon b = go.AddComponent<BabyDragon>();
 			b.fireBallPrefab = ball;
-			ball.timeToLive = 100f;
 			b.projectileSpawnPoint = Child(go, "Mouth", 40f).transform;
 			go.SetActive(true);
-			Loop.RunSeconds(6f);
-			Assert.True(b.view.GetComponent<Animator>().GetBool("Landed"));
-			Assert.Equal(k.transform.position.x > b.transform.position.x, b.isFacingRight);
-			Assert.True(ObjectPool.CountSpawned(ball.gameObject) >= 1);
+			return b;
 		}
 
 		class Probe : WeightedState
