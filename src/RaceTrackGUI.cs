@@ -19,7 +19,18 @@ public class RaceTrackGUI : MonoBehaviour {
 	public RaceTrackSideEffectsColumn[] sideEffectsColumns;
 	public RaceTrackStar star;
 	
+	private Vector3 label1stPos, labelLapPos, lap1Pos, lap2Pos, lap3Pos, labelTimePos;
+	private Vector2 timerOffset;
+	
 	public void Awake () {
+		label1stPos = label1st.transform.localPosition;
+		labelLapPos = labelLap.transform.localPosition;
+		lap1Pos = lap1.transform.localPosition;
+		lap2Pos = lap2.transform.localPosition;
+		lap3Pos = lap3.transform.localPosition;
+		labelTimePos = labelTime.transform.localPosition;
+		timerOffset = raceTrackTimer.GetComponent<GUIText>().pixelOffset;
+		
 		raceTrackTimer.TurnOffTimer();
 		
 		lap1.enabled = lap2.enabled = lap3.enabled = false;;
@@ -95,6 +106,13 @@ public class RaceTrackGUI : MonoBehaviour {
 	}
 	
 	public void TurnOn () {
+		label1st.transform.localPosition = label1stPos;
+		labelLap.transform.localPosition = labelLapPos;
+		lap1.transform.localPosition = lap1Pos;
+		lap2.transform.localPosition = lap2Pos;
+		lap3.transform.localPosition = lap3Pos;
+		labelTime.transform.localPosition = labelTimePos;
+		raceTrackTimer.GetComponent<GUIText>().pixelOffset = timerOffset;
 		
 		HOTween.From(label1st.transform, 0.5f, new TweenParms()
 			.Prop("localPosition", label1st.transform.localPosition + Vector3.right * -0.5f)

@@ -138,6 +138,9 @@ namespace Game.Tests.Area08
 			Assert.True(Logged("ran cutsceneFinishLineClose") && !race.isRacing);
 			Loop.RunSeconds(2.6f);
 			Assert.False(race.gui.label1st.enabled);
+			race.StartRace();
+			Loop.RunSeconds(2.7f);
+			Assert.True(race.gui.label1st.enabled && race.gui.label1st.transform.localPosition == Vector3.zero);
 		}
 
 		[Fact]
