@@ -106,12 +106,12 @@ public class RadiationMusic : MonoBehaviour {
 
     IEnumerator doStartMusic()
     {
-        center.PlayAndFade(5.0f);
+        if (center != null) center.PlayAndFade(5.0f);
         yield return new WaitForSeconds(2.0f);
-        up.PlayAndFade(1.5f);
-        down.PlayAndFade(1.5f);
-        left.PlayAndFade(1.5f);
-        right.PlayAndFade(1.5f);
+        if (up != null) up.PlayAndFade(1.5f);
+        if (down != null) down.PlayAndFade(1.5f);
+        if (left != null) left.PlayAndFade(1.5f);
+        if (right != null) right.PlayAndFade(1.5f);
     }
 
     public void CrossfadeMusic(float time)

@@ -54,6 +54,17 @@ namespace Game.Tests.Area06
 			Assert.Equal(0f, music.center.fadeVolumeFactor, 3);
 		}
 
+		[Fact]
+		public void J12_StemsStartWhenTheCentreSoundIsUnassigned()
+		{
+			RadiationMusic music = Make<RadiationMusic>("Music");
+			music.up = Sound("Up");
+			Loop.Run(1);
+			music.StartMusic();
+			Loop.RunSeconds(2.1f);
+			Assert.True(music.up.source.isPlaying);
+		}
+
 		RadiationRotatorControl Machine(bool ceiling)
 		{
 			GameObject rot = Off("Rotator");
