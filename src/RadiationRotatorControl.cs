@@ -169,6 +169,7 @@ public class RadiationRotatorControl : MonoBehaviour {
 
             yield return 0;
         }
+        planeTimerStarted = false;
         yield return null;
     }
 	
@@ -222,12 +223,12 @@ public class RadiationRotatorControl : MonoBehaviour {
 
         float timeFactor = 0;
 
-        Vector3 glowPlaneZStartScale = glowPlaneZ.localScale;
-        Vector3 glowPlaneYStartScale = glowPlaneY.localScale;
+        Vector3 glowPlaneZStartScale = glowPlaneZ != null ? glowPlaneZ.localScale : Vector3.zero;
+        Vector3 glowPlaneYStartScale = glowPlaneY != null ? glowPlaneY.localScale : Vector3.zero;
 
         Vector3 startChandelierPosition = chandeliersParent.localPosition;
         Vector3 targetChandelierPosition = new Vector3(chandeliersParent.localPosition.x,
-            chandeliersParentOriginalPosition.y,
+            comeOutOfCeiling ? chandeliersParentOriginalPosition.y : chandeliersParent.localPosition.y,
             chandeliersParent.localPosition.z);
 
         while(t < time) {
@@ -236,8 +237,10 @@ public class RadiationRotatorControl : MonoBehaviour {
 
             rotationSpeed = Mathf.Lerp(start, target, timeFactor);
 
-            glowPlaneZ.localScale = Vector3.Lerp(glowPlaneZStartScale, new Vector3(glowPlaneZStartScaleX, glowPlaneZStartScaleY, glowPlaneZ.localScale.z), timeFactor);
-            glowPlaneY.localScale = Vector3.Lerp(glowPlaneYStartScale, new Vector3(glowPlaneYStartScaleX, glowPlaneYStartScaleY, glowPlaneY.localScale.z), timeFactor);
+            if (glowPlaneZ != null)
+                glowPlaneZ.localScale = Vector3.Lerp(glowPlaneZStartScale, new Vector3(glowPlaneZStartScaleX, glowPlaneZStartScaleY, glowPlaneZ.localScale.z), timeFactor);
+            if (glowPlaneY != null)
+                glowPlaneY.localScale = Vector3.Lerp(glowPlaneYStartScale, new Vector3(glowPlaneYStartScaleX, glowPlaneYStartScaleY, glowPlaneY.localScale.z), timeFactor);
 
             chandeliersParent.localPosition = Vector3.Lerp(startChandelierPosition, targetChandelierPosition, timeFactor);
 
@@ -285,21 +288,23 @@ public class RadiationRotatorControl : MonoBehaviour {
 
         float timeFactor = 0;
 
-        Vector3 glowPlaneZStartScale = glowPlaneZ.localScale;
-        Vector3 glowPlaneYStartScale = glowPlaneY.localScale;
+        Vector3 glowPlaneZStartScale = glowPlaneZ != null ? glowPlaneZ.localScale : Vector3.zero;
+        Vector3 glowPlaneYStartScale = glowPlaneY != null ? glowPlaneY.localScale : Vector3.zero;
 
         Vector3 startChandelierPosition = chandeliersParent.localPosition;
 
         Vector3 targetChandelierPosition = new Vector3(chandeliersParent.localPosition.x,
-            chandeliersParentOriginalPosition.y + 5.5f,
+            comeOutOfCeiling ? chandeliersParentOriginalPosition.y + 5.5f : chandeliersParent.localPosition.y,
             chandeliersParent.localPosition.z);
         while (t < time) {
             t += Time.deltaTime;
             timeFactor = Mathf.Pow(t / time, 0.75f);
             rotationSpeed = Mathf.Lerp(start, target, timeFactor);
 
-            glowPlaneZ.localScale = Vector3.Lerp(glowPlaneZStartScale, Vector3.zero, timeFactor);
-            glowPlaneY.localScale = Vector3.Lerp(glowPlaneYStartScale, Vector3.zero, timeFactor);
+            if (glowPlaneZ != null)
+                glowPlaneZ.localScale = Vector3.Lerp(glowPlaneZStartScale, Vector3.zero, timeFactor);
+            if (glowPlaneY != null)
+                glowPlaneY.localScale = Vector3.Lerp(glowPlaneYStartScale, Vector3.zero, timeFactor);
             chandeliersParent.localPosition = Vector3.Lerp(startChandelierPosition, targetChandelierPosition, timeFactor);
             yield return null;
         }

@@ -117,5 +117,15 @@ namespace Game.Tests.Area06
 			Loop.RunSeconds(1.2f);
 			Assert.Equal(2f, rc.chandeliersParent.localPosition.y, 4);
 		}
+
+		[Fact]
+		public void J13_MachineStartsUpWithoutAGlowPlane()
+		{
+			RadiationRotatorControl rc = Machine(false);
+			rc.glowPlaneZ = null;
+			rc.TurnOn(1);
+			Loop.RunSeconds(1.2f);
+			Assert.Equal(5f, rc.rotationSpeed);
+		}
 	}
 }
