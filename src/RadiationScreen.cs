@@ -29,6 +29,8 @@ public class RadiationScreen : MonoBehaviour {
 
 	public void Alarm() {
 		alarmActive = true;
+		playActive = false;
+		StopCoroutine("doPlay");
 		StopCoroutine("doAlarm");
 		StartCoroutine("doAlarm");
 	}

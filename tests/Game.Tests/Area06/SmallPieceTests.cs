@@ -22,6 +22,9 @@ namespace Game.Tests.Area06
 			s.TurnOn();
 			Loop.Run(13);
 			Assert.Equal(0.25f, m.GetTextureOffset("_MainTex").y, 4);
+			s.Alarm();
+			Loop.RunSeconds(0.55f);
+			Assert.Equal(new Vector2(0.375f, 0f), m.GetTextureOffset("_MainTex"));
 
 			Transform samplePrefab = Prefab("SamplePrefab");
 			RadiationSample ps = samplePrefab.gameObject.AddComponent<RadiationSample>();
