@@ -51,6 +51,7 @@ public class ResetScene : MonoBehaviour
 	public bool savedCursorState = true;
 	private bool pauseButtonPressed = false;
 	private bool wasLocked;
+	private bool idleResetRunning;
 
 	// Update is called once per frame
 	void Update ()
@@ -113,8 +114,9 @@ public class ResetScene : MonoBehaviour
 			}
 		}
 
-		if(idleTimeout != -1f && OuyaIntegration.GetInstance().idleTime > idleTimeout)
+		if(idleTimeout != -1f && OuyaIntegration.GetInstance().idleTime > idleTimeout && !idleResetRunning)
 		{
+            idleResetRunning = true;
             StartCoroutine(IdleReset());
 		}
 		wasMenuToggled = toggleMenuCombo;		
@@ -127,6 +129,7 @@ public class ResetScene : MonoBehaviour
         sceneIndex = 0;
         yield return null;
         StartCoroutine(LoadNewScene());
+        idleResetRunning = false;
     }
 
     void PauseEverything()
