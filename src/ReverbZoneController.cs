@@ -53,7 +53,7 @@ public class ReverbZoneController : MonoBehaviour {
 	
 		if (reverbZone != null) {
 			wetMix = 1.0f - reverbZone.room/-10000.0f; 
-			highRolloff = reverbZone.room/-10000.0f;
+			highRolloff = reverbZone.roomHF/-10000.0f;
 			lowRolloff = reverbZone.roomLF/-10000.0f;
 		}
 
@@ -72,10 +72,12 @@ public class ReverbZoneController : MonoBehaviour {
 			}
 		}
 
-		o_room = reverbZone.room;
-		o_reflections = reverbZone.reflections;
-		o_reverb = reverbZone.reverb;
-		o_decayTime = reverbZone.decayTime;
+		if (reverbZone != null) {
+			o_room = reverbZone.room;
+			o_reflections = reverbZone.reflections;
+			o_reverb = reverbZone.reverb;
+			o_decayTime = reverbZone.decayTime;
+		}
 	}
 	
 	// Update is called once per frame
@@ -90,9 +92,9 @@ public class ReverbZoneController : MonoBehaviour {
 			}
 
 			if (t_wetMix != wetMix) {						
-				reverbZone.reflections = Mathf.RoundToInt(0.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*Mathf.Abs(0.0f - o_reflections));
-				reverbZone.reverb = Mathf.RoundToInt(0.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*Mathf.Abs(0.0f - o_reverb));
-				reverbZone.decayTime = 3.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*Mathf.Abs(3.0f - o_decayTime);
+				reverbZone.reflections = Mathf.RoundToInt(0.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*(o_reflections - 0.0f));
+				reverbZone.reverb = Mathf.RoundToInt(0.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*(o_reverb - 0.0f));
+				reverbZone.decayTime = 3.0f + Mathf.Clamp(wetMix,0.0f,1.0f)*(o_decayTime - 3.0f);
 
 				t_wetMix = wetMix;
 			}

@@ -120,7 +120,7 @@ namespace Game.Tests.Area03
 			Loop.Run(2);
 			float d = Mathf.Pow(0.5f, 0.7f);
 			Assert.Equal(Mathf.RoundToInt((1 - d) * -10000f), zone.roomHF);
-			Assert.Equal(Mathf.RoundToInt(d * 2602f), zone.reflections);
+			Assert.Equal(Mathf.RoundToInt(d * -2602f), zone.reflections);
 			rc.ToggleReverb(false);
 			Assert.False(zone.enabled);
 			Assert.True(rc.otherReverbZone.enabled);
