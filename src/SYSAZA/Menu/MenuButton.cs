@@ -79,6 +79,9 @@ public class MenuButton : Button, IPointerDownHandler, IPointerUpHandler, ISelec
 			SetAnimatorPressedBool(false);
 			_animator.SetBool(_animHighlighted, true);
 		}
+		if (!IsActive() || !IsInteractable() || !RectTransformUtility.RectangleContainsScreenPoint(this.transform as RectTransform, e.position, e.pressEventCamera)) {
+			return;
+		}
 		Press();
 	}
 	

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's UI-side engine types: Canvas, CanvasGroup, CanvasRenderer, Font, RenderMode (state holders).
+// Stand-in for UnityEngine's UI-side engine types: Canvas, CanvasGroup, CanvasRenderer, Font, RenderMode (state holders), RectTransformUtility.
 using System;
 using System.Collections.Generic;
 
@@ -113,5 +113,22 @@ namespace UnityEngine
 		}
 
 		public bool HasCharacter(char c) { return dynamic || c < 128; }
+	}
+
+	public static class RectTransformUtility
+	{
+		// A screen point is inside when, taken onto the rect's plane (straight for an overlay, along the camera's ray otherwise), it lies in the rect.
+		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+		{
+			Vector3 world = screenPoint;
+			if (cam != null)
+			{
+				Ray ray = cam.ScreenPointToRay(screenPoint);
+				float enter;
+				if (!new Plane(rect.rotation * Vector3.back, rect.position).Raycast(ray, out enter)) return false;
+				world = ray.GetPoint(enter);
+			}
+			return rect.rect.Contains(rect.InverseTransformPoint(world));
+		}
 	}
 }

@@ -108,6 +108,7 @@ namespace UnityEngine.EventSystems
 		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
+		public Camera pressEventCamera { get; set; }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
