@@ -191,13 +191,20 @@ namespace SYSAZA.Menu
 		{
 			GameObject[] spacers = GameObject.FindGameObjectsWithTag("Spacer");
 
+			GameObject nearest = null;
+
 			for(int i = spacers.Length - 1; i >= 0; i--)
 			{
-			    if(spacers[i].transform.position.x < trans.position.x && spacers[i].gameObject.active)
+			    if(spacers[i].transform.IsChildOf(transform) && spacers[i].transform.position.x < trans.position.x && spacers[i].gameObject.active
+				   && (nearest == null || spacers[i].transform.position.x > nearest.transform.position.x))
 				{
-					spacers[i].gameObject.SetActive(false);
-					return;
+					nearest = spacers[i];
 				}
+			}
+
+			if(nearest != null)
+			{
+				nearest.SetActive(false);
 			}
 		}
 		

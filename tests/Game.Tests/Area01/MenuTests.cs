@@ -197,6 +197,7 @@ namespace Game.Tests.Area01
 			quality.SetChoiceLabels(new[] { "A", "B" });
 			Assert.False(Find("OptionsMenu/Quality/Choice 2").activeSelf);
 			Assert.Equal(spacers - 2, GameObject.FindGameObjectsWithTag("Spacer").Length);
+			Assert.True(Find("OptionsMenu/Anti Aliasing/Spacer").activeSelf);
 		}
 
 		[Fact]
