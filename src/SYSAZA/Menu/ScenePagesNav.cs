@@ -139,7 +139,14 @@ namespace SYSAZA.Menu
 			if(_currentPage == 0)
 			{
 				DisableArrowButton(_leftArrow);
-				EnableArrowButton(_rightArrow);
+				if(_totalPages > 0)
+				{
+					EnableArrowButton(_rightArrow);
+				}
+				else
+				{
+					DisableArrowButton(_rightArrow);
+				}
 			}
 			else if(_currentPage < _totalPages)
 			{
