@@ -145,7 +145,7 @@ namespace SYSAZA.Menu
 				{
 					if(_sceneButtons[i].IsSelected())
 					{
-						TransferHighlightedState(i - 1);
+						TransferHighlightedState(_includedScenes.Count - startNum - 1);
 					}
 					
 					HideSceneButton(_sceneButtons[i]);

@@ -224,6 +224,36 @@ namespace Game.Tests.Area01
 		}
 
 		[Fact]
+		public void J7_BottomThumbnailPagedOntoALoneLastSceneLoadsThatScene()
+		{
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			GameObject menu = new GameObject("SceneSelectionMenu");
+			menu.SetActive(false);
+			menu.AddComponent<SceneList>().scenes = new[] { new SceneData(), new SceneData(), new SceneData(), new SceneData() };
+			foreach (string b in new[] { "TopScene", "MiddleScene", "BottomScene" })
+			{
+				Image thumb = Make<Image>(b, menu.transform);
+				Make<TextMeshProUGUI>("Label", thumb.transform);
+				thumb.gameObject.AddComponent<SceneButton>();
+			}
+			GameObject pages = Make<ScenePagesNav>("ScenePagesNav", menu.transform).gameObject;
+			Make<TextMeshProUGUI>("Page Text", pages.transform);
+			Make<Image>("Left Arrow", pages.transform).gameObject.AddComponent<Button>();
+			Make<Image>("Right Arrow", pages.transform).gameObject.AddComponent<Button>();
+			Make<MenuButton>("Back", menu.transform);
+			SceneSelectionMenu scenes = menu.AddComponent<SceneSelectionMenu>();
+			menu.SetActive(true);
+			scenes.Open();
+			Loop.Run(1);
+			List<LoadLevelEvent> loads = Record<LoadLevelEvent>();
+			EventSystem.current.SetSelectedGameObject(menu.transform.Find("BottomScene").gameObject);
+			Press(KeyCode.RightArrow);
+			Assert.Equal("TopScene", Selected);
+			Press(KeyCode.Return);
+			Assert.Equal(4, loads[0].index);
+		}
+
+		[Fact]
 		public void J8_SceneTitleFadesInAndOut()
 		{
 			Boot(false);
