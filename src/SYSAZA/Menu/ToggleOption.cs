@@ -28,6 +28,7 @@ namespace SYSAZA.Menu {
 			// exists.
 			_toggle = gameObject.GetComponentInChildren<Toggle>();
 			_isDefaultOn = _toggle.isOn;
+			_isOn        = _isDefaultOn;
 		}
 		
 		
