@@ -71,8 +71,8 @@ public class SYSAZAMoveable : MonoBehaviour {
 	
 	/// <summary>
 	/// startQuaternion is used when a target is set; startRotQuaternion and targetRotQuaternion are
-	/// used by the Smooth branch when no target is set, and the Quaternion overload of Move fills
-	/// them.
+	/// filled by the Quaternion overload of Move, which also stores its rotation in the Euler
+	/// vectors that the branches without a target read.
 	/// </summary>
 	Quaternion startQuaternion;
 	Quaternion targetQuaternion;
@@ -108,7 +108,9 @@ public class SYSAZAMoveable : MonoBehaviour {
 		// the player-only rotation handling is skipped.
 		player = GetComponent<Player>();
 		playerInput = KickStarter.playerInput;
-		firstPersonCamera = GameObject.FindWithTag ("FirstPersonCamera").GetComponent <FirstPersonCamera>();
+		if (GameObject.FindWithTag ("FirstPersonCamera")) {
+			firstPersonCamera = GameObject.FindWithTag ("FirstPersonCamera").GetComponent <FirstPersonCamera>();
+		}
 	}
 	
 	Vector3 lastPosition = new Vector3();
@@ -179,9 +181,9 @@ public class SYSAZAMoveable : MonoBehaviour {
 						}
 						
 						else {
-							// With no target, this branch writes world position, matching the
-							// overloads that take startPosVector from myTransform.position.
-							myTransform.position = Vector3.Lerp (startPosVector, targetPosVector, AdvGame.Interpolate (moveStartTime, moveChangeTime, MoveMethod.Linear, null));
+							// With no target, this branch writes localPosition, matching the
+							// overloads that take startPosVector from myTransform.localPosition.
+							myTransform.localPosition = Vector3.Lerp (startPosVector, targetPosVector, AdvGame.Interpolate (moveStartTime, moveChangeTime, MoveMethod.Linear, null));
 						}
 						
 					}
@@ -387,7 +389,7 @@ public class SYSAZAMoveable : MonoBehaviour {
 						}
 						
 						else {
-							myTransform.rotation = Quaternion.Slerp (startRotQuaternion, targetRotQuaternion, AdvGame.Interpolate (moveStartTime, moveChangeTime, MoveMethod.Smooth, null));
+							myTransform.localRotation = Quaternion.Slerp (Quaternion.Euler (startRotVector), Quaternion.Euler (targetRotVector), AdvGame.Interpolate (moveStartTime, moveChangeTime, MoveMethod.Smooth, null));
 						}
 					}
 					
@@ -455,6 +457,18 @@ public class SYSAZAMoveable : MonoBehaviour {
 							myTransform.position = Vector3.Lerp (startPosVector, targetPosVector, t);
 						}
 					}
+					
+					else {
+						myTransform.localPosition = targetPosVector;
+					}
+				}
+				
+				if (shouldChangeRot && bezierPath == null && target == null) {
+					myTransform.localEulerAngles = targetRotVector;
+				}
+				
+				if (shouldChangeScale && target == null) {
+					myTransform.localScale = targetScaleVector;
 				}
 				
 				// Path legs chain here: the next leg gets its duration from CalculateNextMove and
@@ -649,6 +663,7 @@ public class SYSAZAMoveable : MonoBehaviour {
 			Debug.Log ("No Rotation");
 			target = _newTransform;
 			startPosVector = myTransform.localPosition;
+			targetPosVector = startPosVector;
 		}
 		
 		else if (transformType == TransformType.Rotate){
@@ -751,8 +766,8 @@ public class SYSAZAMoveable : MonoBehaviour {
 		
 		targetPosVector = _newPosVector;
 		targetRotVector = _newRotVector;
-		startPosVector = myTransform.position;
-		startRotVector = myTransform.rotation.eulerAngles;
+		startPosVector = myTransform.localPosition;
+		startRotVector = myTransform.localEulerAngles;
 		
 		// Target angles above 180 are made negative before the Euler lerp; for example, 350
 		// becomes -10.
@@ -765,6 +780,9 @@ public class SYSAZAMoveable : MonoBehaviour {
 		if (targetRotVector.z > 180f){
 			targetRotVector.z = -(360f - targetRotVector.z);
 		}
+		targetRotVector.x = startRotVector.x + Mathf.DeltaAngle (startRotVector.x, targetRotVector.x);
+		targetRotVector.y = startRotVector.y + Mathf.DeltaAngle (startRotVector.y, targetRotVector.y);
+		targetRotVector.z = startRotVector.z + Mathf.DeltaAngle (startRotVector.z, targetRotVector.z);
 		
 		// For the player, only yaw stays in the target; x and z are zeroed.
 		if (GetComponent<Player>() != null) {
@@ -779,8 +797,8 @@ public class SYSAZAMoveable : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The Smooth branch reads this quaternion pair when no target is set; the other move methods
-	/// read the Euler vectors.
+	/// The rotation is also stored as local Euler vectors, which every move method reads when no
+	/// target is set.
 	/// </summary>
 	public void Move (Vector3 _newPosVector, Quaternion _newRotQuaternion, MoveMethod _moveMethod, float _transitionTime){
 		
@@ -789,10 +807,12 @@ public class SYSAZAMoveable : MonoBehaviour {
 		shouldChangeRot = true;
 		shouldChangeScale = false;
 		
-		targetPosVector = _newPosVector;
+		targetPosVector = myTransform.parent != null ? myTransform.parent.InverseTransformPoint (_newPosVector) : _newPosVector;
 		targetRotQuaternion = _newRotQuaternion;
-		startPosVector = myTransform.position;
+		startPosVector = myTransform.localPosition;
 		startRotQuaternion = myTransform.rotation;
+		startRotVector = myTransform.localEulerAngles;
+		targetRotVector = (myTransform.parent != null ? Quaternion.Inverse (myTransform.parent.rotation) * _newRotQuaternion : _newRotQuaternion).eulerAngles;
 		
 		if (GetComponent<Player>() != null) {
 			Debug.Log("SYSAZAMoveable: Moving player, rotate camera instead");

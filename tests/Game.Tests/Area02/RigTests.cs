@@ -163,6 +163,9 @@ namespace Game.Tests.Area02
 			m.Move (new Vector3 (2f, 2f, 2f), MoveMethod.Smooth, 1f, TransformType.Scale);
 			Loop.RunSeconds (1.1f);
 			Near (new Vector3 (2f, 2f, 2f), m.transform.localScale);
+			m.Move (new Vector3 (0f, 90f, 0f), MoveMethod.Smooth, 1f, TransformType.Rotate);
+			Loop.RunSeconds (1.1f);
+			Near (90f, m.transform.eulerAngles.y);
 		}
 
 		[Fact]
