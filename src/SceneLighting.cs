@@ -437,6 +437,7 @@ public class SceneLighting : MonoBehaviour {
 	
 	public void FadeIn(float duration) {
 		
+		StopCoroutine("doFadeOut");
 		StopCoroutine("doFadeIn");
 		StartCoroutine("doFadeIn", duration);
 		
@@ -554,6 +555,13 @@ public class SceneLighting : MonoBehaviour {
 			
 			yield return null;
 			
+		}
+		
+		lightmapLerp = 0f;
+		LerpSceneLightingSafe(lightmapLerp);
+		if(fadeOutLight) {
+			fadeOutLight.enabled = true;
+			fadeOutLight.intensity = fadeOutLightTo;
 		}
 		
 		if(fadeInLight) {
@@ -714,6 +722,14 @@ public class SceneLighting : MonoBehaviour {
 			
 			if(inverseStrength && sceneLight != null) {
 				sceneLight.shadowStrength = 1f;
+			}
+		}
+		
+		if(lightmapLerpUniqueSceneMaterials) {
+			foreach(Renderer curRenderer in uniqueSceneMaterials) {
+				foreach(Material curMaterial in curRenderer.sharedMaterials) {
+					curMaterial.SetFloat(lightShaderProperty, 0f);
+				}
 			}
 		}
 	}

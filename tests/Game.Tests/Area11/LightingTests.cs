@@ -136,6 +136,12 @@ namespace Game.Tests.Area11
 			m.SetFloat("_LightMapLerp", 0.3f);
 			Loop.Run(5);
 			Assert.Equal(0.3f, m.GetFloat("_LightMapLerp"));
+			s.SendMessage("FadeOut", 1f);
+			Loop.RunSeconds(0.3f);
+			s.SendMessage("FadeIn", 1f);
+			Loop.RunSeconds(1.1f);
+			Assert.True(inL.enabled);
+			Assert.Equal(1f, s.lightmapLerp);
 		}
 
 		[Fact]
