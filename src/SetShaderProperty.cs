@@ -24,7 +24,7 @@ public class SetShaderProperty : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if(GetComponent<Renderer>().materials.Length > 1)
+		if(GetComponent<Renderer>().sharedMaterials.Length > 1)
 		{
 			if(shouldUseSharedMaterials)
 			{

@@ -78,6 +78,12 @@ namespace Game.Tests.Area11
 			sp.shouldUseFloatToChangeColorAlpha = true; sp.propertyName = "_Color"; m.color = Color.red; sp.floatValue = 0.2f;
 			sp.SetFloat();
 			Assert.Equal(new Color(1f, 0f, 0f, 0.2f), m.color);
+			Material mist = Mat("Mist"), spray = Mat("Spray");
+			SetShaderProperty both = Rend<MeshRenderer>("Falls2", mist, spray).gameObject.AddComponent<SetShaderProperty>();
+			both.shouldUseSharedMaterials = true; both.propertyName = "_Fade"; both.floatValue = 0.6f;
+			Loop.Run(1);
+			both.SetFloat();
+			Assert.Equal(0.6f, spray.GetFloat("_Fade"));
 			Material on = Mat("On"), off = Mat("Off");
 			Renderer a = Rend<MeshRenderer>("Door", Mat("x"), Mat("y")), child = Rend<MeshRenderer>("Knob", Mat("z"));
 			child.transform.SetParent(a.transform, false);
