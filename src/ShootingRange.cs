@@ -59,6 +59,8 @@ public class ShootingRange : MonoBehaviour
 		// puts down.
 		if (_gunID != gunID)
 		{
+			if (gunID >= 0)
+				DropGun ();
 			gunID = _gunID;
 		}
 		else
@@ -86,6 +88,9 @@ public class ShootingRange : MonoBehaviour
 
 	void AimGun()
 	{
+		if (gunID < 0)
+			return;
+
 		Vector3 guntargetLocalPos = new Vector3 (0f, -0.12f, 0.43f);
 		Quaternion guntargetLocalRot = Quaternion.Euler (0f, 270f, 180f);
 		
@@ -123,6 +128,7 @@ public class ShootingRange : MonoBehaviour
 		// This is cleared only after the tweens have read guns[gunID], so the next StartShooting
 		// with any index picks a gun up.
 		gunID = -1;
+		isEnabled = false;
 	}
 
 }

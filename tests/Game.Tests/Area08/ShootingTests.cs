@@ -41,6 +41,15 @@ namespace Game.Tests.Area08
 			Assert.True(gun.parent == null && range.gunID == -1);
 			Loop.RunSeconds(0.75f);
 			Assert.True(Vector3.Distance(new Vector3(18.78258f, 1.051807f, 1.492061f), gun.position) < 0.001f);
+			Input.SetMouseButton(0, true);
+			Loop.Run(1);
+			Input.SetMouseButton(0, false);
+			Assert.False(target.isHit);
+			range.StartShooting(0);
+			Loop.Run(2);
+			range.StartShooting(0);
+			Loop.RunSeconds(0.5f);
+			Assert.False(Logged("Exception"));
 		}
 	}
 }
