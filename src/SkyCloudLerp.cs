@@ -158,10 +158,10 @@ public class SkyCloudLerp : MonoBehaviour
                 // growInSeconds seconds.
                 transform.localScale = Vector3.Lerp(minGrow, maxGrow, growTime);
 
-                if (growTime > growInSeconds)
+                if (growTime > 1 || growTime < 0)
                 {
                     growDirection = -growDirection;
-                    growTime = 0;
+                    growTime = Mathf.Clamp01(growTime);
                 }
             }
 
