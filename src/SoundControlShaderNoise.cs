@@ -84,7 +84,7 @@ public class SoundControlShaderNoise : MonoBehaviour
                 {
                     // Destroyed objects compare equal to null, so they are dropped from the list
                     // here.
-                    dynamicObjects.Remove(dynamicObjects[i]);
+                    dynamicObjects.RemoveAt(i--);
                 }
             }
         }
