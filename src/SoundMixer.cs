@@ -30,8 +30,8 @@ public class SoundMixer : MonoBehaviour
 	/// </summary>
 	public float masterGain = 1;
 	/// <summary>
-	/// Level that master fade-ins climb to. Every master FadeOut overwrites it with the level at
-	/// the moment the fade starts.
+	/// Level that master fade-ins climb to. A master FadeOut overwrites it with the level at the
+	/// moment the fade starts, only when that level is above 0.
 	/// </summary>
 	public float masterGainLastKnown = 1;
 	/// <summary>
@@ -669,11 +669,11 @@ public void ProcessToggle()
         Debug.Log ("SoundMixer: FadeOut coroutine is started, masterGain = "+ masterGain);
         if (!masterIsFadingOut)
         {
-            masterGainLastKnown = masterGain;
             float start = masterGain;
             float t = 0;
             if (masterGain != 0)
             {
+                masterGainLastKnown = masterGain;
                 Debug.Log("Sound Mixer: Master Gain is fading to 0 over 2 seconds. Last Known Master gain is "+ masterGainLastKnown);
                 masterIsFadingOut = true;
 
@@ -712,11 +712,11 @@ public void ProcessToggle()
 				}
 			}
 			
-			masterGainLastKnown = masterGain;
 			float start = masterGain;
 			float t = 0;
 			if (masterGain != 0)
 			{
+				masterGainLastKnown = masterGain;
 				Debug.Log ("Sound Mixer: Master Gain is fading to 0 over "+fadeTime+" seconds.");
 				masterIsFadingOut = true;
 				
@@ -780,9 +780,9 @@ public void ProcessToggle()
 		case "SoundFX" :
 			if (!soundFXIsFadingOut)
 			{
-				soundFXGainLastKnown = soundFXGain;
 				if (soundFXGain != 0)
 				{
+					soundFXGainLastKnown = soundFXGain;
 					start = soundFXGain;
 					Debug.Log ("Sound Mixer: SoundFX category is fading to 0 over"+fadeTime+"secs.");
 					soundFXIsFadingOut = true;
@@ -804,9 +804,9 @@ public void ProcessToggle()
 		case "Vocal" :
 			if (!vocalIsFadingOut)
 			{
-				vocalGainLastKnown = vocalGain;
 				if (vocalGain != 0)
 				{
+					vocalGainLastKnown = vocalGain;
 					start = vocalGain;
 					Debug.Log ("Sound Mixer: Vocal category is fading to 0 over"+fadeTime+"secs.");
 					vocalIsFadingOut = true;
@@ -828,9 +828,9 @@ public void ProcessToggle()
 		case "Music" :
 			if (!musicIsFadingOut)
 			{
-				musicGainLastKnown = musicGain;
 				if (musicGain != 0)
 				{
+					musicGainLastKnown = musicGain;
 					start = musicGain;
 					Debug.Log ("Sound Mixer: Music category is fading to 0 over"+fadeTime+"secs.");
 					musicIsFadingOut = true;
@@ -858,9 +858,9 @@ public void ProcessToggle()
 	}
 	
 	/// <summary>
-	/// Stores the current individualGain in beforeFadeOutGain for FadeInChannel, then ramps it to
-	/// 0. If asked, it pauses rather than stops the AudioSource, so playback can resume from the
-	/// same point.
+	/// Stores the current individualGain, unless 0, in beforeFadeOutGain for FadeInChannel, then
+	/// ramps it to 0. If asked, it pauses rather than stops the AudioSource, so playback can resume
+	/// from the same point.
 	/// </summary>
 	IEnumerator FadeOutChannel (string gameObjectName, float fadeTime, bool pauseAfterFade)
 	{
@@ -872,7 +872,10 @@ public void ProcessToggle()
 			if (vg != null)
 			{
 				float start = vg.individualGain;
-				vg.beforeFadeOutGain = start;
+				if (start != 0)
+				{
+					vg.beforeFadeOutGain = start;
+				}
 				float target = 0;
 				float t = 0;
 				while (t < fadeTime)
@@ -1038,7 +1041,7 @@ public void ProcessToggle()
 		while (t < highlightTime)
 		{
 			t += Time.deltaTime;
-			float os_panLevel = Mathf.Lerp(threeDStart, objScripts[0].threeDPanLevel, t/highlightTime);
+			float os_panLevel = Mathf.Lerp(threeDStart, objScripts.Count > 0 ? objScripts[0].threeDPanLevel : threeDStart, t/highlightTime);
 			float os_highlightGain = Mathf.Lerp(start, 1, t/highlightTime);
 			
 			foreach (VariableGain os_vg in objScripts)

@@ -46,6 +46,8 @@ namespace Game.Tests.Area03
 			mixer.StartCoroutine(mixer.FadeOut("Vocal", 1f));
 			Loop.RunSeconds(1.1f);
 			Assert.Equal(0f, mixer.vocalGain);
+			mixer.StartCoroutine(mixer.FadeOut("Vocal", 1f));
+			Loop.Run(1);
 			Assert.Equal(1f, mixer.vocalGainLastKnown);
 			Assert.True(Logged("Sound Mixer: Vocal category is fading to 0"));
 			mixer.StartCoroutine(mixer.FadeIn("Vocal", 1f));
