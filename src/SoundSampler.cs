@@ -37,6 +37,8 @@ public class SoundSampler : MonoBehaviour
 	float keyPressesTimeoutCounter;
 	float keyboardStillAcceptInputTimer;
 	bool keyboardShouldInterruptChoir;
+		// choir volume that the latest volume tween heads for
+	float choirVolumeTarget = 0.1f;
 
 		// tracks which choir should play
 	int choirIndex;
@@ -322,6 +324,7 @@ public class SoundSampler : MonoBehaviour
 			ms.externalVolumeFactor = 0.1f;
 			ms.FadeIn(voiceFadeInTime);
 		}
+		choirVolumeTarget = 0.1f;
 	}
 
 	public void FadeVoicesOut()
@@ -338,11 +341,12 @@ public class SoundSampler : MonoBehaviour
 		keyPressesTimeoutCounter = 0f;
 		// Voice 0 stands for the whole choir. Each press adds 0.1 over 0.25s, so from the 0.1
 		// baseline nine presses reach 1.
-		if (voicesManagedSound[0].externalVolumeFactor < 1f)
+		if (choirVolumeTarget < 1f)
 		{
+			choirVolumeTarget += 0.1f;
 			foreach (ManagedSound s in voicesManagedSound)
 			{
-				HOTween.To(s, .25f, new TweenParms().Prop("externalVolumeFactor", s.externalVolumeFactor+0.1f));
+				HOTween.To(s, .25f, new TweenParms().Prop("externalVolumeFactor", choirVolumeTarget));
 				s.fadeVolumeFactor = 1; // to ensure playing of samples following a choir fadeout
 			}
 		}
@@ -352,11 +356,12 @@ public class SoundSampler : MonoBehaviour
 	{
 		// From the 0.1 baseline, one decrement takes the choir to 0, and this check then stops
 		// further drops.
-		if (voicesManagedSound[0].externalVolumeFactor > .01f)
+		if (choirVolumeTarget > .01f)
 		{
+			choirVolumeTarget -= 0.1f;
 			foreach (ManagedSound s in voicesManagedSound)
 			{
-				HOTween.To(s, .25f, new TweenParms().Prop("externalVolumeFactor", s.externalVolumeFactor-0.1f));
+				HOTween.To(s, .25f, new TweenParms().Prop("externalVolumeFactor", choirVolumeTarget));
 			}
 		}
 	}
