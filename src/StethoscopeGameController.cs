@@ -291,8 +291,8 @@ public class StethoscopeGameController : MonoBehaviour
             }
             else
             {
-                if (x > zoneStart + zoneRadius || // go away from the exit zone but keep inreasing our timer until we go away, or hit a button lol
-                   x < zoneEnd + zoneRadius)
+                if (x > zoneStart + zoneRadius && // go away from the exit zone but keep inreasing our timer until we go away, or hit a button lol
+                   x < zoneEnd - zoneRadius)
                 {
                     canExitTimer += Time.deltaTime;
                     if (canExitTimer > exitHotspotVisibleTimer)
@@ -536,8 +536,8 @@ public class StethoscopeGameController : MonoBehaviour
         // 0, in which case it picks 1 to 3.
         takeUserInput = false;
     	idleAction = 0;
-        StartCoroutine ("Idle", Random.Range (0.3f, 0.7f));
         isInStethoscopeMode = false;
+        StartCoroutine ("Idle", Random.Range (0.3f, 0.7f));
         KickStarter.playerInput.UnlockIconVisibility();
     }
 

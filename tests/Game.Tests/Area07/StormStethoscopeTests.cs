@@ -140,6 +140,8 @@ namespace Game.Tests.Area07
 			Assert.Equal(0.4f, s.lullabyMemoryMusic.externalVolumeFactor, 3);
 			Assert.Equal(1f, s.radioMusic.externalVolumeFactor, 3);
 			Assert.False(s.memorySounds[4].source.isPlaying);
+			Loop.RunSeconds(3f);
+			Assert.NotEqual("0 0 0", Pose(s.jalmeraAnim, "Laying", "Pet", "Licking"));
 		}
 	}
 }
