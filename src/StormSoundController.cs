@@ -50,7 +50,8 @@ public class StormSoundController : MonoBehaviour {
   public int maxLightningPerMinute = 20; 
   /// <summary>
   /// Set while a close strike plays. It stops the distant thunder timer and keeps Update from
-  /// overwriting thunder volume, and only Lightning clears it.
+  /// overwriting thunder volume. Lightning clears it, and Update clears it once both thunder
+  /// sources are idle.
   /// </summary>
   public bool closeLightning; 
   /// <summary>
@@ -93,9 +94,8 @@ public class StormSoundController : MonoBehaviour {
 
     // Splits rain into three bands of 0.3 each. For example, 0.45 gives 1.5, so rain 1 and rain 2
     // each play at 0.5, and 0.9 gives 3, which leaves rain 3 alone at full. Intensities between
-    // 0.9 and 1 give a division above 3, which no branch matches, so the volumes keep their last
-    // values.
-    float rainSourceDivision = rainIntensity / 0.3f; 
+    // 0.9 and 1 give a division above 3, which is capped at 3, so rain 3 stays alone at full.
+    float rainSourceDivision = Mathf.Min(rainIntensity / 0.3f, 3f); 
     // Skipped while ducking so the coroutine's fades are not overwritten.
     if (!duckingForLightning) {
       if (rainSourceDivision == 0f) {
@@ -156,6 +156,9 @@ public class StormSoundController : MonoBehaviour {
       }
     }
 
+    if (closeLightning && !lightningSource1.isPlaying && !lightningSource2.isPlaying) {
+      closeLightning = false;
+    }
     if (!closeLightning) {
       // The timer holds still while a close strike is active.
       lightningTimer += Time.deltaTime; 
@@ -377,7 +380,7 @@ public class StormSoundController : MonoBehaviour {
       // The order returned by GetComponentsInChildren decides which source becomes rain 1, 2 and
       // 3, and rainClipNames is read in the same order.
       AudioSource[] rainSources = rainHolder.GetComponentsInChildren<AudioSource>();  
-      if (rainSources.Length >= 2) {
+      if (rainSources.Length >= 3) {
         rainSource1 = rainSources[0];
         rainSource1.clip = Resources.Load(stormClipsPath + rainClipNames[0]) as AudioClip; 
         rainSource1.volume = 0;
@@ -396,7 +399,7 @@ public class StormSoundController : MonoBehaviour {
         rainSource2.Play();
         rainSource3.Play();
       } else {
-        Debug.Log("there are not 2 rain audio sources"); 
+        Debug.Log("there are not 3 rain audio sources"); 
       }
     } else {
       Debug.Log("couldn't find rain sound object"); 

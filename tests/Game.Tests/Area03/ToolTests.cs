@@ -168,6 +168,7 @@ namespace Game.Tests.Area03
 			storm.enableTestKeys = true;
 			storm.gameObject.SetActive(true);
 			AudioSource[] r = rain.GetComponentsInChildren<AudioSource>(), l = bolt.GetComponentsInChildren<AudioSource>();
+			l[0].loop = l[1].loop = false;
 			Assert.Equal("rain3", r[2].clip.name);
 			Loop.Run(2);
 			Assert.Equal(0.5f, r[0].volume, 3);
@@ -193,6 +194,8 @@ namespace Game.Tests.Area03
 			AudioSource f = horn.GetComponent<AudioSource>();
 			Assert.True(f.isPlaying);
 			Assert.Equal(8100f, horn.GetComponent<AudioLowPassFilter>().cutoffFrequency, 1);
+			Loop.RunSeconds(3.3f);
+			Assert.True(l[0].isPlaying);
 		}
 
 		[Fact]
