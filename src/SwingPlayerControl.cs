@@ -94,12 +94,12 @@ public class SwingPlayerControl : MonoBehaviour
 			
 			// The two bands overlap between -5 and 5 degrees, so the back clip is checked first
 			// and wins there.
-			if (rotationX - 5 <= 0 && !swingBackSound.source.isPlaying && swingSoundVolume > 0)
+			if (swingBackSound != null && swingForwardSound != null && rotationX - 5 <= 0 && !swingBackSound.source.isPlaying && swingSoundVolume > 0)
 			{
 				swingForwardSound.FadeAndStop();
 				swingBackSound.PlayAndFade();
 			}
-			else if (rotationX + 5 >= 0 && !swingForwardSound.source.isPlaying && swingSoundVolume > 0)
+			else if (swingBackSound != null && swingForwardSound != null && rotationX + 5 >= 0 && !swingForwardSound.source.isPlaying && swingSoundVolume > 0)
 			{
 				swingBackSound.FadeAndStop();
 				swingForwardSound.PlayAndFade();
