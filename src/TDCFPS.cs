@@ -53,7 +53,7 @@ public class TDCFPS : MonoBehaviour {
 	public bool overridePlayerSpeed = false;
 	/// <summary>
 	/// Start overwrites this with the screen's width/height ratio at startup, so the letterbox in
-	/// Update holds that ratio if the window later changes shape.
+	/// Update holds that ratio if the window later becomes narrower.
 	/// </summary>
 	public float wantedAspectRatio = 0.0f;
 
@@ -219,7 +219,7 @@ public class TDCFPS : MonoBehaviour {
         float currentAspectRatio = (float)Screen.width / (float)Screen.height;
         
 		// Adv Aspect Ratio
-		KickStarter.mainCamera.borderWidth = (1-(currentAspectRatio/wantedAspectRatio));
+		KickStarter.mainCamera.borderWidth = Mathf.Max(0.0f, (1-(currentAspectRatio/wantedAspectRatio)));
 		// Half of the unused height goes to each bar. Example: wanted 16:9 (1.778) on a 4:3 screen
 		// (1.333) gives 1 - 0.75 = 0.25, then 0.125, so the viewport spans y 0.125 to 0.875. Equal
 		// ratios give no border.
@@ -332,7 +332,7 @@ public class TDCFPS : MonoBehaviour {
 				// The yaw chooses the roll. Example: yaw limits 0 to 60, yaw 15, minZ -10, maxZ 10
 				// gives t = 0.25 and a target roll of -5, which rotationZ approaches by a
 				// 10-per-second fraction of the gap.
-				float YRotation = mouseLookX.GetRotationX().eulerAngles.y;
+				float YRotation = Mathf.DeltaAngle( 0.0f, mouseLookX.GetRotationX().eulerAngles.y );
 				YRotation = Mathf.Clamp( YRotation, mouseLookX.minimumX, mouseLookX.maximumX );
 				float AmountOfYRotation = Mathf.Clamp01( Mathf.InverseLerp( mouseLookX.minimumX, mouseLookX.maximumX, YRotation) );
 				rotationZ += (Mathf.Lerp( minZ, maxZ, AmountOfYRotation ) - rotationZ) * Time.deltaTime * 10.0f;
@@ -773,11 +773,13 @@ public class TDCFPS : MonoBehaviour {
     	if( hb != null ) {
 			// The HeadBob enabled state is saved before it is forced on, and RestoreHeadBob puts
 			// it back when the tween completes.
-			SaveHeadBob();
+			if( hb.bobbingAmount != 0.0f ) {
+				SaveHeadBob();
+				oldBobbingAmount = hb.bobbingAmount;
+			}
 			hb.enabled = true;
 			// Bobbing is set to zero so the height tween moves smoothly; RestoreCameraHeight
 			// brings back the saved amount.
-			oldBobbingAmount = hb.bobbingAmount;
 			hb.bobbingAmount = 0.0f;
 			
 			// Tweens HeadBob's midpoint to h over one second with sine easing.

@@ -110,6 +110,10 @@ namespace Game.Tests.Area02
 			Loop.RunSeconds (1.1f);
 			Near (0.625f, hb.midpoint);
 			Assert.Equal (0.05f, hb.bobbingAmount);
+			fps.ZeroCameraHeight ();
+			fps.SetCameraHeight (0.3f);
+			fps.RestoreCameraHeight ();
+			Assert.Equal (0.05f, hb.bobbingAmount);
 			Object.DestroyImmediate (hb);
 			fps.ZeroCameraHeight ();
 			Assert.True (Logged ("Warning: HeadBob is null"));
