@@ -71,7 +71,7 @@ public class TagMonitor : MonoBehaviour
     public static void RemoveTag(string tag)
     {
         Instance.activeTags.Remove(tag);
-        tagsChanged = false;
+        tagsChanged = true;
     }
 
     public static bool ObjectInView(GameObject inObject)
@@ -90,12 +90,12 @@ public class TagMonitor : MonoBehaviour
 
 				RaycastHit foundHit = hit [0];
 				bool foundTarget = false;
-				// Of the Wall-layer hits along the camera ray, this keeps the last one in array
-				// order whose collider is not tagged Zone; if every hit is a Zone, nothing counts
+				// Of the Wall-layer hits along the camera ray, this keeps the nearest one
+				// whose collider is not tagged Zone; if every hit is a Zone, nothing counts
 				// as blocking.
 				for(int i = 0; i < hit.Length; i++)
 				{
-					if(hit[i].collider.CompareTag("Zone") == false)
+					if(hit[i].collider.CompareTag("Zone") == false && (!foundTarget || hit[i].distance < foundHit.distance))
 					{
 						foundHit = hit[i]; // assign it
 						foundTarget = true;

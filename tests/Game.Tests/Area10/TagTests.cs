@@ -92,6 +92,10 @@ namespace Game.Tests.Area10
 			tt.transform.position = new Vector3(0f, 0f, 5f);
 			Loop.Run(1);
 			Assert.True(TagMonitor.IsTagActive("StarSeen"));
+			Box("Wall", new Vector3(0f, 0f, 3f)).layer = LayerMask.NameToLayer("Wall");
+			Box("Back Wall", new Vector3(0f, 0f, 8f)).layer = LayerMask.NameToLayer("Wall");
+			Loop.Run(1);
+			Assert.False(TagMonitor.IsTagActive("StarSeen"));
 			tt.transform.position = new Vector3(0f, 0f, -5f);
 			Loop.Run(1);
 			Assert.False(TagMonitor.IsTagActive("StarSeen"));
