@@ -217,14 +217,14 @@ public class VariableGain : MonoBehaviour {
 					if(!isDuckable) {
 						// Vocal and Commentary start as non-duckable, and they trigger the ducking
 						// of others. shouldDuck turns true when a source on the object plays while
-						// this object is not ducking, and false when a source has stopped; the
+						// this object is not ducking, and false when none of its sources plays; the
 						// mixer is told only when that state flips, not every frame.
 						stateChanged = false;
 						for(si = 0; si < sources.Length; si++) {
 							s = sources[si];
 							
 							// If it was but now it's not playing.
-							if(!s.isPlaying && shouldDuck) {
+							if(!s.isPlaying && shouldDuck && !AnySourcePlaying()) {
 								shouldDuck = false;
 								stateChanged = true;
 		
@@ -284,7 +284,7 @@ public class VariableGain : MonoBehaviour {
 	                square = data[i] * data[i];
 	                sum = sum + square;
 					
-					if (master.decimatorActive)
+					if (master != null && master.decimatorActive)
 					{
 					}
 				}
@@ -401,6 +401,13 @@ public class VariableGain : MonoBehaviour {
 			}
 		}
 	
+		private bool AnySourcePlaying()
+		{
+			for (int k = 0; k < sources.Length; k++)
+				if (sources[k].isPlaying) return true;
+			return false;
+		}
+
 		/* Helper methods */
 		public void FadeInHelper(int time) { master.FadeInHelper (this.gameObject.name, time); }
 		public void FadeInHelper(float time) { master.FadeInHelper (this.gameObject.name, time); }

@@ -36,6 +36,28 @@ namespace Game.Tests.Area03
 		}
 
 		[Fact]
+		public void J1_VocalWithAnIdleSecondSourceDucksTheEffects()
+		{
+			Mixer();
+			VariableGain fx = Gain("fan", VariableGain.SoundType.SoundFX);
+			GameObject vo = Off("voices");
+			foreach (string clip in new[] { "line", "breath" })
+			{
+				AudioSource s = vo.AddComponent<AudioSource>();
+				s.playOnAwake = false;
+				s.clip = Resources.Load<AudioClip>(clip);
+			}
+			vo.AddComponent<VariableGain>().soundType = VariableGain.SoundType.Vocal;
+			vo.SetActive(true);
+			vo.GetComponent<AudioSource>().Play();
+			Loop.RunSeconds(0.5f);
+			Assert.True(fx.ducking);
+			vo.GetComponent<AudioSource>().Stop();
+			Loop.Run(2);
+			Assert.False(fx.ducking);
+		}
+
+		[Fact]
 		public void J1_GroupAndChannelFades_HighlightKey()
 		{
 			SoundMixer mixer = Mixer();
