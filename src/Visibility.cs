@@ -43,11 +43,11 @@ public class Visibility : MonoBehaviour
 
                 RaycastHit foundHit = hit[0];
                 bool foundTarget = false;
-                // The last hit in array order that is not tagged Zone becomes the blocker; if all
+                // The nearest hit that is not tagged Zone becomes the blocker; if all
                 // hits are Zones, the object stays visible.
                 for(int i = 0; i < hit.Length; i++)
                 {
-                    if(hit[i].collider.CompareTag("Zone") == false)
+                    if(hit[i].collider.CompareTag("Zone") == false && (!foundTarget || hit[i].distance < foundHit.distance))
                     {
                         foundHit = hit[i]; // assign it
                         foundTarget = true;

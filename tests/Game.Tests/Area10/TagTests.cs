@@ -153,6 +153,9 @@ namespace Game.Tests.Area10
 			wall.layer = LayerMask.NameToLayer("Wall");
 			Loop.Run(1);
 			Assert.False(v.isVisible);
+			Box("Back Wall", new Vector3(0f, 0f, 8f)).layer = LayerMask.NameToLayer("Wall");
+			Loop.Run(1);
+			Assert.False(v.isVisible);
 			wall.tag = "Zone";
 			Loop.Run(1);
 			Assert.True(v.isVisible);
