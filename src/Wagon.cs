@@ -131,13 +131,13 @@ public class Wagon : MonoBehaviour
 
 
 		// Add forces for wagon
-		float travelL = 0.0f;
-		float travelR = 0.0f;
+		float travelL = 1.0f;
+		float travelR = 1.0f;
 		
 		WheelHit hit;
 
 		// Travel is the distance from the collider down to the contact, minus the radius, as a
-		// fraction of suspensionDistance. A wheel off the ground keeps 0.
+		// fraction of suspensionDistance. A wheel off the ground keeps 1, fully extended.
 		bool groundedL = frontWheelLeftCollider.GetGroundHit(out hit);
 		if (groundedL)
 		{
@@ -165,8 +165,8 @@ public class Wagon : MonoBehaviour
 		}
 	
 		// Cleared so an airborne back wheel doesn't reuse a front value.
-		travelL = 0.0f;
-		travelR = 0.0f;
+		travelL = 1.0f;
+		travelR = 1.0f;
 	
 		groundedL = backWheelLeftCollider.GetGroundHit(out hit);
 		if (groundedL)
