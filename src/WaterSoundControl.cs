@@ -100,7 +100,7 @@ public class WaterSoundControl : MonoBehaviour
 				// if higher than max, high pass harder
 				if(heightDiff>surfaceMaxHeight)
 				{
-					surfaceHP.cutoffFrequency*=((heightDiff-surfaceMaxHeight)/(surfaceMaxHeight*5.0f))*10.0f;
+					surfaceHP.cutoffFrequency*=1.0f+((heightDiff-surfaceMaxHeight)/(surfaceMaxHeight*5.0f))*10.0f;
 				}
 			}
 

@@ -163,6 +163,9 @@ namespace Game.Tests.Area03
 			go.SetActive(true);
 			Loop.RunSeconds(2.2f);
 			Assert.Equal(500f, w.surfaceHP.cutoffFrequency, 1);
+			cam.transform.position = new Vector3(0, 16, 0);
+			Loop.Run(1);
+			Assert.Equal(2000f * 1.2f, w.surfaceHP.cutoffFrequency, 1);
 			cam.transform.position = Vector3.zero;
 			Loop.RunSeconds(1.2f);
 			Assert.True(w.goDown.source.isPlaying);
