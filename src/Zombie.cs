@@ -21,6 +21,7 @@ public class Zombie : WalkingEnemy {
     }
 
     private IEnumerator SpawnCoroutine() {
+        yield return null;
         while (animator.GetCurrentAnimatorStateInfo(0).IsName("Spawn")) {
             yield return null;
         }
