@@ -128,6 +128,8 @@ public class iPhoneManager : MonoBehaviour {
 		
 		float t = 0f;
 		
+		HOTween.Kill("IPhoneGlow");
+		
 		while(t < 1f) {
 			t += Time.deltaTime * (1f/transitionTime);
 			

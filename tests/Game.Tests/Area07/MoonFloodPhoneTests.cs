@@ -72,6 +72,12 @@ namespace Game.Tests.Area07
 			Assert.False(Holoville.HOTween.HOTween.IsTweening("IPhoneGlow"));
 			Assert.Equal(Color.clear, lamp.GetColor("_TintColor"));
 			Assert.Contains("Turned off iPhone Lamp", Logs);
+			p.TurnOn();
+			Loop.RunSeconds(0.6f);
+			p.TurnOff();
+			Loop.RunSeconds(0.6f);
+			Assert.False(Holoville.HOTween.HOTween.IsTweening("IPhoneGlow"));
+			Assert.Equal(Color.clear, lamp.GetColor("_TintColor"));
 		}
 
 		[Fact]
