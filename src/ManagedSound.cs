@@ -983,8 +983,7 @@ public class ManagedSound : MonoBehaviour
 	
 	private float SelectInterval ()
 	{
-		float retVal = Random.Range (minIntervalTime, maxIntervalTime);
-		return retVal;
+		return Random.Range (minIntervalTime, maxIntervalTime);
 	}
 	
 	public void Pause ()

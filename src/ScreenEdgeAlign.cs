@@ -17,8 +17,7 @@ public class ScreenEdgeAlign : MonoBehaviour {
 		{
 		for(int i = 0; i < children.Length; i ++)
 		{
-		Vector3 temp = new Vector3();
-		temp = children[i].position;
+		Vector3 temp = children[i].position;
 		
 		// Width 800 and rightOffset 50 give x = 350.
 		temp.x = Screen.width/2f - edgeSettings[i].rightOffset;

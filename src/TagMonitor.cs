@@ -39,8 +39,7 @@ public class TagMonitor : MonoBehaviour
         else
         {
             // A second TagMonitor throws here and leaves the first one as Instance.
-            var myException = new MissingFieldException("Only one TagMonitor Allowed in Scene");
-            throw myException;
+            throw new MissingFieldException("Only one TagMonitor Allowed in Scene");
         }
     }
 
