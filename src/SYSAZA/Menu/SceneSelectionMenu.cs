@@ -69,7 +69,7 @@ namespace SYSAZA.Menu
 		protected virtual void SetupPagesNav()
 		{
 			_pagesNav = gameObject.GetComponentInChildren<ScenePagesNav>();
-			_pagesNav.SetScenesVisible (3, _includedScenes.Count);		
+			_pagesNav.SetScenesVisible (_numScenesShowing, _includedScenes.Count);		
 			_pagesNav.OnPageChange += UpdateScenes;	
 		}
 		
