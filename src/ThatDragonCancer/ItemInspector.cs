@@ -151,10 +151,10 @@ namespace ThatDragonCancer{
             // First move object to proper position
             Vector3 baseHeldPosition = Camera.main.transform.position + ray.direction * distanceFraction;
 
-            Vector3 oppositeDirection = objectHeld.transform.position;
+            Vector3 currentPosition = objectHeld.transform.position;
 
 
-            objectHeld.GetComponent<Rigidbody>().velocity = (baseHeldPosition - oppositeDirection) * 10;
+            objectHeld.GetComponent<Rigidbody>().velocity = (baseHeldPosition - currentPosition) * 10;
 
             Vector3 dirToRotate;
             if (Input.GetKey(KeyCode.A)) {

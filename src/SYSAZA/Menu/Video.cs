@@ -27,8 +27,8 @@ public class Video : OptionCategory {
 
 	protected virtual void PopulateResolutions() {
 		_aspectRatio = GetNativeAspectRatio();
-		List<Resolution> aspectRatio = GetAspectRatioAppropriateResolutions();
-		_resolutions = LimitResolutionChoices(aspectRatio);
+		List<Resolution> resolutions = GetAspectRatioAppropriateResolutions();
+		_resolutions = LimitResolutionChoices(resolutions);
 	}
 	
 	private List<Resolution> GetAspectRatioAppropriateResolutions() {
