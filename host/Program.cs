@@ -63,7 +63,7 @@ public static class Program
 	{
 		string s = UnityEngine.Object.FindObjectOfType<Intro>() != null ? "Intro playing" : "";
 		foreach (SYSAZA.Menu.Menu m in UnityEngine.Object.FindObjectsOfType<SYSAZA.Menu.Menu>())
-			if (m.isOpen) s = Nice(m.GetType().Name) + " open, selected: " + Selected();
+			if (m.isOpen) s = MenuLabel(m.GetType().Name) + " open, selected: " + Selected();
 		foreach (ScenePagesNav p in UnityEngine.Object.FindObjectsOfType<ScenePagesNav>())
 			if (p.GetComponentInChildren<TextMeshProUGUI>().text != "") s += ", scenes " + p.GetComponentInChildren<TextMeshProUGUI>().text;
 		foreach (SceneTitle t in UnityEngine.Object.FindObjectsOfType<SceneTitle>())
@@ -81,7 +81,7 @@ public static class Program
 		return g == null ? "none" : g.name;
 	}
 
-	static string Nice(string type)
+	static string MenuLabel(string type)
 	{
 		string n = type.Replace("Menu", "");
 		if (n == "SceneSelection") n = "Scene selection";
