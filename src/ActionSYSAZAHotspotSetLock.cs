@@ -82,10 +82,10 @@ public class ActionSYSAZAHotspotSetLock : Action
 
     private void SetLockAndAddIfNeeded(Hotspot currentHotspot)
     {
-        HotspotLock hotspotLock = (HotspotLock)(currentHotspot.GetComponent<HotspotLock>());
+        HotspotLock hotspotLock = currentHotspot.GetComponent<HotspotLock>();
         if (hotspotLock == null)
         {
-            hotspotLock = (HotspotLock)(currentHotspot.gameObject.AddComponent<HotspotLock>());
+            hotspotLock = currentHotspot.gameObject.AddComponent<HotspotLock>();
         }
         if (isLocked)
         {

@@ -68,7 +68,7 @@ public class SmoothFollow : MonoBehaviour {
 	void LateUpdate () {
 
 		// Early out if we don't have a target
-		if (!(bool)target)
+		if (!target)
 			return;
 
 		if (!isActive)

@@ -828,7 +828,7 @@ public class TDCFPS : MonoBehaviour {
 			hb.bobbingAmount = 0.0f;
 			Debug.Log ( "Zero Camera Height: " + duration );
 			TweenParms parms = new TweenParms().NewProp("midpoint", 0f, false).Ease(EaseType.EaseInOutSine).OnComplete(RestoreHeadBob);
-			HOTween.To(hb, (float)duration, parms);
+			HOTween.To(hb, duration, parms);
 		}
 		else {
 			Debug.LogWarning("HeadBob is null, can't zero height");
