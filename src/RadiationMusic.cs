@@ -116,25 +116,24 @@ public class RadiationMusic : MonoBehaviour {
 
     public void CrossfadeMusic(float time)
     {
-        float musicFadeTime = time;
         if (up != null)
         {
-            up.FadeOut(musicFadeTime);
+            up.FadeOut(time);
         }
 
         if (down != null)
         {
-            down.FadeOut(musicFadeTime);
+            down.FadeOut(time);
         }
 
         if (right != null)
         {
-            right.FadeOut(musicFadeTime);
+            right.FadeOut(time);
         }
 
         if (left != null)
         {
-            left.FadeOut(musicFadeTime);
+            left.FadeOut(time);
         }
 
         if (center != null)

@@ -299,9 +299,8 @@ public class TDCFPS : MonoBehaviour {
 				// sharply as the player passes them.
 				if( pointViewportPos.z > 0 && distanceToTarget > minimumPointOfInterestDistance ) {
 					Vector3 toPointOfInterest = lookAtPoint - fpCam.GetComponent<Camera>().ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0.0f));
-					Vector3 toJustPointOfInterest = toPointOfInterest;
 					
-					SetCameraRotationX( Quaternion.LookRotation( toJustPointOfInterest, Vector3.up) );
+					SetCameraRotationX( Quaternion.LookRotation( toPointOfInterest, Vector3.up) );
 					SetCameraRotationY( Quaternion.LookRotation( toPointOfInterest, Vector3.up) );
 				}
 			}
