@@ -309,10 +309,10 @@ public class PictureFrameViewer : MonoBehaviour {
 		UpdateLook();
 	}
 	private void UpdateLook() {
-		Vector3 m_mouseLook = KickStarter.sysazaFPS.fpCam.transform.position;
+		Vector3 cameraPosition = KickStarter.sysazaFPS.fpCam.transform.position;
 		Quaternion origCameraRotation = KickStarter.sysazaFPS.fpCam.transform.rotation;
 		Vector3 offset = hotspotView.transform.TransformDirection(lookOffset);
-		Quaternion newCameraRotation = Quaternion.Lerp(origCameraRotation, Quaternion.LookRotation((hotspotView.transform.position + offset) - m_mouseLook), Time.deltaTime*10);
+		Quaternion newCameraRotation = Quaternion.Lerp(origCameraRotation, Quaternion.LookRotation((hotspotView.transform.position + offset) - cameraPosition), Time.deltaTime*10);
 		KickStarter.sysazaFPS.SetCameraRotationX(newCameraRotation);	
 		KickStarter.sysazaFPS.SetCameraRotationY(newCameraRotation);
 	}

@@ -147,7 +147,7 @@ public class RadiationAnimal : MonoBehaviour {
 		}
 	}
 	
-	public void HitNebula(Nebula nebTrigger) {
+	public void HitNebula(Nebula nebula) {
 	}
 	
 	

@@ -585,9 +585,9 @@ public class SYSAZAMoveable : MonoBehaviour {
 	/// Walks the waypoint nodes one leg at a time from node 0. The camera position recorded here is
 	/// passed to GetNodeDistanceNormalized for every leg.
 	/// </summary>
-	public void Move (GameObjectPaths _newVector, MoveMethod _moveMethod, float _transitionTime, TransformType transformType){
+	public void Move (GameObjectPaths _newPath, MoveMethod _moveMethod, float _transitionTime, TransformType transformType){
 		Move (_moveMethod, _transitionTime);
-		activePath = _newVector;
+		activePath = _newPath;
 		bezierPath = null;
 		this.currentPathNode = 0;
 		
