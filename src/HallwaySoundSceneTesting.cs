@@ -6,9 +6,9 @@ public class HallwaySoundSceneTesting : MonoBehaviour {
     bool highlightStatus;
 	
     void Start(){
-        GameObject aFanClipParent = GameObject.Find("SoundMixer");
-        if(aFanClipParent != null){
-            soundMixer = aFanClipParent.GetComponent<SoundMixer>();
+        GameObject soundMixerObject = GameObject.Find("SoundMixer");
+        if(soundMixerObject != null){
+            soundMixer = soundMixerObject.GetComponent<SoundMixer>();
         }
     }
 	

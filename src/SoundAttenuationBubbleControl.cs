@@ -58,17 +58,17 @@ public class SoundAttenuationBubbleControl : MonoBehaviour
             } 
 			else 
 			{
-                bool isMusicSound = false;
+                bool isBirdAmbient = false;
                 foreach (ManagedSound _ms in birdAmbients) 
 				{
                     if (_ms == ms) 
 					{
-                        isMusicSound = true;
+                        isBirdAmbient = true;
                         break;
                     }
                 }
 
-                if (isMusicSound || underWater == ms || underBody == ms) 
+                if (isBirdAmbient || underWater == ms || underBody == ms) 
 				{
                     continue;
                 }

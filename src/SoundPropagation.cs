@@ -527,7 +527,7 @@ public class SoundPropagation : MonoBehaviour
     /// Projects vPoint onto segment vA→vB, returning an end point when the projection falls
     /// outside. Inside, the point moves toward vB by the difference of its distances to the ends,
     /// capped at 1 m. On a 10 m segment, a projection 3 m from vA is 4 m off-centre, so it moves 1
-    /// m and ends 4 m from vA. The local fadeSpeed is a distance here and hides the field.
+    /// m and ends 4 m from vA.
     /// </summary>
     Vector3 ClosestPointOnLine(Vector3 vA, Vector3 vB, Vector3 vPoint)
     {
@@ -547,8 +547,8 @@ public class SoundPropagation : MonoBehaviour
 
         var vClosestPoint = vA + vVector3;
         var vFinalPoint = vClosestPoint;
-        float fadeSpeed = Mathf.Clamp(1 * Mathf.Abs(Vector3.Distance(vA, vFinalPoint) - Vector3.Distance(vB, vFinalPoint)), 0, 1);
-        vFinalPoint = Vector3.MoveTowards(vFinalPoint, vB, fadeSpeed);
+        float nudgeDistance = Mathf.Clamp(1 * Mathf.Abs(Vector3.Distance(vA, vFinalPoint) - Vector3.Distance(vB, vFinalPoint)), 0, 1);
+        vFinalPoint = Vector3.MoveTowards(vFinalPoint, vB, nudgeDistance);
         return vFinalPoint;
     }
 

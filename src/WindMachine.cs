@@ -68,7 +68,7 @@ public class WindMachine : MonoBehaviour
     float NewWindLerpValue()
     {
         // calculate probability
-        List<int> AIds = new List<int>
+        List<int> weightedSteps = new List<int>
         {
             1, 1, 1, 1, 1, 1, 1,
             2, 2, 2, 2, 2,
@@ -82,7 +82,7 @@ public class WindMachine : MonoBehaviour
             10
         };
 
-        float chance = (float)AIds[Random.Range(0, AIds.Count)] / 10f;
+        float chance = (float)weightedSteps[Random.Range(0, weightedSteps.Count)] / 10f;
 		
 		return minIntensity + ((maxIntensity-minIntensity) * chance);
     }
