@@ -218,8 +218,8 @@ public class AudioCompressor : MonoBehaviour {
 		{
 			envelope = new float[audioData.Length];
 			m_Detector.Buffer = audioData;
-			m_AttackGain =  Mathf.Exp( -1.0f / (m_AttackTime * 0.001f * (float)m_SampleRate) ) ;
-			m_ReleaseGain = Mathf.Exp( -1.0f / (m_ReleaseTime * 0.001f * (float)m_SampleRate) );
+			m_AttackGain =  Mathf.Exp( -1.0f / (m_AttackTime * 0.001f * m_SampleRate) ) ;
+			m_ReleaseGain = Mathf.Exp( -1.0f / (m_ReleaseTime * 0.001f * m_SampleRate) );
 			for(int i = 0; i < audioData.Length; i++)
 			{
 				float detectPeak = m_Detector[i];

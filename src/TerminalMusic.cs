@@ -51,7 +51,7 @@ public class TerminalMusic : MonoBehaviour {
     public void AdvanceMusic() {
         // Clamped rather than wrapped: with three names the index goes 0, 1, 2 and then stays at
         // 2, so the last track keeps repeating.
-        currentMusicClipNumber = (int)Mathf.Clamp(currentMusicClipNumber + 1, 0, musicClipNames.Length - 1);
+        currentMusicClipNumber = Mathf.Clamp(currentMusicClipNumber + 1, 0, musicClipNames.Length - 1);
         PlayMusic();
     }
 
@@ -105,10 +105,10 @@ public class TerminalMusic : MonoBehaviour {
                 // Starts the next source one crossfade before the current clip ends; with 3.5
                 // seconds left and a crossfade of 1, it starts 2.5 seconds from now. With no
                 // current clip, playback starts now and the wait passed on is negative.
-                playTime = timeEntered + waitTime - (double)crossfadeTime;
+                playTime = timeEntered + waitTime - crossfadeTime;
             }
             nextSource.PlayScheduled(playTime);
-            StartCoroutine(ScheduleCrossfade(waitTime - (double)crossfadeTime, currentSource, nextSource));
+            StartCoroutine(ScheduleCrossfade(waitTime - crossfadeTime, currentSource, nextSource));
         }
     }
 

@@ -82,7 +82,7 @@ public class WindMachine : MonoBehaviour
             10
         };
 
-        float chance = (float)weightedSteps[Random.Range(0, weightedSteps.Count)] / 10f;
+        float chance = weightedSteps[Random.Range(0, weightedSteps.Count)] / 10f;
 		
 		return minIntensity + ((maxIntensity-minIntensity) * chance);
     }
