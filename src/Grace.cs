@@ -82,7 +82,7 @@ public class Grace : Singleton<Grace>
 
 	private IEnumerator DropCoroutine(object[] parms) {
 		float waitTime = (float)parms[0];
-		Pickups itemDrop = (Pickups)(int)parms[1];
+		Pickups itemDrop = (Pickups)parms[1];
 		_isWaiting = true;
 		yield return new WaitForSeconds(waitTime);
 		FinalizeDrop(itemDrop);
