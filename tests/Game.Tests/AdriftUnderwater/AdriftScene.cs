@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Game.Tests.AdriftUnderwater
 {
-	// Area 04 base: the scene plus the log lines written during the test.
+	// Base of the Adrift tests: the scene plus the log lines written during the test.
 	public abstract class AdriftScene : Scene
 	{
 		protected readonly List<string> Logs = new List<string>();

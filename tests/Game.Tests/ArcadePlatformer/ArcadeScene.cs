@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Game.Tests.ArcadePlatformer
 {
-	// Area 09 base: builders for the arcade platformer's objects as its scene joins them, and a record of raised events.
+	// Base of the arcade platformer tests: builders for the arcade platformer's objects as its scene joins them, and a record of raised events.
 	public abstract class ArcadeScene : Scene
 	{
 		protected readonly List<GameEvent> Raised = new List<GameEvent>();

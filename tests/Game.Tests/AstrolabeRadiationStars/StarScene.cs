@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests.AstrolabeRadiationStars
 {
-	// Area 06 base: the scene, its log lines and builders for the objects the scenes join.
+	// Base of the astrolabe, radiation and star tests: the scene, its log lines and builders for the objects the scenes join.
 	public abstract class StarScene : Scene
 	{
 		protected readonly List<string> Logs = new List<string>();

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests.HintsHotspotsTags
 {
-	// Area 10 base: the scene, its log lines, a main camera at the origin looking down +z and AC's engine object.
+	// Base of the hint, hotspot and tag tests: the scene, its log lines, a main camera at the origin looking down +z and AC's engine object.
 	public abstract class HintScene : Scene
 	{
 		protected readonly List<string> Logs = new List<string>();

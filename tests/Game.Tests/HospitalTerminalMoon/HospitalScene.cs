@@ -11,7 +11,7 @@ namespace Game.Tests.HospitalTerminalMoon
 		public override void Interact() { runs++; base.Interact(); }
 	}
 
-	// Area 07 base: log capture, the AC engine object and small builders.
+	// Base of the hospital, terminal and moon tests: log capture, the AC engine object and small builders.
 	public abstract class HospitalScene : Scene
 	{
 		protected readonly List<string> Logs = new List<string>();

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Game.Tests.ParkPondRace
 {
-	// Area 08 base: the scene, the log lines written during the test, and helpers to build objects as a scene would.
+	// Base of the park, pond and race tests: the scene, the log lines written during the test, and helpers to build objects as a scene would.
 	public abstract class ParkScene : Scene
 	{
 		protected readonly List<string> Logs = new List<string>();
