@@ -265,8 +265,7 @@ namespace UnityEngine
 
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
-			GameObject go = new GameObject(type.ToString());
-			return go;
+			return new GameObject(type.ToString());
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
