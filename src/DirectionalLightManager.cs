@@ -38,7 +38,7 @@ public class DirectionalLightManager : MonoBehaviour
 		GetComponent<Light>().transform.rotation = directional1.transform.rotation;
 		GetComponent<Light>().intensity = directional1.intensity;
 		GetComponent<Light>().color = directional1.color;
-		GetComponent<Light>().cullingMask = (int)directional1.cullingMask;
+		GetComponent<Light>().cullingMask = directional1.cullingMask;
 	}
 	
 	public void BlendDirectional1()
@@ -68,7 +68,7 @@ public class DirectionalLightManager : MonoBehaviour
 		
 		HOTween.To (GetComponent<Light>(), lightBlendDuration, p);
 		
-		GetComponent<Light>().cullingMask = (int)directional1.cullingMask;
+		GetComponent<Light>().cullingMask = directional1.cullingMask;
 	}
 		
 	public void BlenDirectional0()

@@ -490,7 +490,7 @@ public class GoKart : MonoBehaviour {
                 currentBrake = frontWheelRightCollider.brakeTorque;
 						
 		        Vector2 input = new Vector2(KickStarter.playerInput.InputGetAxis("CursorHorizontal"), KickStarter.playerInput.InputGetAxis("CursorVertical"));
-		        input = (Vector2)Vector3.ClampMagnitude((Vector3)input, 1f);
+		        input = Vector3.ClampMagnitude(input, 1f);
 
                 if(Mathf.Abs(input.x) > Mathf.Abs(input.y))
                 {

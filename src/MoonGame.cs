@@ -405,8 +405,8 @@ public class MoonGame : MonoBehaviour {
 			total_x += val.x;
 			total_y += val.y;
 		}
-		total_x /= (float)smoothedFreeAim.Count;
-		total_y /= (float)smoothedFreeAim.Count;
+		total_x /= smoothedFreeAim.Count;
+		total_y /= smoothedFreeAim.Count;
 
 		return new Vector2(total_x, total_y);
 	}
