@@ -112,28 +112,28 @@ public class AnimatorParameterEngine : MonoBehaviour
 	private void Update ()
 	{
 		if (playOnAwake) {
-			bool flag = (buttonState == ButtonState.Down && playerInput.mouseState == MouseState.SingleClick)
+			bool shouldIncrement = (buttonState == ButtonState.Down && playerInput.mouseState == MouseState.SingleClick)
 				|| (buttonState == ButtonState.Up && playerInput.mouseState == MouseState.LetGo)
 				|| (buttonState == ButtonState.Hold && playerInput.mouseState == MouseState.HeldDown)
 				|| (buttonState == ButtonState.ActionButtonDown && playerInput.mouseState == MouseState.SingleClick)
 				|| (buttonState == ButtonState.ActionButtonUp && playerInput.mouseState == MouseState.LetGo)
 				|| (buttonState == ButtonState.ActionButtonHold && playerInput.mouseState == MouseState.HeldDown);
-			bool flag2 = (buttonState == ButtonState.Down && (playerInput.mouseState == MouseState.HeldDown || playerInput.mouseState == MouseState.Normal))
+			bool shouldDecrement = (buttonState == ButtonState.Down && (playerInput.mouseState == MouseState.HeldDown || playerInput.mouseState == MouseState.Normal))
 				|| (buttonState == ButtonState.Up && playerInput.mouseState == MouseState.Normal)
 				|| (buttonState == ButtonState.ActionButtonDown && (playerInput.mouseState == MouseState.HeldDown || playerInput.mouseState == MouseState.Normal))
 				|| (buttonState == ButtonState.ActionButtonUp && playerInput.mouseState == MouseState.Normal)
 				|| (buttonState == ButtonState.ActionButtonHold && playerInput.mouseState == MouseState.Normal)
 				|| (buttonState == ButtonState.Hold && playerInput.mouseState == MouseState.Normal);
 			if (OuyaIntegration.GetInstance ().isTouchUI) {
-				flag = OuyaIntegration.GetInstance ().isTouching;
-				flag2 = !OuyaIntegration.GetInstance ().isTouching;
+				shouldIncrement = OuyaIntegration.GetInstance ().isTouching;
+				shouldDecrement = !OuyaIntegration.GetInstance ().isTouching;
 			}
 			if (buttonState == ButtonState.ActionButtonDown || buttonState == ButtonState.ActionButtonHold || buttonState == ButtonState.ActionButtonUp) {
 				Debug.LogError ("AnimatorParameterEngine: no more action buttons");
 			}
-			if (flag) {
+			if (shouldIncrement) {
 				Increment ();
-			} else if (flag2) {
+			} else if (shouldDecrement) {
 				Decrement ();
 			}
 		}
