@@ -58,8 +58,7 @@ public class HospitalTimeTextureManager : MonoBehaviour
 
     void FillItem(HospitalTimeTextureItem item)
     {
-        int num = item.materials.Length;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < item.materials.Length; i++)
         {
             loader.FillMaterial(item.materials[i]);
         }

@@ -78,9 +78,8 @@ public class MaterialBatchTextureUtil : MonoBehaviour {
 	{
 		foreach(MaterialBatchItem item in items)
 		{
-			Material convert = conversionMaterial;
-			convert.SetFloat("_Gamma", item._Gamma);
-			item.source = ReplaceMaterialTextureWithRenderTexture(item.material[0], item.texturePropertyName, convert);
+			conversionMaterial.SetFloat("_Gamma", item._Gamma);
+			item.source = ReplaceMaterialTextureWithRenderTexture(item.material[0], item.texturePropertyName, conversionMaterial);
 			for (int i = 0; i < item.material.Length; i++) {
 				if(item.material[i] != null) {
 					item.material[i].SetTexture(item.texturePropertyName, GetTexture(item.source));
