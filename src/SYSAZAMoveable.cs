@@ -70,15 +70,12 @@ public class SYSAZAMoveable : MonoBehaviour {
 	Vector3 startScaleVector;
 	
 	/// <summary>
-	/// startQuaternion is used when a target is set; startRotQuaternion and targetRotQuaternion are
-	/// filled by the Quaternion overload of Move, which also stores its rotation in the Euler
-	/// vectors that the branches without a target read.
+	/// startQuaternion is used when a target is set; the Quaternion overload of Move stores its
+	/// rotation in the Euler vectors that the branches without a target read.
 	/// </summary>
 	Quaternion startQuaternion;
 	Quaternion targetQuaternion;
 	
-	Quaternion startRotQuaternion;
-	Quaternion targetRotQuaternion;
 	Quaternion targetRot;
 	
 	BezierPath bezierPath;
@@ -808,9 +805,7 @@ public class SYSAZAMoveable : MonoBehaviour {
 		shouldChangeScale = false;
 		
 		targetPosVector = myTransform.parent != null ? myTransform.parent.InverseTransformPoint (_newPosVector) : _newPosVector;
-		targetRotQuaternion = _newRotQuaternion;
 		startPosVector = myTransform.localPosition;
-		startRotQuaternion = myTransform.rotation;
 		startRotVector = myTransform.localEulerAngles;
 		targetRotVector = (myTransform.parent != null ? Quaternion.Inverse (myTransform.parent.rotation) * _newRotQuaternion : _newRotQuaternion).eulerAngles;
 		
