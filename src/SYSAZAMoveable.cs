@@ -105,8 +105,9 @@ public class SYSAZAMoveable : MonoBehaviour {
 		// the player-only rotation handling is skipped.
 		player = GetComponent<Player>();
 		playerInput = KickStarter.playerInput;
-		if (GameObject.FindWithTag ("FirstPersonCamera")) {
-			firstPersonCamera = GameObject.FindWithTag ("FirstPersonCamera").GetComponent <FirstPersonCamera>();
+		GameObject firstPersonCameraObject = GameObject.FindWithTag ("FirstPersonCamera");
+		if (firstPersonCameraObject) {
+			firstPersonCamera = firstPersonCameraObject.GetComponent <FirstPersonCamera>();
 		}
 	}
 	
