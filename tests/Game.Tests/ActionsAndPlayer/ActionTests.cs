@@ -1,6 +1,7 @@
 using AC;
 using UnityEngine;
 using Xunit;
+using Game.Tests.ParkPondRace;
 
 namespace Game.Tests.ActionsAndPlayer
 {
@@ -419,7 +420,7 @@ namespace Game.Tests.ActionsAndPlayer
 			Engine ();
 			ActionSYSAZAManagedSound a = Act<ActionSYSAZAManagedSound> ();
 			a.isMultiple = true;
-			a.managedSounds = new[] { Sound ("Birds"), Sound ("Wind") };
+			a.managedSounds = new[] { ParkActors.Sound ("Birds"), ParkActors.Sound ("Wind") };
 			a.messageToSend = ActionSYSAZAManagedSound.MessageToSend.PlayDelayed;
 			a.sendValue = true;
 			a.customValue = 0.5f;
@@ -432,18 +433,6 @@ namespace Game.Tests.ActionsAndPlayer
 				Loop.RunSeconds (1.5f);
 				Assert.False (c.AreActionsRunning ());
 			}
-		}
-
-		static ManagedSound Sound (string clip)
-		{
-			GameObject g = new GameObject (clip);
-			g.SetActive (false);
-			g.AddComponent<AudioSource> ();
-			ManagedSound ms = g.AddComponent<ManagedSound> ();
-			ms.audioClipNames = new System.Collections.Generic.List<string> { clip };
-			ms.playOnAwake = false;
-			g.SetActive (true);
-			return ms;
 		}
 	}
 }
