@@ -253,6 +253,7 @@ public class DialogueTextCreatorHandle : MonoBehaviour
 				if(_wasPlaying && !source.isPlaying && _dialogueTime == 0f)
 				{	
 					_wasPlaying = false;
+					currentLineNumber = -1;
 					HideLines();
 					Events.instance.Raise(new DialogueTextCompleteEvent(clipName));
 				}
@@ -266,6 +267,7 @@ public class DialogueTextCreatorHandle : MonoBehaviour
 					if(_wasPlaying && !s.isPlaying && _dialogueTime == 0f)
 					{	
 						_wasPlaying = false;
+						currentLineNumber = -1;
 						HideLines();
 						Events.instance.Raise(new DialogueTextCompleteEvent(clipName));
 						break;
@@ -276,6 +278,7 @@ public class DialogueTextCreatorHandle : MonoBehaviour
 		else if(_wasPlaying)
 		{
 			_wasPlaying = false;
+			currentLineNumber = -1;
 			HideLines();
 			Events.instance.Raise(new DialogueTextCompleteEvent(clipName));
 		}

@@ -52,6 +52,9 @@ namespace Game.Tests.Audio
 			Assert.False(lines[1].activeSelf);
 			Assert.NotEmpty(done);
 			Assert.All(done, e => Assert.Equal("poem", e.clipName));
+			vo.Play();
+			Loop.RunSeconds(0.25f);
+			Assert.Equal(3, shown.Count);
 			Events.instance.RemoveListener<DialogueTextEvent>(shown.Add);
 			Events.instance.RemoveListener<DialogueTextCompleteEvent>(done.Add);
 		}
