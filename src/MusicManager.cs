@@ -247,7 +247,7 @@ public class MusicManager : MonoBehaviour
 			case "primary":
 			foreach (AMSAudioSource ams in primaryAudioSources)
 			{
-				if (!ams.isCurrent && ams.audioSource.isPlaying && ams.audioSource.timeSamples > 0)
+				if (ams.audioSource.isPlaying && ams.audioSource.timeSamples > 0)
 				{
 					ams.isCurrent = true;
 					ams.audioSource.Pause ();
@@ -270,7 +270,7 @@ public class MusicManager : MonoBehaviour
 			case "silence":
 			foreach (AMSAudioSource ams in primaryAudioSources)
 			{
-				if (!ams.isCurrent && ams.audioSource.isPlaying && ams.audioSource.timeSamples > 0)
+				if (ams.audioSource.isPlaying && ams.audioSource.timeSamples > 0)
 				{
 					ams.isCurrent = true;
 					ams.audioSource.Pause ();

@@ -112,6 +112,7 @@ namespace Game.Tests.Audio
 			Loop.RunSeconds(1.1f);
 			Assert.False(menuPlays());
 			Assert.False(manager.inMenu);
+			Assert.True(manager.primaryAudioSources.Exists(p => p.audioSource.isPlaying));
 		}
 
 		[Fact]
