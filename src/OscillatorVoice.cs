@@ -65,7 +65,7 @@ public class OscillatorVoice : MonoBehaviour
     public double Sound(double bufferLength)
     {
         //ramp gain in bufferLength samples to gain_ to avoid clicks upon gain change
-        double ramp = (gain_ + (gain * vibratoFreqFactor) - gain) / bufferLength;
+        double ramp = (gain_ + (gain_ * vibratoFreqFactor) - gain) / bufferLength;
         gain += ramp;
 
         if(gain < Mathf.Epsilon)

@@ -30,6 +30,11 @@ namespace Game.Tests.Audio
 			Loop.RunSeconds(6f);
 			Assert.False(voices[0].noteHeld);
 			Assert.True(voices[0].gain < 0.05);
+			organ.vibratoStrength = 1f;
+			organ.vibratoSpeed = 0;
+			Key("z");
+			Loop.RunSeconds(6f);
+			Assert.True(voices[2].gain < 0.05);
 		}
 
 		[Fact]
