@@ -786,7 +786,7 @@ public class ManagedSound : MonoBehaviour
 				{
 					selLoc = possibleMoveToLocations [Random.Range (0, possibleMoveToLocations.Count)];
 				}
-				while (selLoc == transform.position);
+				while (selLoc == transform.position && possibleMoveToLocations.Count > 1);
 			}
 			else
 			{

@@ -140,6 +140,20 @@ namespace Game.Tests.BootMenu
 		}
 
 		[Fact]
+		public void RandomMoveWithNoOtherLocationStaysPut()
+		{
+			ManagedSound s = Sound("Bird", null);
+			s.movementControl = ManagedSound.MovementControl.EXTERNAL_CONTROL;
+			s.moveToLocations = new Transform[0];
+			s.randomNextLocation = true;
+			s.movementClipNames = new List<string>();
+			Loop.Run(1);
+			System.Threading.Thread t = new System.Threading.Thread(s.Move) { IsBackground = true };
+			t.Start();
+			Assert.True(t.Join(2000));
+		}
+
+		[Fact]
 		public void UnloadManagerFreesFinishedClipsNotSharedWithPlayingSources()
 		{
 			SoundUnloadManager um = Make<SoundUnloadManager>("UnloadManager");
