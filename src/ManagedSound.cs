@@ -960,7 +960,7 @@ public class ManagedSound : MonoBehaviour
 		// remove options
 		if (selClip != null && repeatMode == RepeatMode.RANDOM_PLAY_ONCE)
 		{clips.Remove (selClip);}
-		else if (selClip != null && repeatMode == RepeatMode.RANDOM_PLAYLIST)
+		else if (selClip != null && repeatMode == RepeatMode.RANDOM_PLAYLIST && clips == audioClipNames)
 		{
 			// add the playing clip to the store list
 			storedAudioClipNames.Add (selClip);

@@ -79,6 +79,17 @@ namespace Game.Tests.BootMenu
 		}
 
 		[Fact]
+		public void RandomPlaylistPlayAtIndexKeepsTheClipList()
+		{
+			ManagedSound s = Sound("Voice", x => x.repeatMode = ManagedSound.RepeatMode.RANDOM_PLAYLIST, "A", "B");
+			Loop.Run(1);
+			s.PlayAtIndex(1);
+			Loop.Run(3);
+			Assert.Equal("B", s.source.clip.name);
+			Assert.Equal(new[] { "A", "B" }, s.audioClipNames);
+		}
+
+		[Fact]
 		public void FadesFollowThePowerCurve_FadeAndStopStops()
 		{
 			ManagedSound s = Sound("Hum", null, "Hum");
