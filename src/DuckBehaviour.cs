@@ -442,6 +442,8 @@ public class DuckBehaviour : MonoBehaviour {
 	public void DuckNibble() {
 		if(eatWhileIdle)
 			StartCoroutine(DuckNibbleTimed());
+		else
+			Invoke("ResetIdleAction", idleActionGapTime);
 	}
 	
 	private IEnumerator DuckNibbleTimed() {

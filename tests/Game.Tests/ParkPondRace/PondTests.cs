@@ -177,6 +177,15 @@ namespace Game.Tests.ParkPondRace
 				foreach (string t in new[] { "Quack", "NibbleWater", "Wings" }) if (anim.GetBool(t)) { actions++; anim.ResetTrigger(t); }
 			}
 			Assert.True(actions >= 3, "idle actions: " + actions);
+			// Without bread to nibble, a picked nibble passes and the actions go on.
+			duck.DontEatWhileIdle();
+			actions = 0;
+			for (int i = 0; i < 60 * 40; i++)
+			{
+				Loop.Run(1);
+				foreach (string t in new[] { "Quack", "Wings" }) if (anim.GetBool(t)) { actions++; anim.ResetTrigger(t); }
+			}
+			Assert.True(actions >= 3, "idle actions without bread: " + actions);
 			feed.SendMessage("DuckEat");
 			Assert.True(feed.duckMouth.enabled);
 		}
