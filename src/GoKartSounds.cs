@@ -257,7 +257,7 @@ public class GoKartSounds : MonoBehaviour {
 
             float totalTime = (posTimeRegister[posTimeRegister.Length - 1] - posTimeRegister[0]);
             
-            vector = result / totalTime;
+            vector = result / (totalTime / (posTimeRegister.Length - 1));
             
             return true;
         }

@@ -223,6 +223,8 @@ namespace Game.Tests.ParkPondRace
 			Assert.Equal(Mathf.Lerp(0.8f, 1.1f, Mathf.Clamp01(speed * speed / 8f)), s.engineRun.source.pitch, 2);
 			Assert.Equal(Mathf.Lerp(1f, 1.2f, speed / 8f), s.engineIdle.source.pitch, 2);
 			Assert.Equal(v, s.raceCheer.externalVolumeFactor);
+			for (int i = 1; i <= 60; i++) { kart.transform.position += new Vector3(2f * i / 3600f, 0, 4f / 60f); Loop.Run(1); }
+			Assert.Equal(0.5f, s.tires.externalVolumeFactor, 2); // sideways acceleration 2, between 1 and 3
 			kart.speedBoost = kart.maxSpeedBoost;
 			kart.spinningOut = true;
 			Loop.RunSeconds(0.5f);
