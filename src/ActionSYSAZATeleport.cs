@@ -288,21 +288,22 @@ public class ActionSYSAZATeleport : Action
                 }
                 else
                 {
-                    // A transitionTime of zero or less snaps to the marker's position during the
-                    // first call.
-                    obToMove.transform.position = teleporterTransform.position;
+                    // A transitionTime of zero or less snaps to the marker's position, or without a
+                    // marker to the path's end, during the first call.
+                    obToMove.transform.position = teleporterTransform ? teleporterTransform.position : path.LerpPosition(1f, direction);
 
                     if (copyRotation)
                     {
                         // A Char gets its look direction set and Halt called before the marker's
-                        // rotation is copied onto it.
+                        // (or the path end's) rotation is copied onto it.
+                        Quaternion rotation = teleporterTransform ? teleporterTransform.rotation : path.LerpRotation(1f, direction);
                         Char c = obToMove.GetComponent<Char>();
                         if (c)
                         {
-                            c.SetLookDirection(teleporterTransform.forward, true);
+                            c.SetLookDirection(rotation * Vector3.forward, true);
                             c.Halt();
                         }
-                        obToMove.transform.rotation = teleporterTransform.rotation;
+                        obToMove.transform.rotation = rotation;
                     }
 
                     if (isPlayer)

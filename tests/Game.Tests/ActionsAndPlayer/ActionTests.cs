@@ -69,6 +69,17 @@ namespace Game.Tests.ActionsAndPlayer
 			Near (marker.transform.position, box.transform.position);
 			Near (90f, box.transform.eulerAngles.y);
 			Assert.True (Logged ("Warning: Tried to teleport but did not find object to move & teleporter"));
+			BezierPath track = Make<BezierPath> ("Track");
+			track.transform.position = new Vector3 (5f, 0f, 7f);
+			track.transform.rotation = marker.transform.rotation;
+			ActionSYSAZATeleport onPath = Act<ActionSYSAZATeleport> ();
+			onPath.isPlayer = true;
+			onPath.path = track;
+			onPath.copyRotation = true;
+			RunList (onPath);
+			Near (track.transform.position, player.transform.position);
+			Near (90f, player.transform.eulerAngles.y);
+			Assert.False (input.freeAimLock);
 		}
 
 		[Fact]
