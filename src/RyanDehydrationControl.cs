@@ -174,8 +174,8 @@ public class RyanDehydrationControl : MonoBehaviour
                 yield return null;
             }
             AC.KickStarter.sysazaFPS.ClampX(-80, 80);
-            AC.KickStarter.playerInput.SetFreeAimLock(false);
         }
+        AC.KickStarter.playerInput.SetFreeAimLock(false);
         doSitting = false;
         isSitting = true;
 	}

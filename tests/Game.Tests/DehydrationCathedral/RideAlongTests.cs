@@ -142,6 +142,9 @@ namespace Game.Tests.DehydrationCathedral
 			ryan.ReturningFromOutside();
 			Loop.RunSeconds(3.2f);
 			Assert.Equal(0f, ryan.weight);
+			ryan.SitNoCamera();
+			Loop.RunSeconds(2.6f);
+			Assert.False(KickStarter.playerInput.freeAimLock);
 		}
 	}
 }
