@@ -110,7 +110,8 @@ public class HospitalHallwayDayNightCycle : MonoBehaviour {
 				startTime = targetTime;
 				dayTime = day;
 				day = !day;
-				targetTime = (dayTime) ? 0 : 1;
+				seconds = (day) ? nightToDayInSeconds : dayToNightInSeconds;
+				targetTime = (day) ? 0 : 1;
 				t = 0;
 			} else {
 				dayTime = day;
