@@ -219,7 +219,10 @@ public class SoundPath : MonoBehaviour
         {
             if (sources != null)
             {
-                // Cleared on every enabled frame, so the next disable restores the defaults again.
+                // Cleared on every enabled frame, so the next disable restores the defaults again;
+                // the first enabled frame after a disable resumes the agent that it stopped.
+                if (reset)
+                    agent.Resume();
                 reset = false;
                 //helps follow moving parent, like a car
                 if (transform.parent && transform.parent.name != "Sounds")
@@ -244,10 +247,11 @@ public class SoundPath : MonoBehaviour
         }
         else if (!reset)
         {
-            // Stops the agent, snaps the emitter back to pOrigin, and sets spread 0, gain 1 and
-            // the saved cutoff directly, without fades.
+            // Stops the agent and the running fades, snaps the emitter back to pOrigin, and sets
+            // spread 0, gain 1 and the saved cutoff directly, without fades.
             reset = true;
             agent.Stop();
+            StopAllCoroutines();
 
             if (transform.position != pOrigin)
                 transform.position = pOrigin;
@@ -315,10 +319,11 @@ public class SoundPath : MonoBehaviour
 
                 StopAgent();
             }
-            else if (!goingHome)
+            else if (!goingHome && !stoppingAgent)
             {
-                // Reached when the agent is already stopping and neither follow condition holds,
-                // for example the frame after it stopped at maxDistance; it is then sent home.
+                // Never taken while the agent is stopping, so a stopped agent, whether it sees the
+                // listener or sits at maxDistance, stays stopped instead of being sent home the
+                // next frame and stopped again.
                 GoHome();
             }
         }
@@ -328,6 +333,12 @@ public class SoundPath : MonoBehaviour
                 Debug.Log(gameObject.name + "is not occluded, so its going back to its origin.");
 
             GoHome();
+        }
+        else if (distanceSoundTraveled > agent.stoppingDistance)
+        {
+            // Walking home unoccluded: the path lengths are refreshed until the emitter arrives,
+            // so the distance fade follows it back and later checks start from where it is.
+            CalculatePathedDistances();
         }
     }
 

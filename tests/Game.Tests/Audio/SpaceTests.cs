@@ -53,6 +53,34 @@ namespace Game.Tests.Audio
 		}
 
 		[Fact]
+		public void OccludedPathEmitterStopsInSight_WalksHome_DisabledSnapsBack()
+		{
+			Mixer();
+			Camera cam = Cam(Vector3.zero);
+			Wall(new Vector3(0, 0, 5), new Vector3(10, 10, 0.5f));
+			AudioSource src;
+			SoundPath sp = Emitter<SoundPath>("Engine", new Vector3(0, 0, 10), 40f, out src);
+			sp.gameObject.SetActive(true);
+			VariableGain vg = sp.GetComponent<VariableGain>();
+			Loop.RunSeconds(1.5f);
+			Vector3 stopped = sp.transform.position;
+			Assert.True(stopped.z < 5f && sp.occluded && !sp.sOccluded);
+			Loop.Run(30);
+			Assert.Equal(stopped, sp.transform.position);
+			cam.transform.position = new Vector3(20, 0, 0);
+			Loop.RunSeconds(1.5f);
+			Assert.InRange(sp.distanceSoundTraveled, 0f, 1f);
+			sp.occlusionEnabled = false;
+			Loop.Run(2);
+			Assert.Equal(new Vector3(0, 0, 10), sp.transform.position);
+			Assert.Equal(1f, vg.occlusionGain);
+			sp.occlusionEnabled = true;
+			cam.transform.position = Vector3.zero;
+			Loop.RunSeconds(1.5f);
+			Assert.True(sp.transform.position.z < 5f);
+		}
+
+		[Fact]
 		public void ClipsUnloadAtStartAndFollowTheListenersDistance()
 		{
 			Cam(new Vector3(0, 0, 20));
