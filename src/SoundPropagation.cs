@@ -220,9 +220,10 @@ public class SoundPropagation : MonoBehaviour
         }
         else if (!reset)
         {
-            // Snaps the emitter back to pOrigin and sets spread, gain and cutoff directly, without
-            // fades.
+            // Stops the running fades, snaps the emitter back to pOrigin and sets spread, gain and
+            // cutoff directly, without fades.
             reset = true;
+            StopAllCoroutines();
             if (transform.position != pOrigin)
                 transform.position = pOrigin;
 

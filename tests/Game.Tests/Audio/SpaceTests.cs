@@ -50,6 +50,13 @@ namespace Game.Tests.Audio
 			Loop.Run(1);
 			Assert.Equal(new Vector3(0, 0, 10), sp.transform.position);
 			Assert.Equal(1f, vg.occlusionGain);
+			sp.occlusionEnabled = true;
+			cam.transform.position = new Vector3(0, 0, 2);
+			Loop.Run(1);
+			sp.occlusionEnabled = false;
+			Loop.Run(3);
+			Assert.Equal(new Vector3(0, 0, 10), sp.transform.position);
+			Assert.Equal(1f, vg.occlusionGain);
 		}
 
 		[Fact]
