@@ -90,15 +90,16 @@ public class SoundUnloadManager : MonoBehaviour
     {
         bool sameClipFound = false;
 
-        // Stops at the first queued source that is neither listed in sourcesPlayingNow nor
+        // Skips destroyed entries, which the coroutine drops once they reach the head of the queue,
+        // and stops at the first queued source that is neither listed in sourcesPlayingNow nor
         // playing, so at most one clip is handled per pass.
         for (int i = 0; i < sourcesToUnloadClips.Count; i++)
         {
-            if (sourcesPlayingNow.Contains(sourcesToUnloadClips[i]) == false && !sourcesToUnloadClips[i].isPlaying)  // checks to see if any of the sources set to have their clips unloaded are currently active, but only in the next line in case the object isn't playing...
+            if (sourcesToUnloadClips[i] != null && sourcesPlayingNow.Contains(sourcesToUnloadClips[i]) == false && !sourcesToUnloadClips[i].isPlaying)  // checks to see if any of the sources set to have their clips unloaded are currently active, but only in the next line in case the object isn't playing...
             {
                 for (int j = 0; j < sourcesPlayingNow.Count; j++)
                 {
-                    if (sourcesPlayingNow[j].clip == sourcesToUnloadClips[i].clip)  // ...whether or not they happen to share a clip
+                    if (sourcesPlayingNow[j] != null && sourcesPlayingNow[j].clip == sourcesToUnloadClips[i].clip)  // ...whether or not they happen to share a clip
                     {
                         sameClipFound = true;
                         break;
@@ -127,7 +128,7 @@ public class SoundUnloadManager : MonoBehaviour
 
             foreach (AudioSource source in sourcesPlayingNow)
             {
-                if (source.clip == sourcesToUnloadClips[0].clip) // check to see if we've by any chance already finished unloading the other sources playing this fellow's... oh just read it.
+                if (source != null && source.clip == sourcesToUnloadClips[0].clip) // check to see if we've by any chance already finished unloading the other sources playing this fellow's... oh just read it.
                 {
                     sameClipFound = true;
                     break;
