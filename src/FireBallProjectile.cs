@@ -95,7 +95,7 @@ public class FireBallProjectile : Projectile
 
 	protected override void DestroyProjectile() 
 	{
-		_sound.Recycle();
+		if (_sound != null) { _sound.Recycle(); _sound = null; }
 		base.DestroyProjectile();
 	}
 }

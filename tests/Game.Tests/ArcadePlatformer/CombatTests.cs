@@ -77,6 +77,11 @@ namespace Game.Tests.ArcadePlatformer
 			Assert.False(balls[3].gameObject.activeSelf);
 			balls[0].OnTriggerEnter2D(hero);
 			Assert.True(k.hitPoints == 2 && !balls[0].gameObject.activeSelf);
+			FireBallProjectile other = Proj<FireBallProjectile>("Fireball2").Spawn(Vector3.zero), again = ball.Spawn(Vector3.zero);
+			other.Init(new GameObject("Dragon"), Vector2.right);
+			again.Init(new GameObject("Dragon"), Vector2.right);
+			again.OnTriggerEnter2D(Box("Rock", 0f, -50f, 10f, 10f));
+			Assert.NotNull(other.GetComponentInChildren<ManagedSound>());
 			balls[1].bossFireball = true;
 			balls[1].OnTriggerEnter2D(Box("Tree", 0f, -50f, 10f, 10f));
 			Assert.True(balls[1].gameObject.activeSelf && balls[1].GetComponentInChildren<Animator>().GetBool("Explode"));
