@@ -293,6 +293,7 @@ public class Knight : LivingObject, IPoison
 
         if(isTim)
         {
+            isInvincible = true;
             StartCoroutine("InvincibleCoroutine");
         }
     }

@@ -198,6 +198,10 @@ namespace Game.Tests.ArcadePlatformer
 			Assert.Equal(NarrativeEvents.TimReadyToFight, Got<NarrativeEvent>()[0].name);
 			Assert.InRange(k.transform.position.x, -10f, 10f);
 			k.isTim = true;
+			FireBallProjectile boss = Proj<FireBallProjectile>("Fireball");
+			boss.bossFireball = true;
+			k.Damage(1, boss.gameObject);
+			Assert.True(k.isInvincible);
 			k.Kill(new GameObject("Dragon"));
 			Assert.Equal(NarrativeEvents.TimTakeUp, Got<NarrativeEvent>()[1].name);
 			Assert.False(k.isActive);
