@@ -53,30 +53,30 @@ public class ProjectileWeaponController : MonoBehaviour
             _ammoCount--;
 		}
 
-        OnAmmoEvent.Invoke(_ammoCount);
-        if (_ammoCount < 1) { OnAmmoEmptyEvent.Invoke(); }
+        OnAmmoEvent?.Invoke(_ammoCount);
+        if (_ammoCount < 1) { OnAmmoEmptyEvent?.Invoke(); }
 		StartCoroutine(FireCoroutine());
 	}
 
 	protected virtual IEnumerator FireCoroutine()
     {
         isFiring = true;
-        OnFireEvent.Invoke(isFiring);
+        OnFireEvent?.Invoke(isFiring);
 		// _fireRate is copied once in Awake, so changing fireRate later does not alter this wait.
 		yield return new WaitForSeconds(_fireRate);
 		isFiring = false;
-        OnFireEvent.Invoke(isFiring);
+        OnFireEvent?.Invoke(isFiring);
 	}
 
 	public virtual void AddAmmo(int ammoAmount)
     {
         _ammoCount += ammoAmount;
-        OnAmmoEvent.Invoke(_ammoCount);
+        OnAmmoEvent?.Invoke(_ammoCount);
     }
 
     public virtual void RemoveAmmo(int ammoAmount)
     {
         _ammoCount -= ammoAmount;
-        OnAmmoEvent.Invoke(_ammoCount);
+        OnAmmoEvent?.Invoke(_ammoCount);
     }
 }

@@ -387,6 +387,10 @@ namespace Game.Tests.ArcadePlatformer
 			g.unlimitedAmmo = true;
 			g.Shoot();
 			Assert.Equal(2, g.ammoCount);
+			Gun bare = new GameObject("Bare").AddComponent<Gun>();
+			bare.Shoot();
+			Loop.RunSeconds(0.35f);
+			Assert.False(bare.isFiring);
 		}
 
 		[Fact]
