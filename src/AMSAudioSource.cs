@@ -334,6 +334,7 @@ public class AMSAudioSource : MonoBehaviour {
 				if(cueClip != null) {
 					currentCueClip = cueClip;
 					currentCue = musicManager.musicScene.GetCueByName(currentCueClip.parentCue.cueName);
+					stinger = musicManager.musicScene.GetStingerByPrimaryName(currentCueClip.parentCue.cueName);
 					if(currentCue!=null && currentCue.silenceOption != 0){
 						currentCue.silenceTime = Random.Range(currentCue.silenceTimeMin, currentCue.silenceTimeMax)*60;
 					}

@@ -46,7 +46,13 @@ namespace Game.Tests.Audio
 		[Fact]
 		public void AutoPlay_NextClipScheduledAtTheHandOverPoint()
 		{
-			Build(true, NewCue("calm", Cue.CueType.PRIMARY, 0, "calm_a", "calm_b"));
+			// the cue's stinger is due after two clips, so it is raised past the hand-over
+			Cue hit = NewCue("hit", Cue.CueType.STINGER, 0, "hit_a");
+			hit.triggerCue = "calm";
+			hit.triggerMode = 0;
+			hit.triggerModeRepeatsNumber = 2;
+			hit.ignoreTriggerSync = true;
+			Build(true, NewCue("calm", Cue.CueType.PRIMARY, 0, "calm_a", "calm_b"), hit);
 			Loop.RunSeconds(0.45f);
 			AMSAudioSource p1 = manager.primaryAudioSources[0], p2 = manager.primaryAudioSources[1];
 			Assert.False(p1.audioSource.isPlaying);
@@ -64,6 +70,7 @@ namespace Game.Tests.Audio
 			Assert.True(p2.audioSource.isPlaying);
 			// scheduled at the end of calm_a to the sample (whole seconds would have started it at once)
 			Assert.InRange(p2.audioSource.timeSamples, 1, 44100 * (AudioSettings.dspTime - started - 0.95));
+			Assert.Equal("hit_a", manager.stingerAudioSources[0].audioSource.clip.name);
 		}
 
 		[Fact]
