@@ -572,7 +572,7 @@ public class ManagedSound : MonoBehaviour
 					if (!unloadManager.sourcesToUnloadClips.Contains (source))
 					{unloadManager.sourcesToUnloadClips.Add (source);}
 				}
-				else if (!preloadClipsAtStart)
+				else if (!preloadClipsAtStart && !preloadClipsAtStartFromAssetBundle)
 				{
 					// Clear out the clip all together if the main list is being cycled through
 					AudioClip oldClip = source.clip;
@@ -671,7 +671,7 @@ public class ManagedSound : MonoBehaviour
 						unloadManager.unloadRunning = false;
 					}
 
-					if (!preloadClipsAtStart)
+					if (!preloadClipsAtStart && !preloadClipsAtStartFromAssetBundle)
 					{
 						ResourceRequest resRequest = Resources.LoadAsync<AudioClip> (audioClipPath + selClip);
 						while (!resRequest.isDone) {yield return 0;}

@@ -228,9 +228,16 @@ namespace UnityEngine
 		public static bool ready { get { return true; } }
 	}
 
+	// A bundle file here lists its assets' names, one a line; each loads as Resources gives it.
 	public class AssetBundle : Object
 	{
-		public Object[] LoadAllAssets(Type type) { return (Object[])Array.CreateInstance(type, 0); }
+		internal string[] assetNames = new string[0];
+		public Object[] LoadAllAssets(Type type)
+		{
+			Array a = Array.CreateInstance(type, assetNames.Length);
+			for (int i = 0; i < assetNames.Length; i++) a.SetValue(Resources.Load(assetNames[i], type), i);
+			return (Object[])a;
+		}
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
@@ -249,7 +256,7 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return false; } }
 		public bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-		public AssetBundle assetBundle { get { return error == null ? new AssetBundle() : null; } }
+		public AssetBundle assetBundle { get { return error == null ? new AssetBundle { assetNames = text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries) } : null; } }
 		public void Dispose() { }
 	}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using SYSAZA.Menu;
 using UnityEngine;
 using Xunit;
@@ -126,6 +127,25 @@ namespace Game.Tests.BootMenu
 			cam.transform.position = new Vector3(0f, 30f, 0f);
 			Loop.Run(1);
 			Assert.False(s.source.enabled);
+		}
+
+		[Fact]
+		public void ClipsPreloadedFromTheBundleAreKeptAndPlayedAgain()
+		{
+			Application.dataPath = Application.persistentDataPath;
+			Directory.CreateDirectory(Path.Combine(Application.dataPath, "Bundles"));
+			File.WriteAllText(Path.Combine(Application.dataPath, "Bundles", "Sounds.unity3d"), "Drip\n");
+			ManagedSound s = Sound("Cave", x => x.preloadClipsAtStartFromAssetBundle = true, "Drip");
+			Loop.Run(2);
+			s.Play();
+			Loop.Run(2);
+			AudioClip bundled = s.source.clip;
+			Loop.RunSeconds(1.1f);
+			s.Play();
+			Loop.Run(2);
+			Assert.True(s.source.isPlaying);
+			// the bundle's own clip again, not a fresh load from Resources
+			Assert.Same(bundled, s.source.clip);
 		}
 
 		[Fact]
