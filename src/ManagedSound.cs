@@ -398,15 +398,12 @@ public class ManagedSound : MonoBehaviour
 		_activityFactor = 1.0f;
 
 		// camera vector for all controls
-		if (_cameraPos != _cameraTransform.position)
-		{
-			if (distanceControl != DistanceControl.OFF || !keepSourceOn || movementControl != MovementControl.OFF)
-			{
-				// it is faster to calculate the distance once here than in each type of control
-				_distance = Vector3.Distance (_cameraPos, _transform.position);
-			}
-		}
 		_cameraPos = _cameraTransform.position;
+		if (distanceControl != DistanceControl.OFF || !keepSourceOn || movementControl != MovementControl.OFF)
+		{
+			// it is faster to calculate the distance once here than in each type of control
+			_distance = Vector3.Distance (_cameraPos, _transform.position);
+		}
 		
 		// check distance control properties
 		if (distanceControl != DistanceControl.OFF)

@@ -116,15 +116,11 @@ namespace Game.Tests.BootMenu
 			s.looped = true;
 			Loop.Run(1);
 			s.Play();
-			// The distance is measured from where the camera was the frame before.
-			cam.transform.position = new Vector3(15f, 0f, 0f);
-			Loop.Run(1);
 			cam.transform.position = new Vector3(0f, 15f, 0f);
-			Loop.Run(3);
-			Assert.Equal(0.25f, s.source.volume, 3);
-			cam.transform.position = new Vector3(30f, 0f, 0f);
 			Loop.Run(1);
-			cam.transform.position = new Vector3(0f, 30f, 0f);
+			Assert.Equal(0.25f, s.source.volume, 3);
+			// the sound moving off while the camera stays is measured too
+			s.transform.position = new Vector3(0f, -15f, 0f);
 			Loop.Run(1);
 			Assert.False(s.source.enabled);
 		}
