@@ -143,9 +143,15 @@ public class PlayGuitar : MonoBehaviour
 
     void Strum()
     {
-        // Set waitingToStrum to false if this is the first strum event
+        // Set waitingToStrum to false if this is the first strum event; the wait before it is no tempo,
+        // so it and the older slots count as one bar each, as the average starts out in Start
         if (waitingToStrum)
+        {
             waitingToStrum = false;
+            timeSinceLastStrum = (float)barTime;
+            for (int i = 0; i < strumAveraging.Length; i++)
+                strumAveraging[i] = timeSinceLastStrum;
+        }
         
         // Evaluate strum time
         StrumAverage();

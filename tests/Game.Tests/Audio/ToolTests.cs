@@ -219,6 +219,8 @@ namespace Game.Tests.Audio
 			{
 				Loop.RunSeconds(0.5f - 2f / 60f);
 				Key("s");
+				// the wait before the first strum weighs as one bar, so the third strum already halves the bar
+				if (i == 1) Assert.Equal(1.0, guitar.currentEventTimeValue, 3);
 			}
 			Assert.Equal(0.5, guitar.currentEventTimeValue, 3);
 			Loop.RunSeconds(2f);
