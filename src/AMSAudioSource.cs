@@ -394,6 +394,9 @@ public class AMSAudioSource : MonoBehaviour {
 		if (newCue!=null && currentCue!=null && (currentCue!=newCue)){ 
 			currentCue = newCue;
 			stinger = musicManager.musicScene.GetStingerByPrimaryName(currentCue.cueName);
+			// the playing source hands the cue on to this one, as at the end of a clip in Update
+			foreach (AMSAudioSource ams in musicManager.primaryAudioSources)
+				ams.isCurrent = false;
 			LoadCueClip(musicManager.musicScene.SelectCueClip(newCue.cueName));
 			musicManager.SchedulePlayback(this, currentCueClip, sync);	
 		} 

@@ -700,7 +700,8 @@ public class MusicManager : MonoBehaviour
 									}
 								}
 							}
-						} break;
+							break;
+						}
 					}
 					musicScene.t_rpcValue = musicScene.rpcValue;
 				}

@@ -98,6 +98,25 @@ namespace Game.Tests.Audio
 		}
 
 		[Fact]
+		public void RpcWhileTheFirstSourcePlaysGoesToTheOtherAtTheSyncPoint()
+		{
+			Build(true, NewCue("calm", Cue.CueType.PRIMARY, 0, "calm_a"), NewCue("storm", Cue.CueType.PRIMARY, 0, "storm_a"));
+			Loop.RunSeconds(0.75f);
+			AMSAudioSource p1 = manager.primaryAudioSources[0], p2 = manager.primaryAudioSources[1];
+			manager.UpdatePrimaryRPCInt(7);
+			Assert.Equal("storm_a", p2.audioSource.clip.name);
+			Assert.True(p2.isCurrent);
+			Assert.False(p1.isCurrent);
+			// started at calm_a's next sync point, half a second in
+			Loop.RunSeconds(0.35f);
+			Assert.InRange(p2.audioSource.timeSamples, 1, 8820);
+			// the storm goes on from source to source
+			Loop.RunSeconds(2.5f);
+			Assert.True(manager.primaryAudioSources.Exists(p => p.audioSource.isPlaying && p.audioSource.clip.name == "storm_a"));
+			Assert.False(Logged("Exception"));
+		}
+
+		[Fact]
 		public void MenuEnterCrossfadesAndStopsThePrimary_ExitRestores()
 		{
 			Cue menu = NewCue("pause", Cue.CueType.MENU, 0, "pause_a");
